@@ -1,0 +1,562 @@
+using TORTEZA.Writer;
+using log4net;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using TORTEZA.WriterCommon;
+using TORTEZA.MessagingHelper;
+using TORTEZA.SysMessagingItems;
+
+namespace JSONWriter
+{
+	internal class JournalJson
+	{
+		public delegate void ExportDriveFull();
+
+		public delegate void ExportFileNameChanged(ExportFileInfo p_ObjFileInfo);
+
+		private string CLASS_NAME;
+
+		private Helper m_objHelper;
+
+		public event ExportFileNameChanged eExportFileNameChanged;
+
+		public event ExportDriveFull eExportDriveFull;
+
+		public JournalJson(Helper p_objHelper)
+		{
+			CLASS_NAME = "JournalJson";
+			m_objHelper = null;
+			m_objHelper = p_objHelper;
+		}
+
+		/// <summary>
+		/// Builds the entry's JSON, fixes the target path, writes it, then saves attachments beside
+		/// it. Returns only the write result, and any exception is logged and yields false.
+		/// </summary>
+		internal bool SaveJournal(CreateParams p_objParams, out string SavedFilePath, out bool FileNameChanged, bool f_diskFullInfo)
+		{
+			bool result = false;
+			SavedFilePath = string.Empty;
+			FileNameChanged = false;
+			string text = string.Empty;
+			string text2 = string.Empty;
+			try
+			{
+				text2 = m_objHelper.RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
+				// The file name is cleaned of invalid characters before it is joined to the
+				// folder, so the path check below sees the final name.
+				SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + text2 + ".json";
+				text = getJournalFormattedJson(p_objParams);
+				// Runs before the single-array branch, so in that mode the shortened or renamed
+				// path is discarded and every entry goes to one file named after its folder.
+				GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+				if (p_objParams.ExportIntoSingleJSON)
+				{
+					// For a folder "C:\Out\Box" every entry lands in "C:\Out\Box\Box.json".
+					SavedFilePath = p_objParams.DestinationFolderPath + "\\" + Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+				}
+				result = writeFileToDisk(SavedFilePath, f_diskFullInfo, text, p_objParams);
+				// Runs even when the JSON write failed. Attachments go into a folder named after
+				// the JSON file without its extension.
+				saveAttachmentToDisk(SavedFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
+			}
+			catch (Exception ex)
+			{
+				Message.m_objLogger.Error((object)(CLASS_NAME + "->SaveJournal :: "), ex);
+				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Emits one flat JSON object whose fields follow the order of m_ObjJournalList, skipping
+		/// null values. On an exception the fields gathered so far are still closed into an object.
+		/// </summary>
+		private string getJournalFormattedJson(CreateParams p_objParams)
+		{
+			string result = "getJournalFormattedJson";
+			StringBuilder stringBuilder = null;
+			string value = string.Empty;
+			object obj = null;
+			JournalItem journalItem = null;
+			PropertyInfo[] array = null;
+			// Stays true until a body is taken. Whichever of HTMLBody, RTFBody or Body appears
+			// first in the list with a value wins, and later ones are ignored.
+			bool flag = true;
+			string text = null;
+			try
+			{
+				journalItem = p_objParams.objGenericMsgItem as JournalItem;
+				array = ((object)journalItem).GetType().GetProperties();
+				stringBuilder = new StringBuilder();
+				List<string> list = new List<string>();
+				foreach (string mObjJournalList in m_objHelper.m_ObjJournalList)
+				{
+					value = mObjJournalList;
+					try
+					{
+						// A name with no matching property throws here and is swallowed, leaving
+						// obj with the previous field's value. The body and Attachments checks
+						// exclude that stale value, but a following ordinary name would repeat it
+						// under its own key.
+						obj = ((object)journalItem).GetType().GetProperty(value).GetValue((object)journalItem);
+					}
+					catch (Exception)
+					{
+					}
+					if (value == "HTMLBody" && obj != null && flag)
+					{
+						text = m_objHelper.getHtmlBodyToTxtFormat(obj.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension);
+						flag = false;
+					}
+					if (value == "RTFBody" && obj != null && flag)
+					{
+						text = m_objHelper.getHtmlBodyToTxtFormat(obj.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension);
+						flag = false;
+					}
+					if (value == "Body" && obj != null && flag)
+					{
+						text = obj.ToString();
+						flag = false;
+					}
+					// Attachment names come from the generic item, not the reflected property, so
+					// this field is added even if the property lookup failed.
+					if (value == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
+					{
+						addJsonField(list, "Attachments:", m_objHelper.getAttchmentName(p_objParams.objGenericMsgItem));
+					}
+					// The body and Attachments names are handled above and must not also be
+					// emitted as plain fields.
+					if (obj != null && value != "HTMLBody" && value != "RTFBody" && value != "Body" && value != "Attachments")
+					{
+						if (value == "SenderEmailAddress")
+						{
+							addJsonField(list, "From:", obj.ToString());
+						}
+						else
+						{
+							// Key names keep a trailing colon, for example "Subject:", and that
+							// colon is part of the JSON key.
+							addJsonField(list, value + ConcatenateColon(), obj.ToString());
+						}
+					}
+				}
+				if (text != null)
+				{
+					// The body is added last, whatever its position in the list.
+					addJsonField(list, "Body" + ConcatenateColon(), m_objHelper.NormalizeBody(text));
+				}
+				stringBuilder.AppendLine("{");
+				for (int i = 0; i < list.Count; i++)
+				{
+					// Commas go between fields only. With no fields the result is "{", a line
+					// break, then "}".
+					string text2 = ((i < list.Count - 1) ? "," : string.Empty);
+					stringBuilder.Append("  ").Append(list[i]).Append(text2)
+						.AppendLine();
+				}
+				stringBuilder.Append("}");
+			}
+			catch (Exception ex)
+			{
+				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex);
+				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+			}
+			finally
+			{
+				array = null;
+			}
+			return stringBuilder.ToString();
+		}
+
+		private string ConcatenateColon()
+		{
+			return ":";
+		}
+
+		/// <summary>
+		/// Null values are dropped, so a field may be absent but never null.
+		/// </summary>
+		private static void addJsonField(List<string> p_fields, string p_name, string p_value)
+		{
+			if (p_value != null)
+			{
+				p_fields.Add("\"" + escapeJsonString(p_name) + "\": \"" + escapeJsonString(p_value) + "\"");
+			}
+		}
+
+		private static string escapeJsonString(string p_value)
+		{
+			if (p_value == null)
+			{
+				return string.Empty;
+			}
+			StringBuilder stringBuilder = new StringBuilder(p_value.Length + 16);
+			string text = p_value;
+			foreach (char c in text)
+			{
+				switch (c)
+				{
+				case '\r':
+					stringBuilder.Append("\\r");
+					break;
+				case '"':
+					stringBuilder.Append("\\\"");
+					break;
+				case '\b':
+					stringBuilder.Append("\\b");
+					break;
+				case '\f':
+					stringBuilder.Append("\\f");
+					break;
+				case '\n':
+					stringBuilder.Append("\\n");
+					break;
+				case '\t':
+					stringBuilder.Append("\\t");
+					break;
+				case '\\':
+					stringBuilder.Append("\\\\");
+					break;
+				default:
+					if (c < ' ')
+					{
+						stringBuilder.Append("\\u").Append(((int)c).ToString("x4"));
+					}
+					else
+					{
+						stringBuilder.Append(c);
+					}
+					break;
+				}
+			}
+			return ((object)stringBuilder).ToString();
+		}
+
+		/// <summary>
+		/// The loop runs at most once and only exists so break can leave it. When p_diskFullInfo is
+		/// false nothing is written and false is returned.
+		/// </summary>
+		private bool writeFileToDisk(string SavedFilePath, bool p_diskFullInfo, string p_strJournalContent, CreateParams p_objParams)
+		{
+			bool result = false;
+			while (p_diskFullInfo)
+			{
+				try
+				{
+					if (p_objParams?.ExportIntoSingleJSON == true)
+					{
+						Directory.CreateDirectory(Path.GetDirectoryName(SavedFilePath));
+						// A missing or empty file starts a new array holding this entry alone.
+						if (!File.Exists(SavedFilePath) || new FileInfo(SavedFilePath).Length == 0L)
+						{
+							using (FileStream stream = new FileStream(SavedFilePath, FileMode.Create, FileAccess.Write, FileShare.Read))
+							{
+								using (StreamWriter streamWriter = new StreamWriter(stream))
+								{
+									streamWriter.WriteLine("[");
+									streamWriter.WriteLine(p_strJournalContent);
+									streamWriter.WriteLine("]");
+								}
+							}
+						}
+						else
+						{
+							using (FileStream fileStream = new FileStream(SavedFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+							{
+								long num = fileStream.Length;
+								long num2 = num - 1;
+								int num3 = -1;
+								// Scans backwards past trailing whitespace to find the last real
+								// byte. Bytes are cast straight to char, which is valid for the
+								// ASCII "]" and whitespace this looks for.
+								while (!(num2 < 0))
+								{
+									fileStream.Seek(num2, SeekOrigin.Begin);
+									num3 = fileStream.ReadByte();
+									if (num3 == -1)
+									{
+										break;
+									}
+									if (!char.IsWhiteSpace((char)num3))
+									{
+										break;
+									}
+									num2--;
+								}
+								// 93 is ']'. Truncating at its offset drops the bracket and any
+								// whitespace after it, so ",", the entry and a new "]" extend the
+								// same array.
+								if (num3 == 93)
+								{
+									fileStream.SetLength(num2);
+									fileStream.Seek(num2, SeekOrigin.Begin);
+									using (StreamWriter streamWriter2 = new StreamWriter(fileStream))
+									{
+										streamWriter2.WriteLine(",");
+										streamWriter2.WriteLine(p_strJournalContent);
+										streamWriter2.WriteLine("]");
+									}
+								}
+								else
+								{
+									// A non-empty file that does not end in "]" is not a valid
+									// array, so it is overwritten with a fresh one holding only
+									// this entry.
+									fileStream.SetLength(0L);
+									using (StreamWriter streamWriter3 = new StreamWriter(fileStream))
+									{
+										streamWriter3.WriteLine("[");
+										streamWriter3.WriteLine(p_strJournalContent);
+										streamWriter3.WriteLine("]");
+									}
+								}
+							}
+						}
+						result = true;
+						break;
+					}
+					string directoryName = Path.GetDirectoryName(SavedFilePath);
+					if (!Directory.Exists(directoryName))
+					{
+						Directory.CreateDirectory(directoryName);
+					}
+					// In per-entry mode an existing file at this path is replaced.
+					File.WriteAllText(SavedFilePath, p_strJournalContent);
+					result = true;
+				}
+				catch (Exception ex)
+				{
+					Message.m_objLogger.Error((object)(CLASS_NAME + "->writeFileToDisk :: "), ex);
+					Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+					// Full-disk detection matches the English exception text, so other UI
+					// languages are reported as ordinary failures and do not raise the event.
+					if (ex.Message.Contains("There is not enough space on the disk"))
+					{
+						raiseEvent();
+						result = false;
+						break;
+					}
+					result = false;
+				}
+				break;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Writes every attachment into a folder named after p_savePath without its extension. A
+		/// failure on any attachment stops the rest.
+		/// </summary>
+		public bool saveAttachmentToDisk(string p_savePath, GenericMessageItem p_GenericMessageItem, bool p_blDiskFullInfo)
+		{
+			string result = "saveAttachmentToDisk";
+			FileStream fileStream = null;
+			bool flag = false;
+			try
+			{
+				string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(p_savePath);
+				string directoryName = Path.GetDirectoryName(p_savePath);
+				string text = directoryName + Path.DirectorySeparatorChar + fileNameWithoutExtension;
+				while (p_blDiskFullInfo)
+				{
+					try
+					{
+						if (p_GenericMessageItem.Attachments != null && p_GenericMessageItem.Attachments.Count > 0)
+						{
+							if (!Directory.Exists(text))
+							{
+								Directory.CreateDirectory(text);
+							}
+							foreach (Attachment current in p_GenericMessageItem.Attachments)
+							{
+								// GetFileName strips any directory part of the attachment's name.
+								// Attachments with the same name overwrite each other.
+								string text2 = text + Path.DirectorySeparatorChar + Path.GetFileName(current.FileName);
+								// Embedded Mail items are converted to a message file instead of
+								// being written as raw bytes. With no extension, or ".eml", they
+								// become EML. Because of that test, the MSG branch is reached only
+								// for ".msg". Embedded mails with other extensions are skipped and
+								// nothing is written.
+								if (current.IsEmbeded && current.EmbeddedMessage != null && ((object)current.EmbeddedMessage).GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
+								{
+									MailManipulator mailManipulator = new MailManipulator();
+									if (string.IsNullOrEmpty(current.Extension) || current.Extension.ToLower() == ".eml")
+									{
+										Mail p_objMail = (Mail)current.EmbeddedMessage;
+										mailManipulator.convertEmailItemToEml(ref p_objMail, text2, text2);
+									}
+									else if (string.IsNullOrEmpty(current.Extension) || current.Extension.ToLower() == ".msg")
+									{
+										Mail p_objMail2 = (Mail)current.EmbeddedMessage;
+										mailManipulator.convertEmailItemToMsg(ref p_objMail2, text2, text2);
+									}
+									mailManipulator = null;
+									continue;
+								}
+								using (fileStream = new FileStream(text2, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
+								{
+									// An attachment with no byte array still leaves an empty file.
+									if (current.AsArray != null)
+									{
+										fileStream.Write(current.AsArray, 0, current.AsArray.Length);
+									}
+								}
+							}
+						}
+						flag = true;
+						break;
+					}
+					catch (Exception ex)
+					{
+						if (ex.Message.Contains("There is not enough space on the disk"))
+						{
+							raiseEvent();
+							flag = false;
+							break;
+						}
+						flag = false;
+						break;
+					}
+				}
+			}
+			catch (Exception ex2)
+			{
+				flag = false;
+				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex2);
+				Message.m_objLogger.Error((object)("StackTrace :: " + ex2.StackTrace));
+			}
+			return flag;
+		}
+
+		private void raiseEvent()
+		{
+			if ((object)eExportDriveFull != null)
+			{
+				eExportDriveFull.Invoke();
+			}
+		}
+
+		private static string getFormattedValue()
+		{
+			return "{0,-12} {1,-46}";
+		}
+
+		/// <summary>
+		/// Returns true when the path exceeded 242 characters. In that case DestinationFilePath is
+		/// moved under the short folder, or the original folder, with its name trimmed until the
+		/// path fits. An existing file at the path is first renamed by the helper.
+		/// </summary>
+		public bool GetShortFilePathIfExceedsLongPath(string ShortFolderPath, ref string DestinationFilePath)
+		{
+			bool flag = false;
+			string text = DestinationFilePath;
+			string text2 = null;
+			string text3 = null;
+			try
+			{
+				if (!string.IsNullOrEmpty(text))
+				{
+					if (File.Exists(text))
+					{
+						DestinationFilePath = m_objHelper.CreateNewFileIfFileExistAlready(text);
+						text = DestinationFilePath;
+					}
+					text2 = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
+					try
+					{
+						// A name without '.' makes LastIndexOf return -1 and Substring throw. That
+						// is swallowed, leaving text2 as the full name and text3 null.
+						text2 = text2.Substring(0, text2.LastIndexOf('.'));
+						text3 = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
+					}
+					catch (Exception)
+					{
+					}
+					if (DestinationFilePath.Length > 242)
+					{
+						flag = true;
+					}
+					if (flag)
+					{
+						if (string.IsNullOrEmpty(ShortFolderPath))
+						{
+							// With no short folder the file stays in its own folder, so trimming
+							// the name is the only way to shorten the path.
+							ShortFolderPath = DestinationFilePath.Substring(0, DestinationFilePath.LastIndexOf('\\'));
+						}
+						else if (!Directory.Exists(ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName))
+						{
+							Directory.CreateDirectory(ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName);
+							ShortFolderPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName;
+							ExportFileInfo exportFileInfo = new ExportFileInfo();
+							exportFileInfo.OriginalFileName = text;
+							exportFileInfo.ChangedFileName = ShortFolderPath;
+							if ((object)eExportFileNameChanged != null)
+							{
+								eExportFileNameChanged.Invoke(exportFileInfo);
+							}
+						}
+						else
+						{
+							ShortFolderPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName;
+							ExportFileInfo exportFileInfo2 = new ExportFileInfo();
+							exportFileInfo2.OriginalFileName = text;
+							exportFileInfo2.ChangedFileName = ShortFolderPath;
+							if ((object)eExportFileNameChanged != null)
+							{
+								eExportFileNameChanged.Invoke(exportFileInfo2);
+							}
+						}
+						// text has no extension yet. The limit is checked without it, so the final
+						// path can exceed 242 by the extension's length.
+						text = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + text2;
+						int length = text2.Length;
+						if (text.Length > 242)
+						{
+							while (text.Length > 242)
+							{
+								if (length == 1)
+								{
+									break;
+								}
+								// Trims one character at a time, down to a one-character name,
+								// even if the path is still too long.
+								text = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + text2.Substring(0, length - 1);
+								length--;
+							}
+						}
+						else
+						{
+							DestinationFilePath = text + text3;
+						}
+						string path = text + text3;
+						if (File.Exists(path))
+						{
+							path = m_objHelper.CreateNewFileIfFileExistAlready(path);
+							text = path;
+						}
+						else
+						{
+							text += text3;
+						}
+					}
+					else
+					{
+						text = DestinationFilePath;
+					}
+				}
+				DestinationFilePath = text;
+			}
+			catch (Exception ex)
+			{
+				Message.m_objLogger.Error((object)(CLASS_NAME + "->GetShortFilePathIfExceedsLongPath :: "), ex);
+				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+			}
+			return flag;
+		}
+	}
+}

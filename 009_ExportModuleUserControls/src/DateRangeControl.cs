@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using System.Reflection;
+using System.Resources;
+using System.Xml;
+namespace ExportModule.UserControls
+{
+    public partial class DateRangeControl : UserControl
+    {
+        public static Logger.ExceptionLogger m_objLogFile;
+        public bool m_bInvalidSettings;
+        Color objColor;
+        string[] f_colorCode;
+        public DateRangeControl()
+        {
+            InitializeComponent();
+            m_bInvalidSettings = false;
+            f_colorCode = null;
+        }
+        public DateRangeControl(XmlNode xmlNode)
+        {
+            InitializeComponent();
+            // DateRange exposes a static event, so every control built with this constructor adds
+            // its own handler. Each dialog confirmation reaches all of them.
+            DateRange.EventAddDateRange += new DateRange.addDateRange(AddDateRange);
+            m_bInvalidSettings = false;
+            f_colorCode = null;
+            m_objLogFile = new Logger.ExceptionLogger("DateRangeControl");
+            try
+            {
+                // A comma means "R,G,B" as three integers. Any other text is treated as a known
+                // color name.
+                if (xmlNode.Attributes["BackColor"].Value.ToString().Contains(","))
+                {
+                    f_colorCode = xmlNode.Attributes["BackColor"].Value.ToString().Split(',');
+                    objColor = Color.FromArgb(Int32.Parse(f_colorCode[0]), Int32.Parse(f_colorCode[1]), Int32.Parse(f_colorCode[2]));
+                }
+                else
+                {
+                    objColor = Color.FromName(xmlNode.Attributes["BackColor"].Value.ToString());
+                }
+                groupBox_daterange.BackColor = objColor;
+                checkBox_DateRange.Font = new Font((xmlNode.Attributes["Font"].Value.ToString()), 8.25f, FontStyle.Bold);
+
+         
+              try
+              {
+                // Any parse failure in this block lands in the empty catch below. Whatever the
+                // lists held up to that point remains, and loading continues with the filter flag
+                // and the labels.
+                if (bool.Parse(xmlNode.Attributes[Settings.XMLDoc.m_strAttribValue].Value) == true)
+                {
+                  if (xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString() != null && xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString() != null)
+                  {
+                    Settings.GeneralSettings.FromDateRange.Clear();
+                    string[] StartDate = xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(',');
+                    if (StartDate != null)
+                    {
+                      // The loop stops one short of the split length, so the last piece is never
+                      // parsed. A value is expected to end with a comma: "01-02-2020,03-04-2021,"
+                      // splits into three pieces, the last empty, and yields two dates.
+                      for (int i = 0; i < StartDate.Length-1; i++)
+                      {
+                        DateTime dtstartdate = new DateTime();
+                        // Fields are day-month-year, with optional hour-minute-second.
+                        // "05-03-2021-14-30-00" gives 5 March 2021 14:30:00, and "05-03-2021"
+                        // gives midnight on that day.
+                        string[] date = StartDate[i].ToString().Split('-');
+                        if (date != null)
+                        {
+                          if (date.Length == 6)
+                          {
+                            // DateTime takes year, month, day, so indices 2, 1, 0 reverse the
+                            // stored field order.
+                            dtstartdate = new DateTime(Int32.Parse(date[2]), Int32.Parse(date[1]), Int32.Parse(date[0]), Int32.Parse(date[3]), Int32.Parse(date[4]), Int32.Parse(date[5]));
+                          }
+                          else
+                          {
+                            dtstartdate = new DateTime(Int32.Parse(date[2]), Int32.Parse(date[1]), Int32.Parse(date[0]));
+                          }
+                        }
+                        // The start and end lists are filled by index, so the i-th start pairs
+                        // with the i-th end. Both attribute values must hold the same number of
+                        // dates.
+                        Settings.GeneralSettings.FromDateRange.Add(dtstartdate);
+                      }
+                    }
+                    Settings.GeneralSettings.ToDateRange.Clear();
+                    string[] EndDate = xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(',');
+
+                    if (EndDate != null)
+                    {
+                      for (int i = 0; i < EndDate.Length-1; i++)
+                      {
+                        DateTime dtenddate = new DateTime();
+                        string[] date = EndDate[i].ToString().Split('-');
+                        if (date != null)
+                        {
+                          if (date.Length == 6)
+                          {
+                            dtenddate = new DateTime(Int32.Parse(date[2]), Int32.Parse(date[1]), Int32.Parse(date[0]), Int32.Parse(date[3]), Int32.Parse(date[4]), Int32.Parse(date[5]));
+                          }
+                          else
+                          {
+                            dtenddate = new DateTime(Int32.Parse(date[2]), Int32.Parse(date[1]), Int32.Parse(date[0]));
+                          }
+
+                        }
+                        Settings.GeneralSettings.ToDateRange.Add(dtenddate);
+                      }
+                    }
+                  }
+
+                }
+
+                // Setting Checked raises CheckedChanged only when the value changes. That handler
+                // rebuilds the grid from the settings lists, so the lists must be loaded before
+                // this line.
+                checkBox_DateRange.Checked = bool.Parse(xmlNode.Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString());
+
+              }
+              catch (Exception ex)
+              {
+
+              }
+                Settings.GeneralSettings.m_bApplyDateFilter = checkBox_DateRange.Checked;
+                InitializeControlLableFromResourseFile();
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.LogDebug("DateRangeControl", "DateFilterControl", ex);
+            }
+        }
+
+        /// <summary>
+        /// Runs when a DateRange dialog raises its add event. The grid row is always added. A start
+        /// or end date already in its list is not added again, so a list can end up shorter than
+        /// the number of grid rows.
+        /// </summary>
+        private void AddDateRange(DateTime startdate, DateTime enddate)
+        {
+            try
+            {
+                DataGrid_DateRange.Rows.Add(new object[] { startdate, enddate });
+                if (!Settings.GeneralSettings.FromDateRange.Contains(startdate))
+                    Settings.GeneralSettings.FromDateRange.Add(startdate);
+                if (!Settings.GeneralSettings.ToDateRange.Contains(enddate))
+                    Settings.GeneralSettings.ToDateRange.Add(enddate);
+                if (DataGrid_DateRange.Rows.Count > 0)
+                {
+                    btnRemoveDateRange.Enabled = true;
+                    m_bInvalidSettings = false;
+                    // A row now exists, so both the local flag and the shared invalid-settings
+                    // flag are cleared.
+                    Settings.Constant.m_IsInvalidSettings = false;
+                }
+                Settings.GeneralSettings.countDateRange++;
+                
+                
+            }
+            catch (Exception ex)
+            {
+                
+            }
+            
+        }
+
+        private void btnAddDateRange_Click(object sender, EventArgs e)
+        {
+            DateRange daterange = new DateRange();            
+            daterange.ShowDialog();
+        }
+
+        private void btnRemoveDateRange_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // Only the first list entry equal to each cell value is removed. Entries are
+                // matched by value, not by grid position.
+                foreach (DataGridViewRow item in DataGrid_DateRange.SelectedRows)
+                {
+                   DataGrid_DateRange.Rows.RemoveAt(item.Index);
+
+                   Settings.GeneralSettings.FromDateRange.Remove((DateTime)item.Cells[0].Value);
+                   Settings.GeneralSettings.ToDateRange.Remove((DateTime)item.Cells[1].Value);
+                }
+                // The button state follows the start list count, not the grid row count.
+                if (Settings.GeneralSettings.FromDateRange.Count == 0)
+                {
+                    btnRemoveDateRange.Enabled = false;
+                }
+            }
+            catch (Exception ex)
+            {
+
+            }
+        }
+
+        private void dateTimePicker_date_ValueChanged(object sender, EventArgs e)
+        {
+            
+        }
+
+        private void radioButton_date_CheckedChanged(object sender, EventArgs e)
+        {
+            
+        }
+
+        private void radioButton_daterange_CheckedChanged(object sender, EventArgs e)
+        {
+            
+        }
+
+        private void DataGrid_DateRange_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        {
+           
+        }
+
+        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                // The grid is cleared first so that refilling it from the settings lists does not
+                // duplicate rows.
+                DataGrid_DateRange.Rows.Clear();
+
+                if (checkBox_DateRange.Checked)
+                {
+                    tableLayoutPanel1.Enabled = true;
+                    Settings.GeneralSettings.m_bApplyDateFilter = true;
+                    if (Settings.GeneralSettings.FromDateRange.Count != 0)
+                    {
+                        for (int i = 0; i != Settings.GeneralSettings.FromDateRange.Count; i++)
+                        {
+                            // This assumes ToDateRange has at least as many entries as
+                            // FromDateRange, matched by index.
+                            DataGrid_DateRange.Rows.Add(new object[] { Settings.GeneralSettings.FromDateRange[i], Settings.GeneralSettings.ToDateRange[i] });
+                        }
+                        tableLayoutPanel1.Enabled = true;
+                        Settings.GeneralSettings.m_bApplyDateFilter = true;
+                        // Filtering is on but no rows were produced, so the settings are flagged
+                        // invalid until a range is added.
+                        if (DataGrid_DateRange.Rows.Count == 0)
+                        {
+                            Settings.Constant.m_IsInvalidSettings = true;
+                            m_bInvalidSettings = true;
+                            btnRemoveDateRange.Enabled = false;
+                        }
+                    }
+                    else
+                    {
+                        btnRemoveDateRange.Enabled = false;
+                    }               
+
+                }
+                else
+                {
+                    DataGrid_DateRange.Rows.Clear();
+                    // With filtering off, an empty range list is not treated as invalid.
+                    Settings.Constant.m_IsInvalidSettings = false;
+                    m_bInvalidSettings = false;
+                    tableLayoutPanel1.Enabled = false;
+                    Settings.GeneralSettings.m_bApplyDateFilter = false;
+                    DataGrid_DateRange.Rows.Clear();
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        internal void InitializeControlLableFromResourseFile()
+        {
+            // The resource manager is shared through ClassObjects and created only on first use.
+            // Later controls reuse it.
+            if (ExportModule.Classes.Commons.ClassObjects.ResourceStrManager == null)
+                ExportModule.Classes.Commons.ClassObjects.ResourceStrManager = new SYSLocalLibrary.ClassResourceManager(this.GetType().Namespace + ".ExportModule", typeof(ExportOptionView).Assembly);
+
+            try
+            {
+                // Only header texts are localized here. The column tooltips keep their designer
+                // values.
+                StartDate.HeaderText = ExportModule.Classes.Commons.ClassObjects.ResourceStrManager.GetString("STARTDATE_TOOLTIPTEXT", ExportModule.Classes.Commons.Strings.AppLanguage);
+                EndDate.HeaderText = ExportModule.Classes.Commons.ClassObjects.ResourceStrManager.GetString("ENDDATE_TOOLTIPTEXT", ExportModule.Classes.Commons.Strings.AppLanguage);
+                btnAddDateRange.Text = ExportModule.Classes.Commons.ClassObjects.ResourceStrManager.GetString("BTNADDDATERANGE_TEXT", ExportModule.Classes.Commons.Strings.AppLanguage);
+                btnRemoveDateRange.Text = ExportModule.Classes.Commons.ClassObjects.ResourceStrManager.GetString("BTNREMOVEDATERANGE_TEXT", ExportModule.Classes.Commons.Strings.AppLanguage);
+                checkBox_DateRange.Text = ExportModule.Classes.Commons.ClassObjects.ResourceStrManager.GetString("CHECKBOX_DATERANGE_TEXT", ExportModule.Classes.Commons.Strings.AppLanguage);
+            }
+            catch (Exception ex)
+            {
+                
+            }
+        }
+    }
+}
