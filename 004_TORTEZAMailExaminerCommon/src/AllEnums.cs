@@ -29,4 +29,23 @@ namespace TORTEZA.MailExaminerCommon
         }
 
     }
+
+    /// <summary>
+    /// What a read is for: listing, export, display or the paid live mode.
+    /// </summary>
+    public enum Mode
+    {
+        LOAD_DATA,
+        EXPORT_DATA,
+        DisplayAsMail,
+        LIVE_MODE_PAID
+    }
+
+    public enum ExchangeVersion
+    {
+    }
+
+    public enum UserStatus
+    {
+    }
 }
