@@ -73,7 +73,8 @@ namespace SysFrame.Tools.OutlookComponent
             this.tsMain.Renderer = new MySR();
             // tsSearch
             this.txtSearch.Name = "txtSearch";
-            this.txtSearch.Size = new Size(300, 25);
+            this.txtSearch.AutoSize = false;
+            this.txtSearch.Width = 300;
             this.btnSearch.Name = "btnSearch";
             this.btnSearch.Click += btnSearch_Click;
             this.tsSearch.Items.AddRange(new ToolStripItem[] { new ToolStripLabel("Search"), this.txtSearch, this.btnSearch });

@@ -278,8 +278,7 @@ namespace SysFrame.Tools.OutlookComponent
             m_dicShownPanels[p_strName] = p_bShow;
             m_dicNavigationButtons[p_strName].Visible = p_bShow;
             pnlNavigationButtons.Height = m_dicShownPanels.Count(p => p.Value) * 30;
-            if (m_strSelectedPanel == null || !m_dicShownPanels[m_strSelectedPanel])
-                SelectNavigationPanel(m_lstNavigationPanels.FirstOrDefault(n => m_dicShownPanels[n]));
+            SelectNavigationPanel(m_lstNavigationPanels.FirstOrDefault(n => m_dicShownPanels[n]));
         }
 
         private void SelectNavigationPanel(string p_strName)

@@ -445,6 +445,12 @@ namespace EDB_Recovery
 		{
 			try
 			{
+				// Mono has no DPAPI provider: its Save fails halfway and leaves an empty config
+				// file, losing every setting, so the section stays plain there.
+				if (Type.GetType("Mono.Runtime") != null)
+				{
+					return false;
+				}
 				Configuration configuration = ConfigurationManager.OpenExeConfiguration(Application.ExecutablePath);
 				ConfigurationSection section = configuration.GetSection(p_strSectName);
 				if (!section.SectionInformation.IsProtected)
