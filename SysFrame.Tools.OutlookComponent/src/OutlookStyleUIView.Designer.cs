@@ -73,8 +73,9 @@ namespace SysFrame.Tools.OutlookComponent
             this.tsMain.Renderer = new MySR();
             // tsSearch
             this.txtSearch.Name = "txtSearch";
-            this.txtSearch.AutoSize = false;
-            this.txtSearch.Width = 300;
+            this.txtSearch.Size = new Size(300, 23);
+            // Mono lays the item out at the width of its text box's minimum size.
+            this.txtSearch.TextBox.MinimumSize = new Size(300, 0);
             this.btnSearch.Name = "btnSearch";
             this.btnSearch.Click += btnSearch_Click;
             this.tsSearch.Items.AddRange(new ToolStripItem[] { new ToolStripLabel("Search"), this.txtSearch, this.btnSearch });
