@@ -976,7 +976,7 @@ namespace ExportModule.UserControls
             var chkbox = (CheckBox)sender;
             // Only a newly checked box clears the error. Unchecking a box never raises the error
             // here, because that waits for sysAttachmentgroupBox_Validated.
-            if (chkbox.Checked && sysLblError.Visible)
+            if (chkbox.Checked && m_bInvalidSettings)
             {
                 sysLblError.Visible = false;
                 m_bInvalidSettings = false;

@@ -58,13 +58,12 @@ namespace ExportModule.UserControls
                   if (xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString() != null && xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString() != null)
                   {
                     Settings.GeneralSettings.FromDateRange.Clear();
-                    string[] StartDate = xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(',');
+                    string[] StartDate = xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     if (StartDate != null)
                     {
-                      // The loop stops one short of the split length, so the last piece is never
-                      // parsed. A value is expected to end with a comma: "01-02-2020,03-04-2021,"
-                      // splits into three pieces, the last empty, and yields two dates.
-                      for (int i = 0; i < StartDate.Length-1; i++)
+                      // Empty pieces are dropped, so "01-02-2020,03-04-2021" and "01-02-2020,03-04-2021,"
+                      // both yield two dates.
+                      for (int i = 0; i < StartDate.Length; i++)
                       {
                         DateTime dtstartdate = new DateTime();
                         // Fields are day-month-year, with optional hour-minute-second.
@@ -91,11 +90,11 @@ namespace ExportModule.UserControls
                       }
                     }
                     Settings.GeneralSettings.ToDateRange.Clear();
-                    string[] EndDate = xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(',');
+                    string[] EndDate = xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                     if (EndDate != null)
                     {
-                      for (int i = 0; i < EndDate.Length-1; i++)
+                      for (int i = 0; i < EndDate.Length; i++)
                       {
                         DateTime dtenddate = new DateTime();
                         string[] date = EndDate[i].ToString().Split('-');
@@ -138,19 +137,19 @@ namespace ExportModule.UserControls
         }
 
         /// <summary>
-        /// Runs when a DateRange dialog raises its add event. The grid row is always added. A start
-        /// or end date already in its list is not added again, so a list can end up shorter than
-        /// the number of grid rows.
+        /// Runs when a DateRange dialog raises its add event. The grid row is always added. A range
+        /// already in the lists is not added again.
         /// </summary>
         private void AddDateRange(DateTime startdate, DateTime enddate)
         {
             try
             {
                 DataGrid_DateRange.Rows.Add(new object[] { startdate, enddate });
-                if (!Settings.GeneralSettings.FromDateRange.Contains(startdate))
+                if (IndexOfDateRange(startdate, enddate) < 0)
+                {
                     Settings.GeneralSettings.FromDateRange.Add(startdate);
-                if (!Settings.GeneralSettings.ToDateRange.Contains(enddate))
                     Settings.GeneralSettings.ToDateRange.Add(enddate);
+                }
                 if (DataGrid_DateRange.Rows.Count > 0)
                 {
                     btnRemoveDateRange.Enabled = true;
@@ -180,25 +179,43 @@ namespace ExportModule.UserControls
         {
             try
             {
-                // Only the first list entry equal to each cell value is removed. Entries are
-                // matched by value, not by grid position.
+                // The range of each selected row is removed from the lists, matched by its start
+                // and end together, not by grid position.
                 foreach (DataGridViewRow item in DataGrid_DateRange.SelectedRows)
                 {
                    DataGrid_DateRange.Rows.RemoveAt(item.Index);
 
-                   Settings.GeneralSettings.FromDateRange.Remove((DateTime)item.Cells[0].Value);
-                   Settings.GeneralSettings.ToDateRange.Remove((DateTime)item.Cells[1].Value);
+                   int iIndex = IndexOfDateRange((DateTime)item.Cells[0].Value, (DateTime)item.Cells[1].Value);
+                   if (iIndex >= 0)
+                   {
+                       Settings.GeneralSettings.FromDateRange.RemoveAt(iIndex);
+                       Settings.GeneralSettings.ToDateRange.RemoveAt(iIndex);
+                   }
                 }
-                // The button state follows the start list count, not the grid row count.
+                // The button state follows the start list count, not the grid row count. With the
+                // filter on and no range left, the settings are invalid until a range is added.
                 if (Settings.GeneralSettings.FromDateRange.Count == 0)
                 {
                     btnRemoveDateRange.Enabled = false;
+                    Settings.Constant.m_IsInvalidSettings = true;
+                    m_bInvalidSettings = true;
                 }
             }
             catch (Exception ex)
             {
 
             }
+        }
+
+        /// <summary>
+        /// The index of the range (startdate, enddate) in the settings lists, or -1.
+        /// </summary>
+        private int IndexOfDateRange(DateTime startdate, DateTime enddate)
+        {
+            for (int i = 0; i < Settings.GeneralSettings.FromDateRange.Count; i++)
+                if (Settings.GeneralSettings.FromDateRange[i] == startdate && Settings.GeneralSettings.ToDateRange[i] == enddate)
+                    return i;
+            return -1;
         }
 
         private void dateTimePicker_date_ValueChanged(object sender, EventArgs e)
@@ -243,19 +260,19 @@ namespace ExportModule.UserControls
                         }
                         tableLayoutPanel1.Enabled = true;
                         Settings.GeneralSettings.m_bApplyDateFilter = true;
-                        // Filtering is on but no rows were produced, so the settings are flagged
-                        // invalid until a range is added.
-                        if (DataGrid_DateRange.Rows.Count == 0)
-                        {
-                            Settings.Constant.m_IsInvalidSettings = true;
-                            m_bInvalidSettings = true;
-                            btnRemoveDateRange.Enabled = false;
-                        }
                     }
                     else
                     {
                         btnRemoveDateRange.Enabled = false;
                     }               
+                    // Filtering is on but no rows were produced, so the settings are flagged
+                    // invalid until a range is added.
+                    if (DataGrid_DateRange.Rows.Count == 0)
+                    {
+                        Settings.Constant.m_IsInvalidSettings = true;
+                        m_bInvalidSettings = true;
+                        btnRemoveDateRange.Enabled = false;
+                    }
 
                 }
                 else
