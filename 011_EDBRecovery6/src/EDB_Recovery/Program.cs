@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Logger;
@@ -521,6 +523,12 @@ namespace EDB_Recovery
 			{
 				string processName = Process.GetCurrentProcess().ProcessName;
 				Process[] processesByName = Process.GetProcessesByName(processName);
+				// Mono names every other copy after its runtime ("mono-sgen"), so there a copy is a
+				// process whose command line names this program.
+				if (Type.GetType("Mono.Runtime") != null)
+				{
+					processesByName = Process.GetProcesses().Where(p => GetCommandLine(p.Id).Split('\0').Any(a => Path.GetFileNameWithoutExtension(a) == processName)).ToArray();
+				}
 				if (processesByName.Length > 1)
 				{
 					result = true;
@@ -531,6 +539,21 @@ namespace EDB_Recovery
 			{
 				m_LogObj.LogError("Program", "CheckIfAppRunning", ex);
 				return result;
+			}
+		}
+
+		/// <summary>
+		/// The arguments a process was started with, separated by '\0' (Linux), or "" when they cannot be read.
+		/// </summary>
+		private static string GetCommandLine(int processId)
+		{
+			try
+			{
+				return File.ReadAllText("/proc/" + processId + "/cmdline");
+			}
+			catch (Exception)
+			{
+				return "";
 			}
 		}
 	}
