@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Reflection;
-using AddInLibrary;
 using IO = System.IO;
 using System.Configuration;
 using System.Text;
@@ -15,11 +14,7 @@ using System.Data.SqlClient;
 using System.Security.Permissions;
 using Tarro.Windows.Forms;
 using tarrowKey = Tarro.Windows.Forms.RichTextBox;
-using iTextSharp.text;
-using iTextSharp.text.pdf;
-using MainPDF = iTextSharp.text;
-using Microsoft.Office.Interop;
-using Microsoft.Office.Interop.Excel;
+using SearchMode = PrinoVex.ISearch.ISearch.SearchMode;
 
 
 
