@@ -176,7 +176,7 @@ namespace EDB_Recovery
 					}
 					if (Message == "Error occurs while license validation")
 					{
-						return "Der opstår en fejl under licensvalidering.";
+						return "Wystąpił błąd podczas weryfikacji licencji.";
 					}
 					break;
 				case "portuguese":
@@ -231,7 +231,7 @@ namespace EDB_Recovery
 					}
 					if (Message == "Error occurs while license validation")
 					{
-						return "Při ověřování licence dojde k chybě.";
+						return "Ошибка при проверке лицензии.";
 					}
 					break;
 				case "Czech":
@@ -275,7 +275,7 @@ namespace EDB_Recovery
 					}
 					if (Message == "Error occurs while license validation")
 					{
-						return "Ygtyýarnama tassyklanylanda säwlik ýüze çykýar.";
+						return "Lisans doğrulaması sırasında bir hata oluştu.";
 					}
 					break;
 				case "Nederlands":
