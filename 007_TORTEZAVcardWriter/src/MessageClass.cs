@@ -1,5 +1,3 @@
-using SysMessagingItems.MessagingComponent;
-
 namespace TORTEZA.VcardWriter
 {
     internal class MessageClass

@@ -1,6 +1,5 @@
 namespace TORTEZA.VcardWriter
 {
-    using TORTEZA.MessagingItems.vCard;
     using TORTEZA.Writer.SysWriterCommon;
     using log4net;
     using System;

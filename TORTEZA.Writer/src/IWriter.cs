@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using TORTEZA.SysMessagingItems;
 
 namespace TORTEZA.Writer
@@ -47,5 +49,17 @@ namespace TORTEZA.Writer
     public abstract class IWriterFactory
     {
         public abstract IWriter CreateInstance(SysWriterCommon.CreateWriterParams p_objCreateParam);
+
+        /// <summary>
+        /// The factory of the writer plug-in at p_strAssemblyPath: its class that derives from
+        /// IWriterFactory, found as SearchFactory finds an ISearch plug-in. Null when it has none.
+        /// </summary>
+        public static IWriterFactory GetFactory(string p_strAssemblyPath)
+        {
+            Assembly objAssembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic && a.Location == p_strAssemblyPath)
+                ?? Assembly.LoadFrom(p_strAssemblyPath);
+            Type objType = objAssembly.GetTypes().FirstOrDefault(t => t.BaseType != null && t.BaseType.Name == "IWriterFactory");
+            return objType == null ? null : (IWriterFactory)Activator.CreateInstance(objType);
+        }
     }
 }
