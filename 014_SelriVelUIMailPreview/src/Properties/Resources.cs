@@ -3,18 +3,18 @@ using System.Drawing;
 namespace SelriVel.UI.MailPreview.Properties
 {
     /// <summary>
-    /// The images embedded in this assembly.
+    /// The images this assembly offers.
     /// </summary>
     internal class Resources
     {
         /// <summary>
-        /// A new Bitmap on each call; GDI+ reads from the resource stream, so the stream stays open with it.
+        /// A blank placeholder: the product's own image is not part of the sources.
         /// </summary>
         internal static Bitmap no_preview_available
         {
             get
             {
-                return new Bitmap(typeof(Resources).Assembly.GetManifestResourceStream("SelriVel.UI.MailPreview.Properties.no_preview_available.png"));
+                return new Bitmap(32, 32);
             }
         }
     }
