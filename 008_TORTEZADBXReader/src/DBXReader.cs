@@ -5,7 +5,6 @@ using TORTEZA.SysMessagingItems;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
 using Logger;
-using SysReader2Helper;
 using System.Threading;
 using System.Collections.Generic;
 using ProtoBuf;

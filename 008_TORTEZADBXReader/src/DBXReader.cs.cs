@@ -10,12 +10,7 @@ using System.Text;
 
 using TORTEZA.Reader;
 using TORTEZA.Logger;
-using TORTEZA.MessagingConstants;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.ChilkatSMTP;
-using TORTEZA.MessagingHelper.PstProcessing;
-using TORTEZA.MessagingHelper.PstEmail;
-using TORTEZA.LogInitializations;
 using TORTEZA.Reader.Reader2;
 
 using System.Data.OleDb;
@@ -211,10 +206,10 @@ namespace TORTEZA.DBXReader
                                 lPrevOffset = 0;
                                 lOffset = 1;
                                 lNextOffset = 1;
-                                // Below index 5 the field before the marker is not read and
+                                // Below index 4 the field before the marker is not read and
                                 // lOffset stays 1. That fails the > 60115 test, so no record is
                                 // taken there.
-                                if (m_iChunkReadCount - 4 > 0)
+                                if (m_iChunkReadCount - 4 >= 0)
                                     lOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount - 4);
                                 if (m_iChunkReadCount + 4 < m_ReadCount)
                                     lPrevOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount + 4);
@@ -264,15 +259,15 @@ namespace TORTEZA.DBXReader
                         iPercentage = 0;
 
                     // The scan phase reports progress only within 0..25, and only when it rises,
-                    // so u never receives a smaller value.
+                    // so onUpdatePercentage never receives a smaller value.
                     if (iPercentage <= 25 && iPercentage > -1)
                     {
                         if (m_iPercentage < iPercentage)
                         {
                             m_iPercentage = iPercentage;
 
-                            if (u != null)
-                                u(m_iPercentage);
+                            if (onUpdatePercentage != null)
+                                onUpdatePercentage(m_iPercentage);
                         }
                     }
                     // Suppose the first chunk reads 100000 bytes from 0. Both values become 99984,
@@ -636,8 +631,8 @@ namespace TORTEZA.DBXReader
                         {
                             m_iPercentage = iPercentage;
 
-                            if (u != null)
-                                u(m_iPercentage);
+                            if (onUpdatePercentage != null)
+                                onUpdatePercentage(m_iPercentage);
                         }
                     }
                 }
@@ -767,7 +762,7 @@ namespace TORTEZA.DBXReader
                                 iPercentage = 0;
 
                             // This phase only updates m_iPercentage within 35..40 and does not
-                            // call u.
+                            // call onUpdatePercentage.
                             if (iPercentage <= iMaxPercentage + 5 && iPercentage >= iMaxPercentage)
                             {
                                 if (m_iPercentage < iPercentage)

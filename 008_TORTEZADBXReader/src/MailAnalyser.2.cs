@@ -464,18 +464,9 @@ namespace TORTEZA.DBXReader
                     // key or an empty match throws, is logged, and falls through to extraction
                     // from the mailbox below.
                     List<Mail> objFolderMails = m_DictOfMailObj[p_objMailId.m_objFolderID.m_strFolderID];
-                    // With no mail info loaded, cached mails are matched by mail id. Otherwise
-                    // they are matched by mail path.
-                    if (allMailInfoList.Count == 0)
-                    {
-                        var obj = objFolderMails.Where(mailid => mailid.m_objMailID.m_strMailID == p_objMailId.m_strMailID).ToList();
-                        return obj[0];
-                    }
-                    else
-                    {
-                        var objmail1 = objFolderMails.Where(mailid => mailid.m_objMailID.m_strMailPath == p_objMailId.m_strMailPath).ToList();
-                        return objmail1[0];
-                    }
+                    // Cached mails are matched by mail id.
+                    var obj = objFolderMails.Where(mailid => mailid.m_objMailID.m_strMailID == p_objMailId.m_strMailID).ToList();
+                    return obj[0];
 
                 }
 

@@ -6,12 +6,10 @@ using System.Threading;
 using System.Data;
 using System.Runtime.CompilerServices;
 
-using LogFactory = TORTEZA.Logger.CustomLoggerEx;
 
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.Reader.SupportedFilters;
 using TORTEZA.MessagingHelper;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.SysReader2Helper;

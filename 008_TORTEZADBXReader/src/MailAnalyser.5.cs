@@ -12,7 +12,6 @@ using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
 using TORTEZA.SysMessagingItems;
 using Logger;
-using MailBeeExchangeReaderHelper;
 using ProtoBuf;
 namespace TORTEZA.DBXReader
 {

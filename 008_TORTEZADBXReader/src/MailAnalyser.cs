@@ -6,7 +6,6 @@ using System.IO;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
 using TORTEZA.MailExaminerCommon;
-using TORTEZA.Reader.DBXHelpers;
 using TORTEZA.SysReader2Helper;
 using TORTEZA.SysMessagingItems;
 using ProtoBuf;

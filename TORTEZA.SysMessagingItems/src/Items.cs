@@ -90,6 +90,10 @@ namespace TORTEZA.SysMessagingItems
     #region Attachment
     public class Attachment
     {
+        /// <summary>
+        /// Identifies the attachment within its item, so a reader can hand it out again.
+        /// </summary>
+        public AttachmentID Attachment_ID { get; set; }
         public string FileName { get; set; }
         public string Extension { get; set; }
         public byte[] AsArray { get; set; }
