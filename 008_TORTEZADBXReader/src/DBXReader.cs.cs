@@ -253,7 +253,7 @@ namespace TORTEZA.DBXReader
                     arrPointerList.Clear();
                     arrPointedByList.Clear();
 
-                    int iPercentage = CalculatePercentage(iPrevFileLength, m_scanparams.m_lTotalFileSize, 25F, 25);
+                    int iPercentage = CalculatePercentage(iPrevFileLength, m_scanparams.m_currentFileSize, 25F, 0);
 
                     if (iPercentage < 0)
                         iPercentage = 0;

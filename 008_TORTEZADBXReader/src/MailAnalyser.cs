@@ -585,8 +585,7 @@ using ProtoBuf;
 		#endregion
 		#region Constructors
 		/// <summary>
-		/// Creates a fresh reader for the given source file or folder and destination. Unlike the
-		/// other two constructors, it leaves LstFiles and LstFolders null.
+		/// Creates a fresh reader for the given source file or folder and destination.
 		/// </summary>
 		public MailAnalyser(string p_strSourcePath, string p_strDestFolderPath, string p_strkey)
 		{
@@ -623,6 +622,8 @@ using ProtoBuf;
 			init();
 			m_strSrcFilePath = p_strSourcePath;
 			m_strDestFolderPath = p_strDestFolderPath;
+			LstFiles = new System.Collections.ArrayList();
+			LstFolders = new System.Collections.ArrayList();
 			FoldrPathToIDMap = new Dictionary<string, Folder>();
 		}
 		#endregion
