@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Windows.Forms;
 using System.IO;
 using TORTEZA.MessagingHelper;
 using TORTEZA.Writer;

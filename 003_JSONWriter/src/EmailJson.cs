@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using TORTEZA;
-using TORTEZA.IWriter;
 using TORTEZA.MessagingHelper;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
@@ -50,21 +49,22 @@ namespace JSONWriter
                 // e.g. "C:\Out\" + "Inbox_01" gives "C:\Out\Inbox_01.json"; the trailing backslash
                 // is trimmed so it is never doubled.
                 empFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + SaveFileName + ".json";
-                if (p_objParams.ExportIntoSingleJSON)
-                {
-                    // In single-file mode every mail goes to one shared array named after the
-                    // folder itself, e.g. "C:\Out\Inbox" gives "C:\Out\Inbox\Inbox.json".
-                    empFilePath = p_objParams.DestinationFolderPath + "\\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
-                }
                 // The JSON text is built before the path is shortened, so shortening or renaming
                 // the file never changes its content.
                 strTxtContent = generateEmailJsonWithMailObject(p_objParams, f_diskFullInfo);
                 // The path may be renamed or shortened here, and attachments below are saved
                 // beside the final path, not the requested one.
                 fileNameChanged = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref empFilePath, p_objParams.ExportIntoSingleJSON);
+                if (p_objParams.ExportIntoSingleJSON)
+                {
+                    // In single-file mode every mail goes to one shared array named after the
+                    // folder itself, e.g. "C:\Out\Inbox" gives "C:\Out\Inbox\Inbox.json".
+                    empFilePath = p_objParams.DestinationFolderPath + "\\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+                }
                 // The method's result comes only from the JSON write; the result of saving
                 // attachments is not included.
                 returnValue = writeFileToDisk(empFilePath, f_diskFullInfo, strTxtContent, p_objParams);
+                SavedFilePath = empFilePath;
                 saveAttachmentToDisk(empFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
             }
             catch (Exception ex)

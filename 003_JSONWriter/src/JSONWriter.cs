@@ -525,10 +525,7 @@ namespace JSONWriter
                         // Only mail reports include an EML path.
                         objItemInfo.EmlPath = objMail.m_strEMLFilePath;
                         objItemInfo.SavedFilePath = SavedFilePath;
-                        // The reader ID for a mail is reached through m_objMail_ID, while the
-                        // exported entry ID comes from m_objMailID. Those are two different
-                        // members.
-                        objItemInfo.ReaderID = objMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID;
+                        objItemInfo.ReaderID = objMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID;
                         objItemInfo.FileNameChanged = FileNameChanged;
                         objItemInfo.OriginalFilePath = OriginalFilePath;
                         objItemInfo.MD5 = objMail.MD5;

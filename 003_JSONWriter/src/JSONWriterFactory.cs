@@ -4,7 +4,7 @@ using TORTEZA.Writer;
 using TORTEZA.SysMessagingItems;
 using log4net;
 using log4net.Config;
-using MessagingHelper;
+using TORTEZA.Writer.SysWriterCommon;
 
 namespace JSONWriter
 {

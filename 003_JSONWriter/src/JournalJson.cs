@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using TORTEZA.WriterCommon;
 using TORTEZA.MessagingHelper;
 using TORTEZA.SysMessagingItems;
 

@@ -2,11 +2,9 @@ namespace JSONWriter
 {
     using System;
     using System.Text;
-    using System.Windows.Forms;
     using System.IO;
     using System.Reflection;
     using System.Collections.Generic;
-    using SysWriterCommon;
     using TORTEZA.SysMessagingItems;
     using TORTEZA.Writer;
     using TORTEZA.MessagingHelper;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Writer;
 using System.Text;
 using System.Diagnostics;
 

@@ -111,6 +111,42 @@ namespace TORTEZA.MessagingHelper
                 return false;
             }
         }
+
+        /// <summary>
+        /// Writes the mail as an Outlook .msg file at p_strMsgFilePath.
+        /// </summary>
+        public bool convertEmailItemToMsg(ref Mail p_objMail, string p_strMsgFilePath, string p_strDestFolderPath)
+        {
+            try
+            {
+                using (MsgKit.Email objEmail = new MsgKit.Email(new MsgKit.Sender(p_objMail.SenderEmailAddress ?? string.Empty, p_objMail.SenderName ?? string.Empty), p_objMail.Subject ?? string.Empty))
+                {
+                    foreach (MailboxAddress objAddress in Mailboxes(p_objMail.To))
+                        objEmail.Recipients.AddTo(objAddress.Address, objAddress.Name);
+                    foreach (MailboxAddress objAddress in Mailboxes(p_objMail.CC))
+                        objEmail.Recipients.AddCc(objAddress.Address, objAddress.Name);
+                    foreach (MailboxAddress objAddress in Mailboxes(p_objMail.BCC))
+                        objEmail.Recipients.AddBcc(objAddress.Address, objAddress.Name);
+                    if (p_objMail.SentOn != DateTime.MinValue)
+                        objEmail.SentOn = p_objMail.SentOn.ToUniversalTime();
+                    objEmail.Importance = (MsgKit.Enums.MessageImportance)p_objMail.Importance;
+                    objEmail.BodyText = p_objMail.Body;
+                    objEmail.BodyHtml = p_objMail.HTMLBody;
+                    if (p_objMail.Attachments != null)
+                    {
+                        foreach (Attachment objAttachment in p_objMail.Attachments.Where(a => a.AsArray != null))
+                            objEmail.Attachments.Add(new MemoryStream(objAttachment.AsArray), objAttachment.FileName ?? "attachment" + objAttachment.Extension);
+                    }
+                    objEmail.Save(p_strMsgFilePath);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.LogError(CLASS_NAME, "convertEmailItemToMsg", ex);
+                return false;
+            }
+        }
         #endregion
 
         #region Private Methods
@@ -143,6 +179,12 @@ namespace TORTEZA.MessagingHelper
                 objAttachment.Extension = ".eml";
             }
             return objAttachment;
+        }
+
+        private static IEnumerable<MailboxAddress> Mailboxes(string p_strAddresses)
+        {
+            InternetAddressList objParsed;
+            return !string.IsNullOrEmpty(p_strAddresses) && InternetAddressList.TryParse(p_strAddresses, out objParsed) ? objParsed.Mailboxes : Enumerable.Empty<MailboxAddress>();
         }
 
         private static void AddAddresses(InternetAddressList p_objList, string p_strAddresses)
