@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Web.Script.Serialization;
+using CreateParams = TORTEZA.Writer.CreateParams;
+using ExportModule;
+using SysFrame.Tools.OutlookComponent;
+using TORTEZA.MailExaminerCommon;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
 using TORTEZA.Writer.SysWriterCommon;
@@ -213,6 +218,96 @@ namespace EDB_Recovery.Tests
             catch (Exception)
             {
                 return -1;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Export from the main window: a .dbx store opened as the window opens it, its folders written by
+    /// the writer of the chosen type with the date filter of the export options. Needs a display (Xvfb).
+    /// </summary>
+    public class ExportWindowTests : IDisposable
+    {
+        private readonly string m_strRoot = Path.Combine(Path.GetTempPath(), "edb-export-" + Guid.NewGuid().ToString("N"));
+
+        private class View : OutlookStyleUIView
+        {
+            public void Load(string p_strSource, string p_strWorkFolder)
+            {
+                LoadStore(p_strSource, p_strWorkFolder, new ScanParams { m_bMaintainFolderHiearchy = true }, "DBX");
+            }
+
+            public int Export(string p_strType, string p_strDestination)
+            {
+                tvFolderList.SelectedNode = tvFolderList.Nodes[0];
+                return ExportFolders(p_strType, p_strDestination, GetSelectedFolderNodes());
+            }
+
+            public string Status { get { return lblStatus.Text; } }
+        }
+
+        public void Dispose()
+        {
+            Settings.GeneralSettings.m_bApplyDateFilter = false;
+            Settings.GeneralSettings.FromDateRange.Clear();
+            Settings.GeneralSettings.ToDateRange.Clear();
+            if (Directory.Exists(m_strRoot))
+                Directory.Delete(m_strRoot, true);
+        }
+
+        /// <summary>A .dbx store as the reader reads it: the signature, then from 0x10000 each mail as a chain of 528-byte blocks.</summary>
+        private static void WriteDbx(string p_strPath, params string[] p_arrMails)
+        {
+            using (BinaryWriter objWriter = new BinaryWriter(File.Create(p_strPath)))
+            {
+                objWriter.Write(new byte[] { 0xCF, 0xAD, 0x12, 0xFE, 0xC5, 0xFD, 0x74, 0x6F });
+                int iPos = 0x10000;
+                foreach (byte[] arrMail in p_arrMails.Select(m => Encoding.ASCII.GetBytes(m)))
+                {
+                    for (int i = 0; i < arrMail.Length; i += 512, iPos += 528)
+                    {
+                        int iLength = Math.Min(512, arrMail.Length - i);
+                        objWriter.Seek(iPos, SeekOrigin.Begin);
+                        objWriter.Write(new[] { iPos, 512, iLength, i + 512 < arrMail.Length ? iPos + 528 : 0 }.SelectMany(BitConverter.GetBytes).ToArray());
+                        objWriter.Write(arrMail, i, iLength);
+                    }
+                }
+                objWriter.Seek(iPos + 528, SeekOrigin.Begin);
+                objWriter.Write(0);
+            }
+        }
+
+        private static string NewMail(string p_strSubject, string p_strDate)
+        {
+            return "From: Ann <ann@example.org>\r\nTo: bob@example.org\r\nSubject: " + p_strSubject + "\r\nDate: " + p_strDate
+                + "\r\nMIME-Version: 1.0\r\nContent-Type: text/plain\r\n\r\nFrom the store\r\n";
+        }
+
+        [Fact]
+        public void ExportWritesTheSelectedFoldersMailsInTheDateRanges()
+        {
+            string strStore = Path.Combine(m_strRoot, "Store");
+            Directory.CreateDirectory(Path.Combine(strStore, "Archive"));
+            WriteDbx(Path.Combine(strStore, "Inbox.dbx"), NewMail("Old", "Mon, 2 Jan 2023 10:00:00 +0000"), NewMail("New", "Tue, 5 Mar 2024 09:30:00 +0000"));
+            WriteDbx(Path.Combine(strStore, "Archive", "Sent.dbx"), NewMail("Sent", "Wed, 6 Mar 2024 09:30:00 +0000"));
+            Settings.GeneralSettings.m_bApplyDateFilter = true;
+            Settings.GeneralSettings.FromDateRange.Add(new DateTime(2024, 1, 1));
+            Settings.GeneralSettings.ToDateRange.Add(new DateTime(2024, 12, 31));
+            string strOut = Path.Combine(m_strRoot, "Out");
+            using (View objView = new View())
+            {
+                objView.Load(strStore, Path.Combine(m_strRoot, "Work"));
+
+                Assert.Equal(2, objView.Export("JSON", strOut));
+                Assert.Equal("JSON export to " + strOut + ": 2 of 2 items written", objView.Status);
+                Assert.Equal(new[] { "Archive/Sent/Sent.json", "Inbox/New.json" },
+                    Directory.GetFiles(Path.Combine(strOut, "Store"), "*", SearchOption.AllDirectories).Select(f => f.Substring(strOut.Length + 7).Replace('\\', '/')).OrderBy(f => f));
+
+                Assert.Equal(2, objView.Export("MBOX", strOut));
+                Assert.Contains(">From the store", File.ReadAllText(Path.Combine(strOut, "Store", "Inbox", "Inbox.mbox")));
+                Assert.Equal(0, objView.Export("vCard", strOut));
+                Assert.EndsWith("2 of a kind vCard does not hold", objView.Status);
+                Assert.Equal(-1, objView.Export("PDF", strOut));
             }
         }
     }

@@ -115,9 +115,10 @@ namespace SysFrame.Tools.OutlookComponent
         }
 
         /// <summary>
-        /// The mails of a folder node, read by its reader; none for a mailbox node.
+        /// The mails of a folder node, read by its reader; none for a mailbox node. For an export, a
+        /// reader in demo mode hands on only what its limits allow.
         /// </summary>
-        protected List<Mail> GetFolderMails(TreeNode p_objNode)
+        protected List<Mail> GetFolderMails(TreeNode p_objNode, bool p_bExport = false)
         {
             List<Mail> lstMails = new List<Mail>();
             Folder objFolder;
@@ -128,6 +129,7 @@ namespace SysFrame.Tools.OutlookComponent
             objGetParams.EnumMode = Mode.LOAD_DATA;
             objGetParams.AttachFilter = new AttachFilterOptions();
             objGetParams.IsLoaded = true;
+            objGetParams.m_blISExportInDemoVersion = p_bExport;
             m_lstFoundMails = lstMails;
             try
             {
