@@ -134,6 +134,25 @@ namespace EDB_Recovery.Tests
         }
 
         [Fact]
+        public void JsonReportsAFullDrive()
+        {
+            IWriter objWriter = Create("JSONWriter.dll");
+            string strInbox = Path.Combine(m_strRoot, "Inbox");
+            if (Run("mount", "-t tmpfs -o size=64k tmpfs " + strInbox) != 0)
+                return;
+            try
+            {
+                Assert.False(objWriter.AddItem(null, Item(Mail("big", new string('x', 200000)), "m")));
+                Assert.Equal(2, m_iDriveFull);
+                Assert.Equal("big", m_lstFailed.Single().Subject);
+            }
+            finally
+            {
+                Run("umount", strInbox);
+            }
+        }
+
+        [Fact]
         public void MboxHoldsEachFoldersMailsWithFromLinesQuoted()
         {
             IWriter objWriter = Create("TORTEZA.MboxWriter.dll");

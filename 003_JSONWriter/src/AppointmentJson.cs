@@ -347,9 +347,9 @@ namespace JSONWriter
                 {
                     Message.m_objLogger.Error("AppointmentJson->writeFileToDisk :: ", exp);
                     Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
-                    // Disk-full is recognised only by the English exception text, so a localised
-                    // message is logged like any other failure and no event is raised.
-                    if (exp.Message.Contains("There is not enough space on the disk"))
+                    // Disk-full is recognised by the error code; any other failure is logged and
+                    // raises no event.
+                    if (Helper.IsDiskFull(exp))
                     {
                         raiseEvent();
                         blnReturnValue = false;
@@ -434,7 +434,7 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
-                        if (exp.Message.Contains("There is not enough space on the disk"))
+                        if (Helper.IsDiskFull(exp))
                         {
                             raiseEvent();
                             blnReturnValue = false;

@@ -334,9 +334,9 @@ namespace JSONWriter
                 {
                     Message.m_objLogger.Error(CLASS_NAME + "->writeFileToDisk :: ", ex);
                     Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
-                    // Disk-full is detected only by matching the exception message text. Listeners
+                    // Disk-full is detected by the error code. Listeners
                     // are told through eExportDriveFull. Any other error just returns false.
-                    if (ex.Message.Contains("There is not enough space on the disk"))
+                    if (Helper.IsDiskFull(ex))
                     {
                         raiseEvent();
                         blFileWriteResult = false;
@@ -422,7 +422,7 @@ namespace JSONWriter
                     {
                         // A full disk is reported to listeners. Every failure stops after the
                         // first error, so the remaining attachments are not written.
-                        if (ex.Message.Contains("There is not enough space on the disk"))
+                        if (Helper.IsDiskFull(ex))
                         {
                             raiseEvent();
                             blIsAttachmentSaved = false;

@@ -151,9 +151,9 @@ namespace JSONWriter
                     }
                     catch (Exception ex)
                     {
-                        // The disk-full case is recognised by its message text, and listeners are
+                        // The disk-full case is recognised by its error code, and listeners are
                         // told before the loop ends; other failures just return false.
-                        if (ex.Message.Contains("There is not enough space on the disk"))
+                        if (Helper.IsDiskFull(ex))
                         {
                             raiseEvent();
                             returnvalue = false;
@@ -410,9 +410,9 @@ namespace JSONWriter
                 {
                     Message.m_objLogger.Error("EmailJson->writeFileToDisk :: ", ex);
                     Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
-                    // Disk-full is detected by its message text and reported to listeners. Every
+                    // Disk-full is detected by its error code and reported to listeners. Every
                     // other error is only logged and returns false.
-                    if (ex.Message.Contains("There is not enough space on the disk"))
+                    if (Helper.IsDiskFull(ex))
                     {
                         raiseEvent();
                         returnvalue = false;

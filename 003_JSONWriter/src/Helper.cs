@@ -62,6 +62,16 @@ namespace JSONWriter
             } while (File.Exists(strNewPath));
             return strNewPath;
         }
+
+        /// <summary>
+        /// A full drive, told by the Windows error code (ERROR_DISK_FULL, ERROR_HANDLE_DISK_FULL),
+        /// whatever the language of the message.
+        /// </summary>
+        internal static bool IsDiskFull(Exception p_objEx)
+        {
+            int iCode = p_objEx.HResult & 0xFFFF;
+            return p_objEx is IOException && (iCode == 0x70 || iCode == 0x27);
+        }
         #endregion
 
         #region Values

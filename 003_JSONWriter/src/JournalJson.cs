@@ -331,9 +331,9 @@ namespace JSONWriter
 				{
 					Message.m_objLogger.Error((object)(CLASS_NAME + "->writeFileToDisk :: "), ex);
 					Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
-					// Full-disk detection matches the English exception text, so other UI
-					// languages are reported as ordinary failures and do not raise the event.
-					if (ex.Message.Contains("There is not enough space on the disk"))
+					// Full-disk detection matches the error code; other failures do not raise
+					// the event.
+					if (Helper.IsDiskFull(ex))
 					{
 						raiseEvent();
 						result = false;
@@ -411,7 +411,7 @@ namespace JSONWriter
 					}
 					catch (Exception ex)
 					{
-						if (ex.Message.Contains("There is not enough space on the disk"))
+						if (Helper.IsDiskFull(ex))
 						{
 							raiseEvent();
 							flag = false;

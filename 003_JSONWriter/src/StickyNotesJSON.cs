@@ -370,10 +370,10 @@ namespace JSONWriter
                 {
                     Message.m_objLogger.Error(CLASS_NAME + "->writeFileToDisk :: ", ex);
                     Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
-                    // A full disk is found by matching the English exception message text. The
+                    // A full disk is found by its error code. The
                     // drive-full event is raised only in that case, and other failures just return
                     // false.
-                    if (ex.Message.Contains("There is not enough space on the disk"))
+                    if (Helper.IsDiskFull(ex))
                     {
                         raiseEvent();
                         flag = false;
@@ -459,7 +459,7 @@ namespace JSONWriter
                     {
                         // The first failing attachment ends the loop, and the attachments after it
                         // are not saved.
-                        if (exp.Message.Contains("There is not enough space on the disk"))
+                        if (Helper.IsDiskFull(exp))
                         {
                             raiseEvent();
                             blStatus = false;

@@ -368,9 +368,9 @@ namespace JSONWriter
                 {
                     Message.m_objLogger.Error(CLASS_NAME + "->writeFileToDisk :: ", exDiskFull);
                     Message.m_objLogger.Error("StackTrace :: " + exDiskFull.StackTrace);
-                    // A full disk is recognised only by this English message text; any other
+                    // A full disk is recognised by its error code; any other
                     // failure just returns false without raising the event.
-                    if (exDiskFull.Message.Contains("There is not enough space on the disk"))
+                    if (Helper.IsDiskFull(exDiskFull))
                     {
                         raiseEvent();
                         blnSaveAs = false;
@@ -450,7 +450,7 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
-                        if (exp.Message.Contains("There is not enough space on the disk"))
+                        if (Helper.IsDiskFull(exp))
                         {
                             raiseEvent();
                             blnIsSaved = false;
