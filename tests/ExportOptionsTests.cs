@@ -6,6 +6,9 @@ using ExportModule;
 using ExportModule.UserControls;
 using Xunit;
 
+// The window tests share the export settings and the display: no two test classes run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EDB_Recovery.Tests
 {
     /// <summary>
