@@ -349,7 +349,7 @@ namespace JSONWriter
                     Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
                     // Disk-full is recognised by the error code; any other failure is logged and
                     // raises no event.
-                    if (Helper.IsDiskFull(exp))
+                    if (WriterFiles.IsDiskFull(exp))
                     {
                         raiseEvent();
                         blnReturnValue = false;
@@ -434,7 +434,7 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
-                        if (Helper.IsDiskFull(exp))
+                        if (WriterFiles.IsDiskFull(exp))
                         {
                             raiseEvent();
                             blnReturnValue = false;

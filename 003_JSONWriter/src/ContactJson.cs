@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using TORTEZA.Writer;
 
 namespace JSONWriter
 {
@@ -336,7 +337,7 @@ namespace JSONWriter
                     Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
                     // Disk-full is detected by the error code. Listeners
                     // are told through eExportDriveFull. Any other error just returns false.
-                    if (Helper.IsDiskFull(ex))
+                    if (WriterFiles.IsDiskFull(ex))
                     {
                         raiseEvent();
                         blFileWriteResult = false;
@@ -422,7 +423,7 @@ namespace JSONWriter
                     {
                         // A full disk is reported to listeners. Every failure stops after the
                         // first error, so the remaining attachments are not written.
-                        if (Helper.IsDiskFull(ex))
+                        if (WriterFiles.IsDiskFull(ex))
                         {
                             raiseEvent();
                             blIsAttachmentSaved = false;

@@ -153,7 +153,7 @@ namespace JSONWriter
                     {
                         // The disk-full case is recognised by its error code, and listeners are
                         // told before the loop ends; other failures just return false.
-                        if (Helper.IsDiskFull(ex))
+                        if (WriterFiles.IsDiskFull(ex))
                         {
                             raiseEvent();
                             returnvalue = false;
@@ -412,7 +412,7 @@ namespace JSONWriter
                     Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
                     // Disk-full is detected by its error code and reported to listeners. Every
                     // other error is only logged and returns false.
-                    if (Helper.IsDiskFull(ex))
+                    if (WriterFiles.IsDiskFull(ex))
                     {
                         raiseEvent();
                         returnvalue = false;

@@ -6,6 +6,7 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using TORTEZA.SysMessagingItems;
+using TORTEZA.Writer;
 
 namespace JSONWriter
 {
@@ -25,17 +26,14 @@ namespace JSONWriter
         #endregion
 
         #region Declarations
-        // Characters Windows refuses in a file name; a path keeps its separators and drive colon.
-        private static readonly char[] m_arrInvalidFileNameChars = "<>:\"/\\|?*".ToCharArray().Concat(Enumerable.Range(0, 32).Select(i => (char)i)).ToArray();
+        // Characters Windows refuses in a path; it keeps its separators and drive colon.
         private static readonly char[] m_arrInvalidPathChars = "<>\"|?*".ToCharArray().Concat(Enumerable.Range(0, 32).Select(i => (char)i)).ToArray();
         #endregion
 
         #region Names and Paths
         internal string RemoveInvalidCharsFromFileName(string p_strFileName)
         {
-            if (string.IsNullOrEmpty(p_strFileName))
-                return p_strFileName;
-            return new string(p_strFileName.Where(c => Array.IndexOf(m_arrInvalidFileNameChars, c) < 0).ToArray()).Trim();
+            return WriterFiles.RemoveInvalidCharsFromFileName(p_strFileName);
         }
 
         internal string RemoveInvalidCharsFromFilePath(string p_strFilePath)
@@ -45,32 +43,9 @@ namespace JSONWriter
             return new string(p_strFilePath.Where(c => Array.IndexOf(m_arrInvalidPathChars, c) < 0).ToArray());
         }
 
-        /// <summary>
-        /// A free path for p_strFilePath: itself when no file is there, else name(1).ext, name(2).ext, ...
-        /// </summary>
         internal string CreateNewFileIfFileExistAlready(string p_strFilePath)
         {
-            if (!File.Exists(p_strFilePath))
-                return p_strFilePath;
-            string strExtension = Path.GetExtension(p_strFilePath);
-            string strWithoutExtension = p_strFilePath.Substring(0, p_strFilePath.Length - strExtension.Length);
-            string strNewPath;
-            int iCount = 1;
-            do
-            {
-                strNewPath = strWithoutExtension + "(" + iCount++ + ")" + strExtension;
-            } while (File.Exists(strNewPath));
-            return strNewPath;
-        }
-
-        /// <summary>
-        /// A full drive, told by the Windows error code (ERROR_DISK_FULL, ERROR_HANDLE_DISK_FULL),
-        /// whatever the language of the message.
-        /// </summary>
-        internal static bool IsDiskFull(Exception p_objEx)
-        {
-            int iCode = p_objEx.HResult & 0xFFFF;
-            return p_objEx is IOException && (iCode == 0x70 || iCode == 0x27);
+            return WriterFiles.CreateNewFileIfFileExistAlready(p_strFilePath);
         }
         #endregion
 

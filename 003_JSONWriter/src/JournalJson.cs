@@ -333,7 +333,7 @@ namespace JSONWriter
 					Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
 					// Full-disk detection matches the error code; other failures do not raise
 					// the event.
-					if (Helper.IsDiskFull(ex))
+					if (WriterFiles.IsDiskFull(ex))
 					{
 						raiseEvent();
 						result = false;
@@ -411,7 +411,7 @@ namespace JSONWriter
 					}
 					catch (Exception ex)
 					{
-						if (Helper.IsDiskFull(ex))
+						if (WriterFiles.IsDiskFull(ex))
 						{
 							raiseEvent();
 							flag = false;

@@ -373,7 +373,7 @@ namespace JSONWriter
                     // A full disk is found by its error code. The
                     // drive-full event is raised only in that case, and other failures just return
                     // false.
-                    if (Helper.IsDiskFull(ex))
+                    if (WriterFiles.IsDiskFull(ex))
                     {
                         raiseEvent();
                         flag = false;
@@ -459,7 +459,7 @@ namespace JSONWriter
                     {
                         // The first failing attachment ends the loop, and the attachments after it
                         // are not saved.
-                        if (Helper.IsDiskFull(exp))
+                        if (WriterFiles.IsDiskFull(exp))
                         {
                             raiseEvent();
                             blStatus = false;

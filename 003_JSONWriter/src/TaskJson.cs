@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Diagnostics;
+using TORTEZA.Writer;
 
 namespace JSONWriter
 {
@@ -370,7 +371,7 @@ namespace JSONWriter
                     Message.m_objLogger.Error("StackTrace :: " + exDiskFull.StackTrace);
                     // A full disk is recognised by its error code; any other
                     // failure just returns false without raising the event.
-                    if (Helper.IsDiskFull(exDiskFull))
+                    if (WriterFiles.IsDiskFull(exDiskFull))
                     {
                         raiseEvent();
                         blnSaveAs = false;
@@ -450,7 +451,7 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
-                        if (Helper.IsDiskFull(exp))
+                        if (WriterFiles.IsDiskFull(exp))
                         {
                             raiseEvent();
                             blnIsSaved = false;

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using log4net;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
@@ -62,15 +61,6 @@ namespace TORTEZA.MboxWriter
         /// Set by the host to let a save that failed on a full drive be tried once more.
         /// </summary>
         public bool DiskFullContinue { get; set; }
-
-        /// <summary>
-        /// A full drive, told by the Windows error code (ERROR_DISK_FULL, ERROR_HANDLE_DISK_FULL).
-        /// </summary>
-        protected static bool IsDiskFull(Exception p_objEx)
-        {
-            int iCode = p_objEx.HResult & 0xFFFF;
-            return p_objEx is IOException && (iCode == 0x70 || iCode == 0x27);
-        }
         #endregion
     }
 }

@@ -132,7 +132,7 @@ namespace TORTEZA.MboxWriter
                 catch (Exception)
                 {
                 }
-                if (IsDiskFull(ex))
+                if (WriterFiles.IsDiskFull(ex))
                     RaiseOnExportDriveFull();
                 return false;
             }

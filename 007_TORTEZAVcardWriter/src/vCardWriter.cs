@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Text;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
@@ -43,7 +42,7 @@ namespace TORTEZA.VcardWriter
             {
                 string strPath = m_strDestinationPath;
                 foreach (string strName in p_objFolder.m_folderPath.Split(new[] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries))
-                    strPath = Path.Combine(strPath, CleanFileName(strName));
+                    strPath = Path.Combine(strPath, WriterFiles.RemoveInvalidCharsFromFileName(strName));
                 Directory.CreateDirectory(strPath);
                 return true;
             }
@@ -66,7 +65,7 @@ namespace TORTEZA.VcardWriter
                 MessageClass.m_ObjLogger.Error(CLASS_NAME + "->AddItem :: not a contact");
                 return false;
             }
-            string strName = CleanFileName(string.IsNullOrEmpty(p_objParams.DestinationFileNameWithoutExtension) ? objContact.Subject : p_objParams.DestinationFileNameWithoutExtension);
+            string strName = WriterFiles.RemoveInvalidCharsFromFileName(string.IsNullOrEmpty(p_objParams.DestinationFileNameWithoutExtension) ? objContact.Subject : p_objParams.DestinationFileNameWithoutExtension);
             string strOriginalPath = Path.Combine(p_objParams.DestinationFolderPath, (string.IsNullOrEmpty(strName) ? "Contact" : strName) + ".vcf");
             string strPath = strOriginalPath;
             bool blSaved = WriteCard(objContact, ref strPath);
@@ -154,20 +153,14 @@ namespace TORTEZA.VcardWriter
                 AppendLine(sbCard, "END:VCARD");
 
                 Directory.CreateDirectory(Path.GetDirectoryName(p_strPath));
-                string strExtension = Path.GetExtension(p_strPath);
-                string strWithoutExtension = p_strPath.Substring(0, p_strPath.Length - strExtension.Length);
-                string strPath = p_strPath;
-                for (int iCount = 1; File.Exists(strPath); iCount++)
-                    strPath = strWithoutExtension + "(" + iCount + ")" + strExtension;
-                p_strPath = strWrittenPath = strPath;
-                File.WriteAllText(strPath, sbCard.ToString(), new UTF8Encoding(false));
+                p_strPath = strWrittenPath = WriterFiles.CreateNewFileIfFileExistAlready(p_strPath);
+                File.WriteAllText(p_strPath, sbCard.ToString(), new UTF8Encoding(false));
                 return true;
             }
             catch (Exception ex)
             {
                 MessageClass.m_ObjLogger.Error(CLASS_NAME + "->WriteCard :: ", ex);
-                int iCode = ex.HResult & 0xFFFF;
-                if (ex is IOException && (iCode == 0x70 || iCode == 0x27))
+                if (WriterFiles.IsDiskFull(ex))
                 {
                     // No half card stays behind.
                     try { if (strWrittenPath != null) File.Delete(strWrittenPath); } catch (Exception) { }
@@ -204,12 +197,6 @@ namespace TORTEZA.VcardWriter
             return p_strValue.Replace("\\", "\\\\").Replace(";", "\\;").Replace(",", "\\,").Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", "\\n");
         }
 
-        private static string CleanFileName(string p_strName)
-        {
-            if (string.IsNullOrEmpty(p_strName))
-                return p_strName;
-            return new string(p_strName.Where(c => c >= ' ' && "<>:\"/\\|?*".IndexOf(c) < 0).ToArray()).Trim();
-        }
         #endregion
     }
 }
