@@ -152,12 +152,7 @@ namespace SysFrame.Tools.OutlookComponent
             lvMails.BeginUpdate();
             lvMails.Items.Clear();
             foreach (Mail objMail in m_lstMails)
-            {
-                ListViewItem objItem = new ListViewItem(new[] { string.IsNullOrEmpty(objMail.SenderName) ? objMail.SenderEmailAddress : objMail.SenderName,
-                    objMail.Subject, objMail.SentOn == DateTime.MinValue ? string.Empty : objMail.SentOn.ToString("g") });
-                objItem.Tag = objMail;
-                lvMails.Items.Add(objItem);
-            }
+                lvMails.Items.Add(NewMailItem(objMail));
             lvMails.EndUpdate();
             ShowMail(null);
             lblStatus.Text = p_objNode.Text + ": " + m_lstMails.Count + " mails";
@@ -165,6 +160,17 @@ namespace SysFrame.Tools.OutlookComponent
         #endregion
 
         #region Private Methods
+        /// <summary>
+        /// A mail's row of lvMails: its sender, subject and date.
+        /// </summary>
+        private static ListViewItem NewMailItem(Mail p_objMail)
+        {
+            ListViewItem objItem = new ListViewItem(new[] { string.IsNullOrEmpty(p_objMail.SenderName) ? p_objMail.SenderEmailAddress : p_objMail.SenderName,
+                p_objMail.Subject, p_objMail.SentOn == DateTime.MinValue ? string.Empty : p_objMail.SentOn.ToString("g") });
+            objItem.Tag = p_objMail;
+            return objItem;
+        }
+
         /// <summary>
         /// Asks for the store, then for what Form1's settings require (scan mode, work folder), and loads it.
         /// </summary>

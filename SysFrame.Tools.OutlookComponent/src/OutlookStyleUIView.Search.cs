@@ -209,11 +209,8 @@ namespace SysFrame.Tools.OutlookComponent
             lvMails.Items.Clear();
             foreach (string strID in p_lstIDs)
             {
-                Mail objMail = m_dicIndexedMails[strID];
-                ListViewItem objItem = new ListViewItem(new[] { string.IsNullOrEmpty(objMail.SenderName) ? objMail.SenderEmailAddress : objMail.SenderName,
-                    objMail.Subject, objMail.SentOn == DateTime.MinValue ? string.Empty : objMail.SentOn.ToString("g") });
+                ListViewItem objItem = NewMailItem(m_dicIndexedMails[strID]);
                 objItem.Name = strID;
-                objItem.Tag = objMail;
                 lvMails.Items.Add(objItem);
             }
             lvMails.EndUpdate();
