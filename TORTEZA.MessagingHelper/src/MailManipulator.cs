@@ -86,9 +86,9 @@ namespace TORTEZA.MessagingHelper
             {
                 MimeMessage objMessage = new MimeMessage();
                 objMessage.From.Add(new MailboxAddress(p_objMail.SenderName ?? string.Empty, p_objMail.SenderEmailAddress ?? string.Empty));
-                AddAddresses(objMessage.To, p_objMail.To);
-                AddAddresses(objMessage.Cc, p_objMail.CC);
-                AddAddresses(objMessage.Bcc, p_objMail.BCC);
+                objMessage.To.AddRange(ParseAddresses(p_objMail.To));
+                objMessage.Cc.AddRange(ParseAddresses(p_objMail.CC));
+                objMessage.Bcc.AddRange(ParseAddresses(p_objMail.BCC));
                 objMessage.Subject = p_objMail.Subject ?? string.Empty;
                 if (p_objMail.SentOn != DateTime.MinValue)
                     objMessage.Date = p_objMail.SentOn;
@@ -121,11 +121,11 @@ namespace TORTEZA.MessagingHelper
             {
                 using (MsgKit.Email objEmail = new MsgKit.Email(new MsgKit.Sender(p_objMail.SenderEmailAddress ?? string.Empty, p_objMail.SenderName ?? string.Empty), p_objMail.Subject ?? string.Empty))
                 {
-                    foreach (MailboxAddress objAddress in Mailboxes(p_objMail.To))
+                    foreach (MailboxAddress objAddress in ParseAddresses(p_objMail.To).Mailboxes)
                         objEmail.Recipients.AddTo(objAddress.Address, objAddress.Name);
-                    foreach (MailboxAddress objAddress in Mailboxes(p_objMail.CC))
+                    foreach (MailboxAddress objAddress in ParseAddresses(p_objMail.CC).Mailboxes)
                         objEmail.Recipients.AddCc(objAddress.Address, objAddress.Name);
-                    foreach (MailboxAddress objAddress in Mailboxes(p_objMail.BCC))
+                    foreach (MailboxAddress objAddress in ParseAddresses(p_objMail.BCC).Mailboxes)
                         objEmail.Recipients.AddBcc(objAddress.Address, objAddress.Name);
                     if (p_objMail.SentOn != DateTime.MinValue)
                         objEmail.SentOn = p_objMail.SentOn.ToUniversalTime();
@@ -161,7 +161,7 @@ namespace TORTEZA.MessagingHelper
             {
                 if (p_objEntity is MessagePart objMessagePart)
                 {
-                    objAttachment.FileName = (p_objEntity.ContentDisposition?.FileName ?? objMessagePart.Message.Subject ?? "message") ;
+                    objAttachment.FileName = p_objEntity.ContentDisposition?.FileName ?? objMessagePart.Message.Subject ?? "message";
                     objMessagePart.Message.WriteTo(objStream);
                 }
                 else
@@ -181,17 +181,13 @@ namespace TORTEZA.MessagingHelper
             return objAttachment;
         }
 
-        private static IEnumerable<MailboxAddress> Mailboxes(string p_strAddresses)
+        /// <summary>
+        /// The addresses of a To, Cc or Bcc text; none when it is empty or cannot be read.
+        /// </summary>
+        private static InternetAddressList ParseAddresses(string p_strAddresses)
         {
             InternetAddressList objParsed;
-            return !string.IsNullOrEmpty(p_strAddresses) && InternetAddressList.TryParse(p_strAddresses, out objParsed) ? objParsed.Mailboxes : Enumerable.Empty<MailboxAddress>();
-        }
-
-        private static void AddAddresses(InternetAddressList p_objList, string p_strAddresses)
-        {
-            InternetAddressList objParsed;
-            if (!string.IsNullOrEmpty(p_strAddresses) && InternetAddressList.TryParse(p_strAddresses, out objParsed))
-                p_objList.AddRange(objParsed);
+            return !string.IsNullOrEmpty(p_strAddresses) && InternetAddressList.TryParse(p_strAddresses, out objParsed) ? objParsed : new InternetAddressList();
         }
         #endregion
     }
