@@ -25,9 +25,9 @@ namespace EDB_Recovery.Tests
         private const string MAIN_WINDOW = "   - FREEWARE";
         private static readonly string COPYRIGHT = "© Copyright " + DateTime.Now.Year + " PrinoVex Software Pvt. Ltd.";
 
-        private static Process Start(string p_strArgs)
+        private static Process Start(string p_strArgs, string p_strFile = "mono", string p_strBefore = "")
         {
-            ProcessStartInfo objInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(m_strBin, "EDB_Recovery.exe") + "\" " + p_strArgs);
+            ProcessStartInfo objInfo = new ProcessStartInfo(p_strFile, p_strBefore + "\"" + Path.Combine(m_strBin, "EDB_Recovery.exe") + "\" " + p_strArgs);
             objInfo.UseShellExecute = false;
             objInfo.WorkingDirectory = m_strBin;
             objInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -80,6 +80,24 @@ namespace EDB_Recovery.Tests
             finally
             {
                 Kill(objProgram);
+            }
+        }
+
+        [Fact]
+        public void StartedThroughAWrapper_ShowsTheMainWindow_NotTheAlreadyRunningAlert()
+        {
+            // timeout's own command line names the program too; it is no second copy.
+            Process objWrapper = Start("DEMO 100", "timeout", "60 mono ");
+            try
+            {
+                Assert.True(WaitForWindow(MAIN_WINDOW, 30), "no main window");
+                Assert.DoesNotContain(ALERT, WindowNames());
+            }
+            finally
+            {
+                // TERM, which timeout hands on to the program it runs.
+                Process.Start("kill", objWrapper.Id.ToString()).WaitForExit();
+                Kill(objWrapper);
             }
         }
 

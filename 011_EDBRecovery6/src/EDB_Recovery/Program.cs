@@ -523,11 +523,11 @@ namespace EDB_Recovery
 			{
 				string processName = Process.GetCurrentProcess().ProcessName;
 				Process[] processesByName = Process.GetProcessesByName(processName);
-				// Mono names every other copy after its runtime ("mono-sgen"), so there a copy is a
-				// process whose command line names this program.
+				// Mono names every other copy after its runtime ("mono-sgen"), so there a copy is a mono
+				// process that runs this program: the first argument after the runtime's options names it.
 				if (Type.GetType("Mono.Runtime") != null)
 				{
-					processesByName = Process.GetProcesses().Where(p => GetCommandLine(p.Id).Split('\0').Any(a => Path.GetFileNameWithoutExtension(a) == processName)).ToArray();
+					processesByName = Process.GetProcesses().Where(p => IsCopy(GetCommandLine(p.Id).Split('\0'), processName)).ToArray();
 				}
 				if (processesByName.Length > 1)
 				{
@@ -540,6 +540,15 @@ namespace EDB_Recovery
 				m_LogObj.LogError("Program", "CheckIfAppRunning", ex);
 				return result;
 			}
+		}
+
+		/// <summary>
+		/// True when the arguments start a mono runtime on the program named p_strName; a wrapper that names
+		/// the program further on (xvfb-run, timeout) is no copy.
+		/// </summary>
+		private static bool IsCopy(string[] p_arrArgs, string p_strName)
+		{
+			return Path.GetFileName(p_arrArgs[0]).StartsWith("mono") && Path.GetFileNameWithoutExtension(p_arrArgs.Skip(1).FirstOrDefault(a => !a.StartsWith("-")) ?? "") == p_strName;
 		}
 
 		/// <summary>
