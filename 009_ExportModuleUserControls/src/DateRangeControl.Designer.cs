@@ -6,6 +6,8 @@ namespace ExportModule.UserControls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                DateRange.EventAddDateRange -= new DateRange.addDateRange(AddDateRange);
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -26,7 +26,7 @@ namespace ExportModule.UserControls
         {
             InitializeComponent();
             // DateRange exposes a static event, so every control built with this constructor adds
-            // its own handler. Each dialog confirmation reaches all of them.
+            // its own handler. Each dialog confirmation reaches all of them until Dispose removes it.
             DateRange.EventAddDateRange += new DateRange.addDateRange(AddDateRange);
             m_bInvalidSettings = false;
             f_colorCode = null;
@@ -50,7 +50,7 @@ namespace ExportModule.UserControls
          
               try
               {
-                // Any parse failure in this block lands in the empty catch below. Whatever the
+                // Any parse failure in this block lands in the catch below, which logs it. Whatever the
                 // lists held up to that point remains, and loading continues with the filter flag
                 // and the labels.
                 if (bool.Parse(xmlNode.Attributes[Settings.XMLDoc.m_strAttribValue].Value) == true)
@@ -125,7 +125,7 @@ namespace ExportModule.UserControls
               }
               catch (Exception ex)
               {
-
+                m_objLogFile.LogDebug("DateRangeControl", "DateFilterControl", ex);
               }
                 Settings.GeneralSettings.m_bApplyDateFilter = checkBox_DateRange.Checked;
                 InitializeControlLableFromResourseFile();
@@ -164,15 +164,15 @@ namespace ExportModule.UserControls
             }
             catch (Exception ex)
             {
-                
+                m_objLogFile.LogDebug("DateRangeControl", "AddDateRange", ex);
             }
             
         }
 
         private void btnAddDateRange_Click(object sender, EventArgs e)
         {
-            DateRange daterange = new DateRange();            
-            daterange.ShowDialog();
+            using (DateRange daterange = new DateRange())
+                daterange.ShowDialog();
         }
 
         private void btnRemoveDateRange_Click(object sender, EventArgs e)
@@ -288,6 +288,7 @@ namespace ExportModule.UserControls
             }
             catch (Exception ex)
             {
+                m_objLogFile.LogDebug("DateRangeControl", "checkBox1_CheckedChanged", ex);
             }
         }
 
