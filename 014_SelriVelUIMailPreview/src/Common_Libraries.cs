@@ -404,6 +404,7 @@ namespace SelriVel.UI.MailPreview
             }
             catch (Exception ex)
             {
+                p_objRichTextBox.Visible = true;
                 MessageClass.m_objLogFile.LogError("HighlightTokens", "HighLightRichTextBox", ex);
             }
         }
