@@ -79,9 +79,13 @@ namespace PrinoVex.ISearch
                     lock (lockObject)
                     {
                         // If no subclass was found, TypeISearch is null and CreateInstance throws,
-                        // which the outer catch logs.
-                        ObjSearch = (ISearch)Activator.CreateInstance(TypeISearch);
-                        ObjSearch.IndexPath = IndexFolderPath;
+                        // which the outer catch logs. A call that waited here keeps the instance
+                        // the first one made.
+                        if (ObjSearch == null)
+                        {
+                            ObjSearch = (ISearch)Activator.CreateInstance(TypeISearch);
+                            ObjSearch.IndexPath = IndexFolderPath;
+                        }
                     }
                     // Activator.CreateInstance does not return null for a class type, so in
                     // practice this branch is reached only through the exception path above.
