@@ -113,12 +113,17 @@ namespace EDB_Recovery.Tests
             IWriter objWriter = Create("JSONWriter.dll");
             Assert.True(objWriter.AddItem(null, Item(Mail("first", "a"), "m1", true)));
             Assert.True(objWriter.AddItem(null, Item(Mail("second", "b"), "m2", true)));
-            Assert.True(objWriter.AddItem(null, Item(new NoteItem { Subject = "note", Note_ID = new NoteID() }, "n1", true)));
+            // A destination folder given with a trailing '\' names the same array.
+            CreateParams objNote = Item(new NoteItem { Subject = "note", Note_ID = new NoteID() }, "n1", true), objTask = Item(new TaskItem { Subject = "task", Task_ID = new TaskID() }, "t1", true);
+            objNote.DestinationFolderPath += "\\";
+            objTask.DestinationFolderPath += "\\";
+            Assert.True(objWriter.AddItem(null, objNote));
+            Assert.True(objWriter.AddItem(null, objTask));
 
             string strInbox = Path.Combine(m_strRoot, "Inbox");
             Assert.Equal(new[] { "Inbox.json" }, Directory.GetFiles(strInbox).Select(Path.GetFileName));
             object[] arrItems = (object[])new JavaScriptSerializer().DeserializeObject(File.ReadAllText(Path.Combine(strInbox, "Inbox.json")));
-            Assert.Equal(new[] { "first", "second", "note" }, arrItems.Select(o => ((Dictionary<string, object>)o)["Subject:"]));
+            Assert.Equal(new[] { "first", "second", "note", "task" }, arrItems.Select(o => ((Dictionary<string, object>)o)["Subject:"]));
         }
 
         [Fact]

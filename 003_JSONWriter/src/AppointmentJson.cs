@@ -59,7 +59,7 @@ namespace JSONWriter
                 // raised eExportFileNameChanged for a path that is not used.
                 if (p_objParams.ExportIntoSingleJSON)
                 {
-                    SavedFilePath = p_objParams.DestinationFolderPath + @"\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+                    SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + @"\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
 
                 // The attachment step runs even when the main write fails. The return value

@@ -52,7 +52,7 @@ namespace JSONWriter
                 // name, for example C:\Out\Box gives C:\Out\Box\Box.json.
                 if (p_objParams.ExportIntoSingleJSON)
                 {
-                    SavedFilePath = p_objParams.DestinationFolderPath + "\\" + Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+                    SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
                 // The write result alone decides the return value. The attachment outcome is not
                 // reflected in it.

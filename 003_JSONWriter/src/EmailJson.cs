@@ -59,7 +59,7 @@ namespace JSONWriter
                 {
                     // In single-file mode every mail goes to one shared array named after the
                     // folder itself, e.g. "C:\Out\Inbox" gives "C:\Out\Inbox\Inbox.json".
-                    empFilePath = p_objParams.DestinationFolderPath + "\\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+                    empFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
                 // The method's result comes only from the JSON write; the result of saving
                 // attachments is not included.

@@ -55,7 +55,7 @@ namespace JSONWriter
 				if (p_objParams.ExportIntoSingleJSON)
 				{
 					// For a folder "C:\Out\Box" every entry lands in "C:\Out\Box\Box.json".
-					SavedFilePath = p_objParams.DestinationFolderPath + "\\" + Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+					SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' })) + ".json";
 				}
 				result = writeFileToDisk(SavedFilePath, f_diskFullInfo, text, p_objParams);
 				// Runs even when the JSON write failed. Attachments go into a folder named after

@@ -71,7 +71,7 @@ namespace JSONWriter
                     // goes to "<folder>\<folder name>.json", so all notes of one folder share a
                     // file. Attachments still use this path, so they land in a subfolder named
                     // after the folder.
-                    SavedFilePath = p_objParams.DestinationFolderPath + @"\" + Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+                    SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + @"\" + Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
                 flag = writeFileToDisk(SavedFilePath, f_diskFullInfo, strNoteContent, p_objParams);
                 // Attachments are saved even when the note write fails. The status returned here

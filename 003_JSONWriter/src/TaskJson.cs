@@ -82,7 +82,7 @@ namespace JSONWriter
                 // in that case.
                 if (p_objParams.ExportIntoSingleJSON)
                 {
-                    SavedFilePath = p_objParams.DestinationFolderPath + "\\"+ System.IO.Path.GetFileName(p_objParams.DestinationFolderPath) + ".json";
+                    SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\"+ System.IO.Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
 
                 blnSaveAs = writeFileToDisk(SavedFilePath, f_diskFullInfo, taskContent, p_objParams);
