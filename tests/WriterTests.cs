@@ -83,7 +83,8 @@ namespace EDB_Recovery.Tests
             IWriter objWriter = Create("JSONWriter.dll");
             Attachment objAttachment = new Attachment { FileName = "a.txt", Extension = ".txt", AsArray = new byte[] { 65, 66 } };
 
-            Assert.True(objWriter.AddItem(null, Item(Mail("Hi \"there\"", "line1\r\nline2", objAttachment), "mail1")));
+            // An attachment without a name is passed over, not the ones after it.
+            Assert.True(objWriter.AddItem(null, Item(Mail("Hi \"there\"", "line1\r\nline2", new Attachment { FileName = "", AsArray = new byte[] { 67 } }, objAttachment), "mail1")));
             Assert.True(objWriter.AddItem(null, Item(new ContactItem { Subject = "Ann Lee", SenderEmailAddress = "ann@example.org", Contact_ID = new ContactID() }, "contact1")));
             Assert.True(objWriter.AddItem(null, Item(new TaskItem { Subject = "Call", Priority = 2, Body = "soon", Task_ID = new TaskID() }, "task1")));
 
@@ -111,10 +112,10 @@ namespace EDB_Recovery.Tests
         public void JsonSingleFileHoldsOneArrayPerFolder()
         {
             IWriter objWriter = Create("JSONWriter.dll");
-            Assert.True(objWriter.AddItem(null, Item(Mail("first", "a"), "m1", true)));
+            Assert.True(objWriter.AddItem(null, Item(Mail("first", "a", new Attachment { FileName = "a.txt", AsArray = new byte[] { 77 } }), "m1", true)));
             Assert.True(objWriter.AddItem(null, Item(Mail("second", "b"), "m2", true)));
             // A destination folder given with a trailing '\' names the same array.
-            CreateParams objNote = Item(new NoteItem { Subject = "note", Note_ID = new NoteID() }, "n1", true), objTask = Item(new TaskItem { Subject = "task", Task_ID = new TaskID() }, "t1", true);
+            CreateParams objNote = Item(new NoteItem { Subject = "note", Note_ID = new NoteID(), Attachments = new List<Attachment> { new Attachment { FileName = "a.txt", AsArray = new byte[] { 78 } } } }, "n1", true), objTask = Item(new TaskItem { Subject = "task", Task_ID = new TaskID() }, "t1", true);
             objNote.DestinationFolderPath += "\\";
             objTask.DestinationFolderPath += "\\";
             Assert.True(objWriter.AddItem(null, objNote));
@@ -124,6 +125,8 @@ namespace EDB_Recovery.Tests
             Assert.Equal(new[] { "Inbox.json" }, Directory.GetFiles(strInbox).Select(Path.GetFileName));
             object[] arrItems = (object[])new JavaScriptSerializer().DeserializeObject(File.ReadAllText(Path.Combine(strInbox, "Inbox.json")));
             Assert.Equal(new[] { "first", "second", "note", "task" }, arrItems.Select(o => ((Dictionary<string, object>)o)["Subject:"]));
+            // The items share one attachment folder, where a taken name is kept as name(n).
+            Assert.Equal(new[] { "M", "N" }, new[] { "a.txt", "a(1).txt" }.Select(f => File.ReadAllText(Path.Combine(strInbox, "Inbox", f))));
         }
 
         [Fact]

@@ -66,8 +66,8 @@ namespace JSONWriter
                 // reports only the JSON write.
                 blnReturnValue = writeFileToDisk(SavedFilePath, f_diskFullInfo, strAppointmentContent, p_objParams);
                 // Attachments go to a folder named after the saved file, without its extension. In
-                // single-file mode all items therefore share one attachment folder, and
-                // attachments with the same name overwrite each other.
+                // single-file mode all items therefore share one attachment folder, where a name
+                // already taken is saved as name(n).
                 saveAttachmentToDisk(SavedFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
             }
             catch (Exception exp)
@@ -394,7 +394,7 @@ namespace JSONWriter
                                 {
                                     continue;
                                 }
-                                string strAttachmentPath = string.Concat(strAttachmentFolder, Path.DirectorySeparatorChar.ToString(), strAttachmentFileName);
+                                string strAttachmentPath = m_objHelper.CreateNewFileIfFileExistAlready(string.Concat(strAttachmentFolder, Path.DirectorySeparatorChar.ToString(), strAttachmentFileName));
                                 // An embedded message counts as a mail only when its runtime type
                                 // name matches exactly. It is saved as EML when the extension is
                                 // empty or .eml, otherwise as MSG only when the extension is .msg;
@@ -416,8 +416,8 @@ namespace JSONWriter
                                 }
                                 else
                                 {
-                                    // FileMode.Create overwrites an existing file with the same
-                                    // name. An attachment with no byte array still leaves an empty
+                                    // A name already taken in the folder was made free as name(n)
+                                    // above. An attachment with no byte array still leaves an empty
                                     // file behind.
                                     using (objFileStream = new FileStream(strAttachmentPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
                                     {

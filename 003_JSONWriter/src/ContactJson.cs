@@ -380,7 +380,11 @@ namespace JSONWriter
                             {
                                 // GetFileName drops any folder part of the stored name, so every
                                 // file lands directly in the attachment folder.
-                                string strAtchFilePath = strAttchmentFolderPath + Path.DirectorySeparatorChar + Path.GetFileName(attachment.FileName);
+                                // An attachment without a name is skipped, and a name already taken
+                                // in the folder is saved as name(n).
+                                if (string.IsNullOrEmpty(Path.GetFileName(attachment.FileName)))
+                                    continue;
+                                string strAtchFilePath = m_objHelper.CreateNewFileIfFileExistAlready(strAttchmentFolderPath + Path.DirectorySeparatorChar + Path.GetFileName(attachment.FileName));
 
                                 if (attachment.IsEmbeded
                                     && attachment.EmbeddedMessage != null

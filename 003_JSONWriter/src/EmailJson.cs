@@ -101,11 +101,11 @@ namespace JSONWriter
                             foreach (Attachment attach in p_GenericMessageItem.Attachments)
                             {
                                 var attachFileName = getAttachmentFileName(attach.FileName);
-                                // Names that clean down to nothing, or to only dots and spaces,
-                                // are skipped rather than written as a bare folder path.
+                                // Empty names, or names that clean down to nothing or to only dots
+                                // and spaces, are skipped rather than written as a bare folder path.
                                 if (attachFileName == null)
                                     continue;
-                                var fullPath = SavingActualityPlace + System.IO.Path.DirectorySeparatorChar + attachFileName;
+                                var fullPath = m_objHelper.CreateNewFileIfFileExistAlready(SavingActualityPlace + System.IO.Path.DirectorySeparatorChar + attachFileName);
                                 // Only embedded items whose runtime type is exactly the Mail class
                                 // are converted to a mail file; other embedded items fall through
                                 // to the raw byte branch.
@@ -136,8 +136,8 @@ namespace JSONWriter
                                     {
                                         if (!System.IO.Directory.Exists(SavingActualityPlace))
                                             System.IO.Directory.CreateDirectory(SavingActualityPlace);
-                                        // FileMode.Create overwrites an attachment with the same
-                                        // name, so among duplicate names the last one wins.
+                                        // A name already taken in the folder was made free as
+                                        // name(n) above, so duplicate names are all kept.
                                         using (fs = new FileStream(fullPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
                                         {
                                             fs.Write(attach.AsArray, 0, attach.AsArray.Length);
@@ -177,7 +177,7 @@ namespace JSONWriter
         private string getAttachmentFileName(string p_fileName)
         {
             if (String.IsNullOrEmpty(p_fileName))
-                return p_fileName;
+                return null;
             // Keeps only the part after the last '\' or '/', so a name carrying a path like
             // "a/b\c.txt" becomes "c.txt".
             var name = p_fileName.Substring(p_fileName.LastIndexOfAny(new[] { '\\', '/' }) + 1);

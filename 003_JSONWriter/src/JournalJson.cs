@@ -373,8 +373,13 @@ namespace JSONWriter
 							foreach (Attachment current in p_GenericMessageItem.Attachments)
 							{
 								// GetFileName strips any directory part of the attachment's name.
-								// Attachments with the same name overwrite each other.
-								string text2 = text + Path.DirectorySeparatorChar + Path.GetFileName(current.FileName);
+								// An attachment without a name is skipped, and a name already
+								// taken in the folder is saved as name(n).
+								if (string.IsNullOrEmpty(Path.GetFileName(current.FileName)))
+								{
+									continue;
+								}
+								string text2 = m_objHelper.CreateNewFileIfFileExistAlready(text + Path.DirectorySeparatorChar + Path.GetFileName(current.FileName));
 								// Embedded Mail items are converted to a message file instead of
 								// being written as raw bytes. With no extension, or ".eml", they
 								// become EML. Because of that test, the MSG branch is reached only

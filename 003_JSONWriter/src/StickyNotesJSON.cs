@@ -420,8 +420,11 @@ namespace JSONWriter
                             foreach (Attachment itmAttachment in p_GenericMessageItem.Attachments)
                             {
                                 // Only the last segment after '\', '/' or ':' is kept, so an
-                                // attachment name cannot point outside the attachment folder.
-                                string filepath = _strAttachFolder + Path.DirectorySeparatorChar + getAttachmentFileName(itmAttachment.FileName);
+                                // attachment name cannot point outside the attachment folder. An
+                                // empty name is skipped, and a name already taken is saved as name(n).
+                                if (string.IsNullOrEmpty(getAttachmentFileName(itmAttachment.FileName)))
+                                    continue;
+                                string filepath = m_objHelper.CreateNewFileIfFileExistAlready(_strAttachFolder + Path.DirectorySeparatorChar + getAttachmentFileName(itmAttachment.FileName));
                                 if (itmAttachment.IsEmbeded && itmAttachment.EmbeddedMessage != null && itmAttachment.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     MailManipulator convert = new MailManipulator();
@@ -442,7 +445,6 @@ namespace JSONWriter
                                 }
                                 else
                                 {
-                                    // FileMode.Create overwrites an attachment with the same name.
                                     // An attachment with null data leaves an empty file.
                                     using (fstAttachment = new FileStream(filepath, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
                                     {

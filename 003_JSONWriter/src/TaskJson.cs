@@ -417,7 +417,11 @@ namespace JSONWriter
 
                             foreach (Attachment iterator in p_GenericMessageItem.Attachments)
                             {
-                                string destination = newPath + Path.DirectorySeparatorChar + Path.GetFileName(iterator.FileName);
+                                // An attachment without a name is skipped, and a name already taken
+                                // in the folder is saved as name(n).
+                                if (string.IsNullOrEmpty(Path.GetFileName(iterator.FileName)))
+                                    continue;
+                                string destination = m_objHelper.CreateNewFileIfFileExistAlready(newPath + Path.DirectorySeparatorChar + Path.GetFileName(iterator.FileName));
                                 if (iterator.IsEmbeded && iterator.EmbeddedMessage != null && iterator.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     TORTEZA.MessagingHelper.MailManipulator manipulator = new TORTEZA.MessagingHelper.MailManipulator();
