@@ -175,14 +175,15 @@ namespace JSONWriter
                 {
                     Message.m_objLogger.Error("AppointmentJson->" + strFunctionName + " :: ", exp);
                     Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
+                    throw;
                 }
             }
             finally
             {
                 arProperty = null;
             }
-            // If building the content threw before the StringBuilder was created, this line throws
-            // a NullReferenceException, which SaveCalendar's handler catches.
+            // A failure while building the content was passed on above, so SaveCalendar's handler
+            // reports the item as not saved instead of writing part of it.
             return sbResultContent.ToString();
         }
 

@@ -72,7 +72,7 @@ namespace JSONWriter
 
         /// <summary>
         /// Returns the contact as one JSON object whose values are all strings. If the item is not
-        /// a ContactItem, the exception is logged and the object built so far is returned.
+        /// a ContactItem, the exception is logged and passed on, so no part of the object is written.
         /// </summary>
         private string getContatcsFormattedJson(TORTEZA.Writer.CreateParams p_objParams)
         {
@@ -161,6 +161,7 @@ namespace JSONWriter
             {
                 Message.m_objLogger.Error(CLASS_NAME + "->" + strMethodName + " :: ", exp);
                 Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
+                throw;
             }
             finally
             {

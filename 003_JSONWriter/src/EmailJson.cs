@@ -250,6 +250,7 @@ namespace JSONWriter
             {
                 Message.m_objLogger.Error("EmailJson->generateEmailJsonWithMailObject :: ", ex);
                 Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
+                throw;
             }
             return strMailDoc.ToString();
         }

@@ -72,7 +72,7 @@ namespace JSONWriter
 
 		/// <summary>
 		/// Emits one flat JSON object whose fields follow the order of m_ObjJournalList, skipping
-		/// null values. On an exception the fields gathered so far are still closed into an object.
+		/// null values. An exception is logged and passed on, so no part of the entry is written.
 		/// </summary>
 		private string getJournalFormattedJson(CreateParams p_objParams)
 		{
@@ -163,6 +163,7 @@ namespace JSONWriter
 			{
 				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex);
 				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+				throw;
 			}
 			finally
 			{

@@ -186,14 +186,15 @@ namespace JSONWriter
             {
                 Message.m_objLogger.Error(CLASS_NAME + "->" + strFuncName + " :: ", ex);
                 Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
+                throw;
             }
             finally
             {
                 propInfos = null;
             }
 
-            // If an exception happens before sbText is created, this line throws
-            // NullReferenceException, and SaveNote's catch then logs it.
+            // An exception while building is passed on, and SaveNote's catch then logs it and
+            // writes no part of the note.
             return sbText.ToString();
         }
 

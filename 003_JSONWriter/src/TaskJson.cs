@@ -190,14 +190,15 @@ namespace JSONWriter
             {
                 Message.m_objLogger.Error(CLASS_NAME + "->" + methodBase + " :: ", ex);
                 Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
+                throw;
             }
             finally
             {
                 objectPropertyList = null;
             }
 
-            // If an exception occurs before jsonBuilder is created this line throws, and the
-            // exception is caught by SaveTask.
+            // An exception while building is passed on to SaveTask, so no part of the task is
+            // written.
             return jsonBuilder.ToString();
         }
 
