@@ -99,8 +99,7 @@ namespace JSONWriter
                     List<string> lstFields = new List<string>();
 
                     // Fields are written in the order of the helper's appointment field list. A
-                    // name that is not a property leaves objData unchanged, so the previous
-                    // field's value can be written again under the new name.
+                    // name that is not a property gives a null value, so no field is written for it.
                     foreach (string strCurrent in m_objHelper.m_ObjAppointmentList)
                     {
                         strFieldName = strCurrent;
@@ -110,6 +109,7 @@ namespace JSONWriter
                         }
                         catch (Exception)
                         {
+                            objData = null;
                         }
 
                         // Only the first non-null body among HTMLBody, RTFBody and Body is kept,

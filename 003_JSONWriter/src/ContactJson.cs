@@ -98,12 +98,12 @@ namespace JSONWriter
                     try
                     {
                         // A name in the list that has no matching property makes GetProperty
-                        // return null, and the resulting exception is swallowed here.
+                        // return null, and the resulting exception leaves a null value here.
                         weBject = objContactInfoNotes.GetType().GetProperty(strValueName).GetValue(objContactInfoNotes);
                     }
                     catch (Exception exp)
                     {
-
+                        weBject = null;
                     }
                     // Only the first non-null body among HTMLBody, RTFBody and Body is used, in
                     // the order they appear in m_ObjContactList. blBodyProperty blocks the others

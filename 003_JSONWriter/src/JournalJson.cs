@@ -97,14 +97,13 @@ namespace JSONWriter
 					value = mObjJournalList;
 					try
 					{
-						// A name with no matching property throws here and is swallowed, leaving
-						// obj with the previous field's value. The body and Attachments checks
-						// exclude that stale value, but a following ordinary name would repeat it
-						// under its own key.
+						// A name with no matching property throws here and leaves obj null, so no
+						// field is written for it.
 						obj = ((object)journalItem).GetType().GetProperty(value).GetValue((object)journalItem);
 					}
 					catch (Exception)
 					{
+						obj = null;
 					}
 					if (value == "HTMLBody" && obj != null && flag)
 					{

@@ -116,13 +116,13 @@ namespace JSONWriter
                     strPropName = strPropName1;
                     try
                     {
-                        // Unknown or failing property names are ignored. objValue then keeps the
-                        // previous property's value, so that stale value may be written under this
-                        // name.
+                        // Unknown or failing property names are ignored; objValue is then null,
+                        // so nothing is written under this name.
                         objValue = ((object)itmNote).GetType().GetProperty(strPropName).GetValue(itmNote);
                     }
                     catch (Exception)
                     {
+                        objValue = null;
                     }
 
                     //For writing only raw body to disk(formatting info will be ignored!!)
