@@ -138,6 +138,8 @@ namespace EDB_Recovery.Tests
             Assert.False(objWriter.AddItem(null, null));
             Assert.Empty(m_lstSaved.Concat(m_lstFailed));
             Assert.Empty(Directory.GetFiles(Path.Combine(m_strRoot, "Inbox")));
+            // A folder too long to be made is not reported as made.
+            Assert.False(objWriter.AddFolder(new Folder { m_folderPath = new string('f', 240) }));
             Assert.Null(IWriterFactory.GetFactory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JSONWriter.dll")).CreateInstance(null));
         }
 

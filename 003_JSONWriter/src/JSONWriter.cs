@@ -190,8 +190,8 @@ namespace JSONWriter
             {
                 string PathToCreateFolder = PathToCreateFolderIn + "\\" + FolderName;
                 // Folders are created only when the full path is under 245 characters. A path that
-                // already exists or is too long still returns the path with FolderCreated true, so
-                // callers cannot tell the two cases apart.
+                // already exists or is too long still returns the path; FolderCreated is true only
+                // when the folder is there.
                 if ((!Directory.Exists(PathToCreateFolder)) && (PathToCreateFolder.Length < 245))
                 {
                     Directory.CreateDirectory(PathToCreateFolder);
@@ -201,7 +201,7 @@ namespace JSONWriter
                 else
                 {
                     result = PathToCreateFolder;
-                    FolderCreated = true;
+                    FolderCreated = Directory.Exists(PathToCreateFolder);
                 }
             }
             catch (Exception e)
