@@ -238,10 +238,9 @@ namespace JSONWriter
             JournalJson objJournalJson;
             StickyNotesJson objStickyNoteJson;
             TaskJson objTaskJson;
-            // The continue-after-full-disk flag is read once here and passed to the first save and
-            // to the retry. Only the check that decides whether to retry reads the property again,
-            // so a change made in the drive-full event handler allows the retry but does not
-            // change the flag that is passed.
+            // The continue-after-full-disk flag is read once here and passed to the first save. The
+            // retry reads the property again, so a change made in the drive-full event handler
+            // both allows the retry and is the flag that the retry is passed.
             bool DiskFullStatus = DiskFullContinue;
             try
             {
@@ -276,7 +275,7 @@ namespace JSONWriter
                             {
                                 if (DiskFullContinue)
                                     blItemSaved = objMailJson.SaveMail(p_objParams, out strFilePath,
-                                    out blItemCreated, DiskFullStatus);
+                                    out blItemCreated, DiskFullContinue);
                             }
                             objMailJson.eExportFileNameChanged -=
                                   new EmailJson.ExportFileNameChanged(f_objMailToJson_eExportFileNameChanged);
@@ -306,7 +305,7 @@ namespace JSONWriter
                             {
                                 if (DiskFullContinue)
                                     blItemSaved = objAppointmentJson.
-                                    SaveCalendar(p_objParams, out strFilePath, out blItemCreated, DiskFullStatus);
+                                    SaveCalendar(p_objParams, out strFilePath, out blItemCreated, DiskFullContinue);
                             }
 
                             objAppointmentJson.eExportDriveFull -= new AppointmentJson.ExportDriveFull(f_objMailToJson_eExportDriveFull);
@@ -333,7 +332,7 @@ namespace JSONWriter
                             {
                                 if (DiskFullContinue)
                                     blItemSaved = objContactJson.
-                                    SaveContact(p_objParams, out strFilePath, out blItemCreated, DiskFullStatus);
+                                    SaveContact(p_objParams, out strFilePath, out blItemCreated, DiskFullContinue);
                             }
 
                             objContactJson.eExportDriveFull -= new ContactJson.ExportDriveFull(f_objMailToJson_eExportDriveFull);
@@ -359,7 +358,7 @@ namespace JSONWriter
                             {
                                 if (DiskFullContinue)
                                     blItemSaved = objJournalJson.
-                                    SaveJournal(p_objParams, out strFilePath, out blItemCreated, DiskFullStatus);
+                                    SaveJournal(p_objParams, out strFilePath, out blItemCreated, DiskFullContinue);
                             }
                             objJournalJson.eExportDriveFull -= new JournalJson.ExportDriveFull(f_objMailToJson_eExportDriveFull);
                             objJournalJson.eExportFileNameChanged -= new JournalJson.ExportFileNameChanged(f_objMailToJson_eExportFileNameChanged);
@@ -384,7 +383,7 @@ namespace JSONWriter
                             {
                                 if (DiskFullContinue)
                                     blItemSaved = objStickyNoteJson.
-                                    SaveNote(p_objParams, out strFilePath, out blItemCreated, DiskFullStatus);
+                                    SaveNote(p_objParams, out strFilePath, out blItemCreated, DiskFullContinue);
                             }
                             objStickyNoteJson.eExportDriveFull -= new StickyNotesJson.ExportDriveFull(f_objMailToJson_eExportDriveFull);
                             objStickyNoteJson.eExportFileNameChanged -= new StickyNotesJson.ExportFileNameChanged(f_objMailToJson_eExportFileNameChanged);
@@ -409,7 +408,7 @@ namespace JSONWriter
                             {
                                 if (DiskFullContinue)
                                     blItemSaved = objTaskJson.
-                                    SaveTask(p_objParams, out strFilePath, out blItemCreated, DiskFullStatus);
+                                    SaveTask(p_objParams, out strFilePath, out blItemCreated, DiskFullContinue);
                             }
                             objTaskJson.eExportDriveFull -= new TaskJson.ExportDriveFull(f_objMailToJson_eExportDriveFull);
                             objTaskJson.eExportFileNameChanged -= new TaskJson.ExportFileNameChanged(f_objMailToJson_eExportFileNameChanged);
