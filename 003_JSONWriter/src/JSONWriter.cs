@@ -132,12 +132,13 @@ namespace JSONWriter
                                 // characters cannot break the path.
                                 string f_strFolderToBeCreated = m_objHelper.RemoveInvalidCharsFromFileName(f_arrFolderPath[i]);
 
-                                // If CreateFolder fails it returns null. The next segment is then
-                                // joined onto null and creates a path relative to the working
-                                // directory, and the return value reflects only the last segment's
-                                // flag.
+                                // If CreateFolder fails it returns null, and the segments below it
+                                // are not made, so none lands relative to the working directory;
+                                // the return value then is false.
                                 f_strFolderPath = CreateFolder(f_strFolderPath, f_strFolderToBeCreated,
                                       out f_blFolderCreated);
+                                if (f_strFolderPath == null)
+                                    break;
                             }
                             catch (Exception)
                             {
@@ -169,8 +170,7 @@ namespace JSONWriter
                 f_arrFolderPath = null;
                 f_strFolderName = null;
             }
-            // The result comes from the final segment only. Earlier failures that were logged do
-            // not turn it false.
+            // The result comes from the last segment reached.
             return f_blFolderCreated;
         }
 
@@ -596,9 +596,10 @@ namespace JSONWriter
                         }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                //No Exception Logs written to logger
+                Message.m_objLogger.Error("JsonWriter->getItemInfoValue :: ", ex);
+                Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
             }
             finally
             {
