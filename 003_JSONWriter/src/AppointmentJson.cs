@@ -435,6 +435,8 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
+                        Message.m_objLogger.Error("AppointmentJson->" + strFunctionName + " :: ", exp);
+                        Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
                         if (WriterFiles.IsDiskFull(exp))
                         {
                             raiseEvent();

@@ -426,6 +426,8 @@ namespace JSONWriter
                     }
                     catch (System.Exception ex)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->" + strMethodName + " :: ", ex);
+                        Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
                         // A full disk is reported to listeners. Every failure stops after the
                         // first error, so the remaining attachments are not written.
                         if (WriterFiles.IsDiskFull(ex))

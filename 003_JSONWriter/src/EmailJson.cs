@@ -151,8 +151,10 @@ namespace JSONWriter
                     }
                     catch (Exception ex)
                     {
+                        Message.m_objLogger.Error("EmailJson->" + strMethod + " :: ", ex);
+                        Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
                         // The disk-full case is recognised by its error code, and listeners are
-                        // told before the loop ends; other failures just return false.
+                        // told before the loop ends; other failures are logged and return false.
                         if (WriterFiles.IsDiskFull(ex))
                         {
                             raiseEvent();

@@ -416,6 +416,8 @@ namespace JSONWriter
 					}
 					catch (Exception ex)
 					{
+						Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex);
+						Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
 						if (WriterFiles.IsDiskFull(ex))
 						{
 							raiseEvent();

@@ -460,6 +460,8 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->" + strFuncName + " :: ", exp);
+                        Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
                         // The first failing attachment ends the loop, and the attachments after it
                         // are not saved.
                         if (WriterFiles.IsDiskFull(exp))

@@ -456,6 +456,8 @@ namespace JSONWriter
                     }
                     catch (Exception exp)
                     {
+                        Message.m_objLogger.Error(CLASS_NAME + "->" + methodBase + " :: ", exp);
+                        Message.m_objLogger.Error("StackTrace :: " + exp.StackTrace);
                         if (WriterFiles.IsDiskFull(exp))
                         {
                             raiseEvent();
