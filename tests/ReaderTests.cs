@@ -202,6 +202,25 @@ namespace EDB_Recovery.Tests
         }
 
         [Fact]
+        public void AMailWhoseLastFoundBlockPointsOnIsNotListed()
+        {
+            string strFile = Path.Combine(m_strRoot, "Cut.dbx");
+            Directory.CreateDirectory(m_strRoot);
+            WriteDbx(strFile, FIRST_BLOCK, NewMail("a@example.com", "b@example.com", "Cut", new string('x', 1700)));
+            // The fourth and last block's header is lost, so the chain ends at a third block that still points on.
+            using (FileStream objStream = File.OpenWrite(strFile))
+            {
+                objStream.Position = FIRST_BLOCK + 3 * BLOCK;
+                objStream.Write(new byte[16], 0, 16);
+            }
+            Mailbox objMailbox;
+            Dictionary<string, Folder> dicFolders;
+            IReader objReader = Scan(strFile, out objMailbox, out dicFolders);
+
+            Assert.Empty(GetMails(objReader, dicFolders["Cut"]));
+        }
+
+        [Fact]
         public void ProgressRisesWhileAFileOfSeveralReadChunksIsScanned()
         {
             string strFile = Path.Combine(m_strRoot, "Big.dbx");

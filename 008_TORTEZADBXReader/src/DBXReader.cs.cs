@@ -713,10 +713,12 @@ namespace TORTEZA.DBXReader
                             }
                             // Headers are visited from the end, so removing one does not shift
                             // those still to be visited.
+                            // The chain is walked to its last object; an object that names
+                            // itself as its child ends the walk.
                             iReadCount = lstHeaderIndex[j];
                             while (iReadCount >= 0 && iReadCount < m_allNormalObjects[strFolderHashCode].Count && m_allNormalObjects[strFolderHashCode][iReadCount].child != -1)
                             {
-                                if (iChildValue == iReadCount)
+                                if (m_allNormalObjects[strFolderHashCode][iReadCount].child == iReadCount)
                                 {
                                     break;
                                 }
