@@ -221,6 +221,29 @@ namespace EDB_Recovery.Tests
         }
 
         [Fact]
+        public void AReaderResumedFromItsSavedStateKeepsItsIdAndFolders()
+        {
+            string strStore = WriteStore();
+            string strWork = Path.Combine(m_strRoot, "Work");
+            IReader objReader = View.Create(strStore, strWork, "DBX");
+            Mailbox objMailbox = null;
+            objReader.eGetMailbox += m => objMailbox = m;
+            Assert.True(objReader.Scan(new ScanParams { m_bMaintainFolderHiearchy = true }));
+            List<Folder> lstFolders = new List<Folder>();
+            objReader.eGetFolder += lstFolders.Add;
+            objReader.GetAllFolders(objMailbox.m_objMailboxID);
+            Assert.Equal(new[] { "Archive" }, lstFolders.Select(f => f.m_strFolderName));
+            string strState = Path.Combine(m_strRoot, "State.dat");
+            Assert.True(objReader.Serialize(strState));
+
+            IReader objResumed = (IReader)Activator.CreateInstance(objReader.GetType(),
+                new DeSerialiseParams { m_strSourcePath = strStore, m_strDestinationPath = strWork, m_strDeserialiseFilePath = strState },
+                "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}");
+
+            Assert.Equal(objReader.GetReaderGuid(), objResumed.GetReaderGuid());
+        }
+
+        [Fact]
         public void ProgressRisesWhileAFileOfSeveralReadChunksIsScanned()
         {
             string strFile = Path.Combine(m_strRoot, "Big.dbx");

@@ -62,9 +62,14 @@ namespace TORTEZA.DBXReader
 					}
 				}
 				else {
-					foreach (TORTEZA.SysMessagingItems.Folder currFldr in this.LstFolders)
+					// A scan fills LstFolders with FolderInfo entries, a deserialised state with
+					// Folder objects; a FolderInfo reports the folder raised for its path.
+					foreach (object objFldr in this.LstFolders)
 					{
-						if(folderFoundHandler != null)
+						TORTEZA.SysMessagingItems.Folder currFldr = objFldr as TORTEZA.SysMessagingItems.Folder;
+						if(currFldr == null && objFldr is FolderInfo)
+							FoldrPathToIDMap.TryGetValue(((FolderInfo)objFldr).Path, out currFldr);
+						if(folderFoundHandler != null && currFldr != null)
 							folderFoundHandler(currFldr );
 					}
 				}
@@ -313,8 +318,8 @@ namespace TORTEZA.DBXReader
                     }
                 }
                 // A stop request makes Scan report failure even when the work above finished. A
-                // FormatException also returns false, while any other exception is logged and
-                // still returns true.
+                // FormatException also returns false, and any other exception is logged and
+                // returns false.
                 if(m_bStopProcess) return false ;
                 if(p_objScanParams.m_blIsDemoVersion) 
                     m_blIsDemoVersion = true ;
@@ -326,6 +331,7 @@ namespace TORTEZA.DBXReader
             }
             catch(Exception generatedExceptionName) {
                 LogError(CLASS_NAME,"Scan",generatedExceptionName);
+                return false;
             }
 			return true;
 		}
@@ -512,6 +518,8 @@ namespace TORTEZA.DBXReader
             finally
             {
                 offset = null;                
+                if (f != null)
+                    f.Dispose();
                 f = null;
                 br = null;
                 buffer = null;

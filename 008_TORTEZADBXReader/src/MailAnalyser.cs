@@ -571,16 +571,13 @@ using ProtoBuf;
 			m_strSrcFilePath = p_objDeSerialiseParams.m_strSourcePath;
 			m_strDestFolderPath = p_objDeSerialiseParams.m_strDestinationPath;
 
-			// DeSerialize runs before init, and init then assigns a new ReaderGuid and an empty
-			// m_allMailsInfo. Whatever DeSerialize set for those two members does not survive this
-			// constructor; reordering these calls changes which values remain.
-			DeSerialize(p_objDeSerialiseParams);
+			// init and the empty collections come first, so that what DeSerialize restores (the
+			// ReaderGuid, m_allMailsInfo, LstFolders) is what the resumed reader keeps.
 			init();
-			// These collections are recreated after deserialisation, so a resumed scan starts with
-			// empty file and folder lists and an empty path-to-folder map.
 			LstFiles = new System.Collections.ArrayList();
 			LstFolders = new System.Collections.ArrayList();
 			FoldrPathToIDMap = new Dictionary<string, Folder>();
+			DeSerialize(p_objDeSerialiseParams);
 		}
 		#endregion
 		#region Constructors
