@@ -221,6 +221,23 @@ namespace EDB_Recovery.Tests
         }
 
         [Fact]
+        public void AMailPastTheDemoCacheIsAnsweredByItsId()
+        {
+            string strFile = Path.Combine(m_strRoot, "Many.dbx");
+            Directory.CreateDirectory(m_strRoot);
+            WriteDbx(strFile, FIRST_BLOCK, Enumerable.Range(0, 26).Select(i => NewMail("a@example.com", "b@example.com", "Mail " + i, "Body")).ToArray());
+            IReader objReader = View.Create(strFile, Path.Combine(m_strRoot, "Work"), "DBX");
+            Folder objFolder = null;
+            objReader.eGetFolder += f => objFolder = f;
+            Assert.True(objReader.Scan(new ScanParams { m_bMaintainFolderHiearchy = true, m_blIsDemoVersion = true }));
+
+            // Only the first 25 mails are kept; the last is read again from the store.
+            Mail objLast = GetMails(objReader, objFolder).Last();
+
+            Assert.Equal(objLast.Subject, objReader.GetMail(objLast.m_objMailID).Subject);
+        }
+
+        [Fact]
         public void AReaderResumedFromItsSavedStateKeepsItsIdAndFolders()
         {
             string strStore = WriteStore();

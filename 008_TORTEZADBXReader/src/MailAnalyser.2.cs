@@ -111,7 +111,7 @@ namespace TORTEZA.DBXReader
 
                                     if (!(iCurrentObjectIndex < objAllobjects.Count))
                                     {
-                                        LogInfo(CLASS_NAME, strMethodName, "Mail rejected due to object index out of bound. Object index: " + iCurrentObjectIndex.ToString() + 1.ToString() + " out of total: " + objAllobjects.Count.ToString());
+                                        LogInfo(CLASS_NAME, strMethodName, "Mail rejected due to object index out of bound. Object index: " + (iCurrentObjectIndex + 1).ToString() + " out of total: " + objAllobjects.Count.ToString());
                                         return false;
                                     }
 
@@ -173,7 +173,7 @@ namespace TORTEZA.DBXReader
 
                             // The validation result only affects the log message. bReturn is set
                             // to true whatever the check returns.
-                            if (!ValidateMessageHeader(b, write))
+                            if (!ValidateMessageHeader(b, objAllobjects[p_mailInfo.m_offset].length))
                                 LogInfo(CLASS_NAME, strMethodName, "Mail " + p_mailInfo.m_mailId.GetUniqueID() + " rejected as no valid mail header found in it.");
                             LogInfo(CLASS_NAME, strMethodName, "Mail:" + p_mailInfo.m_mailId.GetUniqueID() + " saved successfully to file:" + p_mailInfo.m_strSrcFilePath);
                             bReturn = true;
@@ -191,6 +191,9 @@ namespace TORTEZA.DBXReader
                     {
                         DestinationFileStream.Dispose();
                         DestinationFileStream = null;
+                        // A mail file left unfinished would be taken as extracted by the next call.
+                        if (!bReturn)
+                            File.Delete(newEmlFilePath);
                     }
                     if (SourceFileStream != null)
                     {
@@ -478,6 +481,8 @@ namespace TORTEZA.DBXReader
                 {
                     ResetCountVariables();
                     GC.Collect();
+                    getMailInformation(p_objMailId);
+                    allMailInfoList = this.m_allMailsInfo;
                 }
                 if (allMailInfoList.ContainsKey(p_objMailId.m_strMailID))
                 {
@@ -622,14 +627,15 @@ namespace TORTEZA.DBXReader
                     AddProperHeaderValue(p_objMailInfo.m_strEmlPath, ref objMail);
                     // In paid live mode the mail is re-exported to a new file, and that file
                     // replaces the extracted one as the mail's file path.
-                    if (p_param.EnumMode.Equals(TORTEZA.MailExaminerCommon.Mode.LIVE_MODE_PAID))
+                    if (p_param != null && p_param.EnumMode.Equals(TORTEZA.MailExaminerCommon.Mode.LIVE_MODE_PAID))
                     {
                         createEmail(ref objMail);
                        
                     }
                     // In every other mode the extracted file is temporary and is removed once the
-                    // headers have been mapped.
-                    if (p_param.EnumMode != TORTEZA.MailExaminerCommon.Mode.LIVE_MODE_PAID)
+                    // headers have been mapped. Without parameters the caller keeps the file and
+                    // removes it itself.
+                    if (p_param != null && p_param.EnumMode != TORTEZA.MailExaminerCommon.Mode.LIVE_MODE_PAID)
                     {
                         if (!string.IsNullOrEmpty(objMailManipulator.m_objMail.m_strEMLFilePath))
                         {
@@ -690,7 +696,10 @@ namespace TORTEZA.DBXReader
                 objMailManipulator = null;
                 f_objMail.m_strEMLFilePath = emlfullFilepath;
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                LogError(CLASS_NAME, "createEmail", ex);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -712,7 +721,7 @@ namespace TORTEZA.DBXReader
                         if (!string.IsNullOrEmpty(m_objEmail.FromName))
                             f_objMail.SenderEmailAddress = m_objEmail.FromName;
                         if (!string.IsNullOrEmpty(m_objEmail.FromName))
-                            f_objMail.SenderName = m_objEmail.FromAddress;
+                            f_objMail.SenderName = m_objEmail.FromName;
                         if (!string.IsNullOrEmpty(m_objEmail.From))
                             f_objMail.SenderEmailAddress = m_objEmail.FromAddress;
 
