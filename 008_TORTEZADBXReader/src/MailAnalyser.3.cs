@@ -100,7 +100,7 @@ namespace TORTEZA.DBXReader
                                 try
                                 {
                                     m_iPercentage = (iCnt * 100) / m_allMailsInfo.Count;
-                                    if (m_iPercentage <= 0 && m_iPercentage >= 100)
+                                    if (m_iPercentage > 0 && m_iPercentage < 100)
                                         this.onUpdatePercentage(m_iPercentage);
                                 }
                                 catch (Exception ex)
@@ -124,11 +124,8 @@ namespace TORTEZA.DBXReader
                                             {
                                                 try
                                                 {
-                                                    if (p_objFolderItemsParams.m_oGetParams.EnumMode.Equals(Mode.LOAD_DATA))
-                                                    {
-                                                        if (File.Exists(objMail.m_strEMLFilePath))
-                                                            File.Delete(objMail.m_strEMLFilePath);
-                                                    }
+                                                    // The filter reads the mail's file, so in
+                                                    // load-data mode it is deleted after the filter.
                                                     if (p_objFolderItemsParams.m_oGetParams != null && p_objFolderItemsParams.m_oGetParams.ObjectFilter != null && p_objFolderItemsParams.m_oGetParams.ObjectFilter.bIsEmailFilter)
                                                     {
                                                         objCommon = new SysReader2CommanMethods();
@@ -137,11 +134,16 @@ namespace TORTEZA.DBXReader
                                                         if (!blFilter)
                                                             objMail = null;
                                                     }
+                                                    if (p_objFolderItemsParams.m_oGetParams.EnumMode.Equals(Mode.LOAD_DATA))
+                                                    {
+                                                        if (File.Exists(mailInfo.m_strEmlPath))
+                                                            File.Delete(mailInfo.m_strEmlPath);
+                                                    }
 
                                                 }
                                                 catch (Exception ex)
                                                 {
-
+                                                    LogError(CLASS_NAME, CLASS_METHOD, ex);
                                                 }
                                             }
                                             if (objMail != null)
@@ -270,7 +272,7 @@ namespace TORTEZA.DBXReader
                                 try
                                 {
                                     m_iPercentage = (iCnt * 100) / p_objAttachmentsFromIdsParams.m_objAttachmentIds.Length;
-                                    if (m_iPercentage <= 0 && m_iPercentage >= 100)
+                                    if (m_iPercentage > 0 && m_iPercentage < 100)
                                         this.onUpdatePercentage(m_iPercentage);
                                 }
                                 catch (Exception ex)
@@ -297,6 +299,7 @@ namespace TORTEZA.DBXReader
                                 if (mailObj != null)
                                     mailObj.m_objMail = null;
                                 mailObj = null;
+                                objMail.Dispose();
                             }
 
                             mailInfo = null;
@@ -543,7 +546,7 @@ namespace TORTEZA.DBXReader
                     }
                     catch (Exception ex)
                     {
-
+                        LogError(CLASS_NAME, CLASS_METHOD, ex);
                     }
 
                 }
@@ -591,6 +594,8 @@ namespace TORTEZA.DBXReader
                         objResult = GetMail(p_objGetParams, objMail);
                         if (objResult != null && this.mailFoundCallback != null)
                             this.mailFoundCallback.Invoke(objResult);
+                        if (objResult != null)
+                            ulCount++;
 
                     }
                     catch (Exception ex)
