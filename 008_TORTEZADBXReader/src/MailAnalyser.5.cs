@@ -627,9 +627,9 @@ namespace TORTEZA.DBXReader
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                LogError(CLASS_NAME, "Advanced_RecoverFile", ex);
             }
             finally
             {
@@ -697,8 +697,9 @@ namespace TORTEZA.DBXReader
                     Advanced_writeEML(new MailInfo(), new AttachFilterOptions(), new GetParams(), p_strFilepath, f_startEMLoffset, (int)fileSize);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogError(CLASS_NAME, "Advanced_getEnd", ex);
             }
         }
 
@@ -733,7 +734,7 @@ namespace TORTEZA.DBXReader
                 mailManipulator.m_objMail.m_strFolderPath = m_objFolderobject.m_folderPath;                
                 mailManipulator.MailHeaderPropertiesMapping(p_objMailInfo.m_strEmlPath, m_objFolderobject.m_folderPath,
                                                             m_strDestFolderPath, p_oAttachFilter);
-                mailManipulator.m_objMail.m_objIPMClassType = IPMClassType.Appointment;
+                mailManipulator.m_objMail.m_objIPMClassType = IPMClassType.IPM_NOTE;
                 mail = mailManipulator.m_objMail;
                 AddProperHeaderValue(p_objMailInfo.m_strEmlPath, ref mail);                           
                 // Outside DisplayAsMail mode, the temporary .eml file is deleted once its headers
@@ -769,7 +770,7 @@ namespace TORTEZA.DBXReader
             }
             catch (Exception ex)
             {
-               
+                LogError(CLASS_NAME, CURRENT_METHOD, ex);
             }
             finally
             {
