@@ -383,9 +383,10 @@ namespace JSONWriter
                                 // file lands directly in the attachment folder.
                                 // An attachment without a name is skipped, and a name already taken
                                 // in the folder is saved as name(n).
-                                if (string.IsNullOrEmpty(Path.GetFileName(attachment.FileName)))
+                                string strAtchFileName = Path.GetFileName(attachment.FileName);
+                                if (string.IsNullOrEmpty(strAtchFileName))
                                     continue;
-                                string strAtchFilePath = m_objHelper.CreateNewFileIfFileExistAlready(strAttchmentFolderPath + Path.DirectorySeparatorChar + Path.GetFileName(attachment.FileName));
+                                string strAtchFilePath = m_objHelper.CreateNewFileIfFileExistAlready(strAttchmentFolderPath + Path.DirectorySeparatorChar + strAtchFileName);
 
                                 if (attachment.IsEmbeded
                                     && attachment.EmbeddedMessage != null

@@ -375,11 +375,12 @@ namespace JSONWriter
 								// GetFileName strips any directory part of the attachment's name.
 								// An attachment without a name is skipped, and a name already
 								// taken in the folder is saved as name(n).
-								if (string.IsNullOrEmpty(Path.GetFileName(current.FileName)))
+								string fileName = Path.GetFileName(current.FileName);
+								if (string.IsNullOrEmpty(fileName))
 								{
 									continue;
 								}
-								string text2 = m_objHelper.CreateNewFileIfFileExistAlready(text + Path.DirectorySeparatorChar + Path.GetFileName(current.FileName));
+								string text2 = m_objHelper.CreateNewFileIfFileExistAlready(text + Path.DirectorySeparatorChar + fileName);
 								// Embedded Mail items are converted to a message file instead of
 								// being written as raw bytes. With no extension, or ".eml", they
 								// become EML. Because of that test, the MSG branch is reached only

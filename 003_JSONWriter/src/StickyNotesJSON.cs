@@ -423,9 +423,10 @@ namespace JSONWriter
                                 // Only the last segment after '\', '/' or ':' is kept, so an
                                 // attachment name cannot point outside the attachment folder. An
                                 // empty name is skipped, and a name already taken is saved as name(n).
-                                if (string.IsNullOrEmpty(getAttachmentFileName(itmAttachment.FileName)))
+                                string strAttachmentFileName = getAttachmentFileName(itmAttachment.FileName);
+                                if (string.IsNullOrEmpty(strAttachmentFileName))
                                     continue;
-                                string filepath = m_objHelper.CreateNewFileIfFileExistAlready(_strAttachFolder + Path.DirectorySeparatorChar + getAttachmentFileName(itmAttachment.FileName));
+                                string filepath = m_objHelper.CreateNewFileIfFileExistAlready(_strAttachFolder + Path.DirectorySeparatorChar + strAttachmentFileName);
                                 if (itmAttachment.IsEmbeded && itmAttachment.EmbeddedMessage != null && itmAttachment.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     MailManipulator convert = new MailManipulator();

@@ -420,9 +420,10 @@ namespace JSONWriter
                             {
                                 // An attachment without a name is skipped, and a name already taken
                                 // in the folder is saved as name(n).
-                                if (string.IsNullOrEmpty(Path.GetFileName(iterator.FileName)))
+                                string strFileName = Path.GetFileName(iterator.FileName);
+                                if (string.IsNullOrEmpty(strFileName))
                                     continue;
-                                string destination = m_objHelper.CreateNewFileIfFileExistAlready(newPath + Path.DirectorySeparatorChar + Path.GetFileName(iterator.FileName));
+                                string destination = m_objHelper.CreateNewFileIfFileExistAlready(newPath + Path.DirectorySeparatorChar + strFileName);
                                 if (iterator.IsEmbeded && iterator.EmbeddedMessage != null && iterator.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     TORTEZA.MessagingHelper.MailManipulator manipulator = new TORTEZA.MessagingHelper.MailManipulator();
