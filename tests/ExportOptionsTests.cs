@@ -12,7 +12,7 @@ using Xunit;
 namespace EDB_Recovery.Tests
 {
     /// <summary>
-    /// The export options dialog (009) loaded from a settings XML; needs a display (Xvfb).
+    /// The export options dialog (ExportModule.UserControls) loaded from a settings XML; needs a display (Xvfb).
     /// </summary>
     public class ExportOptionsTests : IDisposable
     {
