@@ -1,5 +1,5 @@
 // Stand-in for the outside Tarro.Windows.Forms library, which cannot be had from NuGet: only the members
-// that the mail preview (014) calls, done on System.Windows.Forms.RichTextBox. Mono's RichTextBox keeps no
+// that the mail preview (SelriVel.UI.MailPreview) calls, done on System.Windows.Forms.RichTextBox. Mono's RichTextBox keeps no
 // back colour for a range of text, so this box keeps the ranges itself and paints them over its text.
 using System;
 using System.Collections.Generic;
