@@ -4,11 +4,11 @@ namespace System.Threading
 {
     internal class Task
     {
-        private Func<Microsoft.Identity.Client.AuthenticationResult> p;
+        private Func<Microsoft.Identity.Client.AuthenticationResult> function;
         
-        public Task(Func<Microsoft.Identity.Client.AuthenticationResult> p)
+        public Task(Func<Microsoft.Identity.Client.AuthenticationResult> function)
         {
-            this.p = p;
+            this.function = function;
         }
     }
 }
