@@ -10,9 +10,8 @@ namespace TORTEZA.MboxWriter
     {
         public override IWriter CreateInstance(CreateWriterParams p_objCreateParam)
         {
-            // Each call builds a separate writer; callers receive it typed as MboxWriter.
-            MboxWriter objMboxWriter = new MboxWriterExecution(p_objCreateParam);
-            return objMboxWriter;
+            // Each call builds a separate writer.
+            return new MboxWriterExecution(p_objCreateParam);
         }
     }
 }
