@@ -10,12 +10,12 @@ namespace TORTEZA.VcardWriter
         public override TORTEZA.Writer.IWriter CreateInstance(TORTEZA.Writer.SysWriterCommon.CreateWriterParams p_objCreateParam)
         {
             string strMethodName = "CreateInstance";
-            vCardWriter create = null;
+            vCardWriter objVCardWriter = null;
             try
             {
                 // A null p_objCreateParam throws here too, and is logged and returned as null like
                 // any constructor failure.
-                create = new vCardWriter(p_objCreateParam.p_strPath);
+                objVCardWriter = new vCardWriter(p_objCreateParam.p_strPath);
             }
             catch (Exception ex)
             {
@@ -30,7 +30,7 @@ namespace TORTEZA.VcardWriter
             }
             // Returns null when the vCardWriter constructor throws, so callers must check for
             // null; the exception is logged here and never rethrown.
-            return create;
+            return objVCardWriter;
         }
     }
 
