@@ -34,7 +34,7 @@ namespace PrinoVex.ISearch
                         return null;
                     }
 
-                    Assembly f_asmbExporter = null;
+                    Assembly f_asmbSearcher = null;
                     // Reuses an assembly already loaded from the same exact path, so a second load
                     // does not produce duplicate, incompatible type identities.
                     foreach (Assembly f_objAssembly in AppDomain.CurrentDomain.GetAssemblies())
@@ -44,7 +44,7 @@ namespace PrinoVex.ISearch
                         {
                             if (f_objAssembly.Location == AssemblyPath)
                             {
-                                f_asmbExporter = f_objAssembly;
+                                f_asmbSearcher = f_objAssembly;
                             }
                         }
                         catch (Exception)
@@ -52,17 +52,17 @@ namespace PrinoVex.ISearch
                         }
                     }
 
-                    if (f_asmbExporter == null)
+                    if (f_asmbSearcher == null)
                     {
-                        f_asmbExporter = Assembly.LoadFrom(AssemblyPath);
+                        f_asmbSearcher = Assembly.LoadFrom(AssemblyPath);
                     }
 
                     // GetTypes throws ReflectionTypeLoadException if any type fails to load; the
                     // outer catch then returns null.
-                    Type[] ExporterType = f_asmbExporter.GetTypes();
+                    Type[] SearcherTypes = f_asmbSearcher.GetTypes();
 
                     Type TypeISearch = null;
-                    foreach (Type type in ExporterType)
+                    foreach (Type type in SearcherTypes)
                     {
                         // Only direct subclasses match, compared by simple name, so a class
                         // deriving through an intermediate base is not found.
