@@ -13,7 +13,7 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Security.Permissions;
 using Tarro.Windows.Forms;
-using tarrowKey = Tarro.Windows.Forms.RichTextBox;
+using TarroRichTextBox = Tarro.Windows.Forms.RichTextBox;
 using SearchMode = PrinoVex.ISearch.ISearch.SearchMode;
 
 
@@ -331,7 +331,7 @@ namespace SelriVel.UI.MailPreview
         /// reloaded and the collected ranges are painted back, so both renderings must have the
         /// same character positions.
         /// </summary>
-        public void HighLightRichTextBox(ref tarrowKey p_objRichTextBox, String p_Value, HighlightTokens[] tokens, bool blIsRTFScript)
+        public void HighLightRichTextBox(ref TarroRichTextBox p_objRichTextBox, String p_Value, HighlightTokens[] tokens, bool blIsRTFScript)
         {
             try
             {
@@ -356,8 +356,7 @@ namespace SelriVel.UI.MailPreview
                         // Each special character becomes a single space, so the searched text has
                         // exactly the same length and offsets as p_Value. The ranges gathered here
                         // stay valid after p_Value is reloaded below.
-                        string strOriginalValue = removeSpecialChars_forStandardAnalyzer(p_Value);
-                        p_objRichTextBox.Text = strOriginalValue;
+                        p_objRichTextBox.Text = removeSpecialChars_forStandardAnalyzer(p_Value);
                     }
                     List<SelectionIndex> ranges = new List<SelectionIndex>();
                     for (int tokenindex = 0; tokenindex < tokens.Length; tokenindex++)
@@ -412,13 +411,13 @@ namespace SelriVel.UI.MailPreview
         /// Replaces each listed character with one space and never removes any, so the result is
         /// the same length as the input. For example, "a+b.c" becomes "a b c".
         /// </summary>
-        private String removeSpecialChars_forStandardAnalyzer(String p_stringToAdd)
+        private String removeSpecialChars_forStandardAnalyzer(String p_strText)
         {
             string strRet = string.Empty;
             char[] arrSpecialChars = new char[] { '\\', '+', '-', '!', '(', ')', ':', '^', '[', ']', '{', '}', '~', '*', '?', '#', '.' };
             try
             {
-                strRet = p_stringToAdd;
+                strRet = p_strText;
                 foreach (char chSpecial in arrSpecialChars)
                 {
                     // A failed replacement of one character is ignored, and the remaining
