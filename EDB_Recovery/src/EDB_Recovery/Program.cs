@@ -115,12 +115,11 @@ namespace EDB_Recovery
 		/// </summary>
 		private static string GetMessage(string Message)
 		{
-			string text = "en-US";
+			string strLanguage = "en-US";
 			try
 			{
-				text = ConfigurationManager.AppSettings.Get("Language");
-				string text2 = text;
-				switch (text2)
+				strLanguage = ConfigurationManager.AppSettings.Get("Language");
+				switch (strLanguage)
 				{
 				// Case labels are exact and case-sensitive. "German" and "Deutsch" both map to
 				// "de", and "dansk" and "Dansk" both map to "da".
@@ -395,7 +394,7 @@ namespace EDB_Recovery
 			catch (Exception)
 			{
 			}
-			return text;
+			return strLanguage;
 		}
 
 		/// <summary>
