@@ -62,7 +62,7 @@ namespace EDB_Recovery_6._2
 
 		private void t_Tick(object sender, EventArgs e)
 		{
-			string text = "t_Tick";
+			string strMethodName = "t_Tick";
 			try
 			{
 				if (fadeIn)
@@ -98,7 +98,7 @@ namespace EDB_Recovery_6._2
 			}
 			catch (Exception ex)
 			{
-				m_objLogFile.LogError(CLASS_NAME, text, ex);
+				m_objLogFile.LogError(CLASS_NAME, strMethodName, ex);
 			}
 		}
 
