@@ -28,7 +28,7 @@ namespace Properties
 			{
 				if (resourceMan == null)
 				{
-					ResourceManager resourceManager = (resourceMan = new ResourceManager("Properties.Resources", typeof(Resources).Assembly));
+					resourceMan = new ResourceManager("Properties.Resources", typeof(Resources).Assembly);
 				}
 				return resourceMan;
 			}
@@ -51,8 +51,7 @@ namespace Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("edb-recovery", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("edb-recovery", resourceCulture);
 			}
 		}
 
@@ -60,8 +59,7 @@ namespace Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("NoPreviewAvailable", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("NoPreviewAvailable", resourceCulture);
 			}
 		}
 
@@ -69,8 +67,7 @@ namespace Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("splash-exchange-recovery", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("splash-exchange-recovery", resourceCulture);
 			}
 		}
 	}
