@@ -153,7 +153,7 @@ namespace ExportModule.UserControls
             this.sysCheckCsv.TabIndex = 25;
             this.sysCheckCsv.Text = "CSV";
             this.sysCheckCsv.UseVisualStyleBackColor = true;
-            this.sysCheckCsv.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckCsv.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckMdb
             // 
@@ -165,7 +165,7 @@ namespace ExportModule.UserControls
             this.sysCheckMdb.TabIndex = 24;
             this.sysCheckMdb.Text = "MDB";
             this.sysCheckMdb.UseVisualStyleBackColor = true;
-            this.sysCheckMdb.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckMdb.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckDib
             // 
@@ -177,7 +177,7 @@ namespace ExportModule.UserControls
             this.sysCheckDib.TabIndex = 23;
             this.sysCheckDib.Text = "DIB";
             this.sysCheckDib.UseVisualStyleBackColor = true;
-            this.sysCheckDib.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckDib.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckHtm
             // 
@@ -189,7 +189,7 @@ namespace ExportModule.UserControls
             this.sysCheckHtm.TabIndex = 22;
             this.sysCheckHtm.Text = "HTM";
             this.sysCheckHtm.UseVisualStyleBackColor = true;
-            this.sysCheckHtm.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckHtm.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckPptx
             // 
@@ -201,7 +201,7 @@ namespace ExportModule.UserControls
             this.sysCheckPptx.TabIndex = 21;
             this.sysCheckPptx.Text = "PPTX";
             this.sysCheckPptx.UseVisualStyleBackColor = true;
-            this.sysCheckPptx.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckPptx.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckTiff
             // 
@@ -213,7 +213,7 @@ namespace ExportModule.UserControls
             this.sysCheckTiff.TabIndex = 20;
             this.sysCheckTiff.Text = "TIFF";
             this.sysCheckTiff.UseVisualStyleBackColor = true;
-            this.sysCheckTiff.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckTiff.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysChecktif
             // 
@@ -225,7 +225,7 @@ namespace ExportModule.UserControls
             this.sysChecktif.TabIndex = 19;
             this.sysChecktif.Text = "TIF";
             this.sysChecktif.UseVisualStyleBackColor = true;
-            this.sysChecktif.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysChecktif.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckGif
             // 
@@ -237,7 +237,7 @@ namespace ExportModule.UserControls
             this.sysCheckGif.TabIndex = 18;
             this.sysCheckGif.Text = "GIF";
             this.sysCheckGif.UseVisualStyleBackColor = true;
-            this.sysCheckGif.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckGif.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckBmp
             // 
@@ -249,7 +249,7 @@ namespace ExportModule.UserControls
             this.sysCheckBmp.TabIndex = 17;
             this.sysCheckBmp.Text = "BMP";
             this.sysCheckBmp.UseVisualStyleBackColor = true;
-            this.sysCheckBmp.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckBmp.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckPng
             // 
@@ -261,7 +261,7 @@ namespace ExportModule.UserControls
             this.sysCheckPng.TabIndex = 16;
             this.sysCheckPng.Text = "PNG";
             this.sysCheckPng.UseVisualStyleBackColor = true;
-            this.sysCheckPng.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckPng.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckJpeg
             // 
@@ -273,7 +273,7 @@ namespace ExportModule.UserControls
             this.sysCheckJpeg.TabIndex = 15;
             this.sysCheckJpeg.Text = "JPEG";
             this.sysCheckJpeg.UseVisualStyleBackColor = true;
-            this.sysCheckJpeg.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckJpeg.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckRtf
             // 
@@ -285,7 +285,7 @@ namespace ExportModule.UserControls
             this.sysCheckRtf.TabIndex = 14;
             this.sysCheckRtf.Text = "RTF";
             this.sysCheckRtf.UseVisualStyleBackColor = true;
-            this.sysCheckRtf.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckRtf.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckDocx
             // 
@@ -297,7 +297,7 @@ namespace ExportModule.UserControls
             this.sysCheckDocx.TabIndex = 13;
             this.sysCheckDocx.Text = "DOCX";
             this.sysCheckDocx.UseVisualStyleBackColor = true;
-            this.sysCheckDocx.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckDocx.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckXlsx
             // 
@@ -309,7 +309,7 @@ namespace ExportModule.UserControls
             this.sysCheckXlsx.TabIndex = 12;
             this.sysCheckXlsx.Text = "XLSX";
             this.sysCheckXlsx.UseVisualStyleBackColor = true;
-            this.sysCheckXlsx.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckXlsx.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysEmlCheck
             // 
@@ -321,7 +321,7 @@ namespace ExportModule.UserControls
             this.sysEmlCheck.TabIndex = 11;
             this.sysEmlCheck.Text = "EML";
             this.sysEmlCheck.UseVisualStyleBackColor = true;
-            this.sysEmlCheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysEmlCheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysMsgCheck
             // 
@@ -333,7 +333,7 @@ namespace ExportModule.UserControls
             this.sysMsgCheck.TabIndex = 10;
             this.sysMsgCheck.Text = "MSG";
             this.sysMsgCheck.UseVisualStyleBackColor = true;
-            this.sysMsgCheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysMsgCheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckAccdb
             // 
@@ -345,7 +345,7 @@ namespace ExportModule.UserControls
             this.sysCheckAccdb.TabIndex = 9;
             this.sysCheckAccdb.Text = "ACCDB";
             this.sysCheckAccdb.UseVisualStyleBackColor = true;
-            this.sysCheckAccdb.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckAccdb.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysHtmlCheck
             // 
@@ -357,7 +357,7 @@ namespace ExportModule.UserControls
             this.sysHtmlCheck.TabIndex = 8;
             this.sysHtmlCheck.Text = "HTML";
             this.sysHtmlCheck.UseVisualStyleBackColor = true;
-            this.sysHtmlCheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysHtmlCheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysLblError
             // 
@@ -392,7 +392,7 @@ namespace ExportModule.UserControls
             this.sysTextCheck.TabIndex = 6;
             this.sysTextCheck.Text = "TXT";
             this.sysTextCheck.UseVisualStyleBackColor = true;
-            this.sysTextCheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysTextCheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysPptCheck
             // 
@@ -404,7 +404,7 @@ namespace ExportModule.UserControls
             this.sysPptCheck.TabIndex = 5;
             this.sysPptCheck.Text = "PPT";
             this.sysPptCheck.UseVisualStyleBackColor = true;
-            this.sysPptCheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysPptCheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckJpg
             // 
@@ -416,7 +416,7 @@ namespace ExportModule.UserControls
             this.sysCheckJpg.TabIndex = 4;
             this.sysCheckJpg.Text = "JPG";
             this.sysCheckJpg.UseVisualStyleBackColor = true;
-            this.sysCheckJpg.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckJpg.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysDocCheck
             // 
@@ -428,7 +428,7 @@ namespace ExportModule.UserControls
             this.sysDocCheck.TabIndex = 3;
             this.sysDocCheck.Text = "DOC";
             this.sysDocCheck.UseVisualStyleBackColor = true;
-            this.sysDocCheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysDocCheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // sysCheckXls
             // 
@@ -440,7 +440,7 @@ namespace ExportModule.UserControls
             this.sysCheckXls.TabIndex = 2;
             this.sysCheckXls.Text = "XLS";
             this.sysCheckXls.UseVisualStyleBackColor = true;
-            this.sysCheckXls.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.sysCheckXls.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // syspdfcheck
             // 
@@ -452,7 +452,7 @@ namespace ExportModule.UserControls
             this.syspdfcheck.TabIndex = 1;
             this.syspdfcheck.Text = "PDF";
             this.syspdfcheck.UseVisualStyleBackColor = true;
-            this.syspdfcheck.CheckedChanged += new System.EventHandler(this.syspdfcheck_CheckedChanged);
+            this.syspdfcheck.CheckedChanged += new System.EventHandler(this.sysAttachmentTypeCheck_CheckedChanged);
             // 
             // tblPanelAttachNamingConv
             // 

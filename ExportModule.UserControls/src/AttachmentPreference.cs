@@ -190,7 +190,7 @@ namespace ExportModule.UserControls
                             {
                                 // Every case follows the same pattern: regular 8.25 font with the
                                 // family from the XML, a named fore color, visibility, and then
-                                // Checked. Setting Checked raises syspdfcheck_CheckedChanged,
+                                // Checked. Setting Checked raises sysAttachmentTypeCheck_CheckedChanged,
                                 // which can hide the error label.
                                 case "pdf":
                                     syspdfcheck.Font = new System.Drawing.Font(node.Attributes[Settings.XMLDoc.m_strAttribFont].Value.ToString(), 8.25f, System.Drawing.FontStyle.Regular);
@@ -900,7 +900,7 @@ namespace ExportModule.UserControls
                 sysCheckCsv.Enabled = false;
 
 
-                // Each assignment raises syspdfcheck_CheckedChanged. The invalid state is also
+                // Each assignment raises sysAttachmentTypeCheck_CheckedChanged. The invalid state is also
                 // cleared explicitly below, in case the error label was already hidden.
                 syspdfcheck.Checked = true;
                 sysCheckXls.Checked = true;
@@ -943,7 +943,7 @@ namespace ExportModule.UserControls
         private void sysAttachmentgroupBox_Validated(object sender, EventArgs e)
         {
             // This check only ever sets the invalid state. Clearing it is left to
-            // syspdfcheck_CheckedChanged and to switching the filter off.
+            // sysAttachmentTypeCheck_CheckedChanged and to switching the filter off.
             if (sysAttachfilter.Checked)
             {
                 // All 24 type boxes must be listed here. A box left out would fail to prevent the
@@ -969,7 +969,7 @@ namespace ExportModule.UserControls
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void syspdfcheck_CheckedChanged(object sender, EventArgs e)
+        private void sysAttachmentTypeCheck_CheckedChanged(object sender, EventArgs e)
         {
             // The sender is always one of the type checkboxes wired in the designer, so the cast
             // holds.
