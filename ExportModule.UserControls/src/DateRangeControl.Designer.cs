@@ -179,7 +179,7 @@ namespace ExportModule.UserControls
             this.checkBox_DateRange.Size = new System.Drawing.Size(15, 14);
             this.checkBox_DateRange.TabIndex = 8;
             this.checkBox_DateRange.UseVisualStyleBackColor = true;
-            this.checkBox_DateRange.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.checkBox_DateRange.CheckedChanged += new System.EventHandler(this.checkBox_DateRange_CheckedChanged);
             // 
             // DateRangeControl
             // 

@@ -238,7 +238,7 @@ namespace ExportModule.UserControls
            
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void checkBox_DateRange_CheckedChanged(object sender, EventArgs e)
         {
             try
             {
