@@ -58,18 +58,18 @@ namespace ExportModule.UserControls
                   if (xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString() != null && xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString() != null)
                   {
                     Settings.GeneralSettings.FromDateRange.Clear();
-                    string[] StartDate = xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (StartDate != null)
+                    string[] startDates = xmlNode.ChildNodes[0].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (startDates != null)
                     {
                       // Empty pieces are dropped, so "01-02-2020,03-04-2021" and "01-02-2020,03-04-2021,"
                       // both yield two dates.
-                      for (int i = 0; i < StartDate.Length; i++)
+                      for (int i = 0; i < startDates.Length; i++)
                       {
                         DateTime dtstartdate = new DateTime();
                         // Fields are day-month-year, with optional hour-minute-second.
                         // "05-03-2021-14-30-00" gives 5 March 2021 14:30:00, and "05-03-2021"
                         // gives midnight on that day.
-                        string[] date = StartDate[i].ToString().Split('-');
+                        string[] date = startDates[i].ToString().Split('-');
                         if (date != null)
                         {
                           if (date.Length == 6)
@@ -90,14 +90,14 @@ namespace ExportModule.UserControls
                       }
                     }
                     Settings.GeneralSettings.ToDateRange.Clear();
-                    string[] EndDate = xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] endDates = xmlNode.ChildNodes[1].Attributes[Settings.XMLDoc.m_strAttribValue].Value.ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                    if (EndDate != null)
+                    if (endDates != null)
                     {
-                      for (int i = 0; i < EndDate.Length; i++)
+                      for (int i = 0; i < endDates.Length; i++)
                       {
                         DateTime dtenddate = new DateTime();
-                        string[] date = EndDate[i].ToString().Split('-');
+                        string[] date = endDates[i].ToString().Split('-');
                         if (date != null)
                         {
                           if (date.Length == 6)
