@@ -468,7 +468,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set syspdfcheck CheckBox Text
         /// </summary>
-        internal string sysChkbxPdf
+        internal string sysChkbxPdfText
         {
             set { syspdfcheck.Text = value; }
         }
@@ -476,7 +476,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckXls CheckBox Text
         /// </summary>
-        internal string sysChkbxXls
+        internal string sysChkbxXlsText
         {
             set { sysCheckXls.Text = value; }
         }
@@ -484,7 +484,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckXlsx CheckBox Text
         /// </summary>
-        internal string sysChkbxXlsx
+        internal string sysChkbxXlsxText
         {
             set { sysCheckXlsx.Text = value; }
         }
@@ -492,7 +492,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysDocCheck CheckBox Text
         /// </summary>
-        internal string sysChkbxDoc
+        internal string sysChkbxDocText
         {
             set { sysDocCheck.Text = value; }
         }
@@ -500,7 +500,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckDocx CheckBox Text
         /// </summary>
-        internal string sysChkbxDocx
+        internal string sysChkbxDocxText
         {
             set { sysCheckDocx.Text = value; }
         }
@@ -508,7 +508,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckRtf CheckBox Text
         /// </summary>
-        internal string sysChkbxRtf
+        internal string sysChkbxRtfText
         {
             set { sysCheckRtf.Text = value; }
         }
@@ -516,7 +516,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysTextCheck CheckBox Text
         /// </summary>
-        internal string sysChkbxTxt
+        internal string sysChkbxTxtText
         {
             set { sysTextCheck.Text = value; }
         }
@@ -524,7 +524,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckJpg CheckBox Text
         /// </summary>
-        internal string sysChkbxJpg
+        internal string sysChkbxJpgText
         {
             set { sysCheckJpg.Text = value; }
         }
@@ -532,7 +532,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckJpeg CheckBox Text
         /// </summary>
-        internal string sysChkbxJpeg
+        internal string sysChkbxJpegText
         {
             set { sysCheckJpeg.Text = value; }
         }
@@ -540,7 +540,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckGif CheckBox Text
         /// </summary>
-        internal string sysChkbxGif
+        internal string sysChkbxGifText
         {
             set { sysCheckGif.Text = value; }
         }
@@ -548,7 +548,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckPng CheckBox Text
         /// </summary>
-        internal string sysChkbxPng
+        internal string sysChkbxPngText
         {
             set { sysCheckPng.Text = value; }
         }
@@ -556,7 +556,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckBmp CheckBox Text
         /// </summary>
-        internal string sysChkbxBmp
+        internal string sysChkbxBmpText
         {
             set { sysCheckBmp.Text = value; }
         }
@@ -564,7 +564,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysChecktif CheckBox Text
         /// </summary>
-        internal string sysChkbxTif
+        internal string sysChkbxTifText
         {
             set { sysChecktif.Text = value; }
         }
@@ -572,7 +572,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckTiff CheckBox Text
         /// </summary>
-        internal string sysChkbxTiff
+        internal string sysChkbxTiffText
         {
             set { sysCheckTiff.Text = value; }
         }
@@ -580,7 +580,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckDib CheckBox Text
         /// </summary>
-        internal string sysChkbxDib
+        internal string sysChkbxDibText
         {
             set { sysCheckDib.Text = value; }
         }
@@ -588,7 +588,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysPptCheck CheckBox Text
         /// </summary>
-        internal string sysChkbxPpt
+        internal string sysChkbxPptText
         {
             set { sysPptCheck.Text = value; }
         }
@@ -596,7 +596,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckPptx CheckBox Text
         /// </summary>
-        internal string sysChkbxPptx
+        internal string sysChkbxPptxText
         {
             set { sysCheckPptx.Text = value; }
         }
@@ -604,7 +604,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysHtmlCheck CheckBox Text
         /// </summary>
-        internal string sysChkbxHtml
+        internal string sysChkbxHtmlText
         {
             set { sysHtmlCheck.Text = value; }
         }
@@ -612,7 +612,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckHtm CheckBox Text
         /// </summary>
-        internal string sysChkbxHtm
+        internal string sysChkbxHtmText
         {
             set { sysCheckHtm.Text = value; }
         }
@@ -620,7 +620,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckMdb CheckBox Text
         /// </summary>
-        internal string sysChkbxMdb
+        internal string sysChkbxMdbText
         {
             set { sysCheckMdb.Text = value; }
         }
@@ -628,7 +628,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckAccdb CheckBox Text
         /// </summary>
-        internal string sysChkbxAccdb
+        internal string sysChkbxAccdbText
         {
             set { sysCheckAccdb.Text = value; }
         }
@@ -636,7 +636,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysMsgCheck CheckBox Text
         /// </summary>
-        internal string sysChkbxMsg
+        internal string sysChkbxMsgText
         {
             set { sysMsgCheck.Text = value; }
         }
@@ -644,7 +644,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysEmlCheck CheckBox Text
         /// </summary>
-        internal string sysChkbxEml
+        internal string sysChkbxEmlText
         {
             set { sysEmlCheck.Text = value; }
         }
@@ -652,7 +652,7 @@ namespace ExportModule.UserControls
         /// <summary>
         /// To set sysCheckCsv CheckBox Text
         /// </summary>
-        internal string sysChkbxCsv
+        internal string sysChkbxCsvText
         {
             set { sysCheckCsv.Text = value; }
         }
@@ -778,53 +778,53 @@ namespace ExportModule.UserControls
                 // To set sysChkAttachmentFilterText CheckBox Text
                 sysChkAttachmentFilterText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKFILTERATTACHMENT", Strings.AppLanguage);
                 // To set syspdfcheck CheckBox Text
-                sysChkbxPdf = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPDF", Strings.AppLanguage);
+                sysChkbxPdfText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPDF", Strings.AppLanguage);
                 // To set sysCheckXls CheckBox Text
-                sysChkbxXls = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXXLS", Strings.AppLanguage);
+                sysChkbxXlsText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXXLS", Strings.AppLanguage);
                 // To set sysCheckXlsx CheckBox Text
-                sysChkbxXlsx = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXXLSX", Strings.AppLanguage);
+                sysChkbxXlsxText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXXLSX", Strings.AppLanguage);
                 // To set sysDocCheck CheckBox Text
-                sysChkbxDoc = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXDOC", Strings.AppLanguage);
+                sysChkbxDocText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXDOC", Strings.AppLanguage);
                 // To set sysCheckDocx CheckBox Text
-                sysChkbxDocx = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXDOCX", Strings.AppLanguage);
+                sysChkbxDocxText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXDOCX", Strings.AppLanguage);
                 // To set sysCheckRtf CheckBox Text
-                sysChkbxRtf = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXRTF", Strings.AppLanguage);
+                sysChkbxRtfText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXRTF", Strings.AppLanguage);
                 // To set sysTextCheck CheckBox Text
-                sysChkbxTxt = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXTXT", Strings.AppLanguage);
+                sysChkbxTxtText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXTXT", Strings.AppLanguage);
                 // To set sysCheckJpg CheckBox Text
-                sysChkbxJpg = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXJPG", Strings.AppLanguage);
+                sysChkbxJpgText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXJPG", Strings.AppLanguage);
                 // To set sysCheckJpeg CheckBox Text
-                sysChkbxJpeg = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXJPEG", Strings.AppLanguage);
+                sysChkbxJpegText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXJPEG", Strings.AppLanguage);
                 // To set sysCheckGif CheckBox Text
-                sysChkbxGif = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXGIF", Strings.AppLanguage);
+                sysChkbxGifText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXGIF", Strings.AppLanguage);
                 // To set sysCheckPng CheckBox Text
-                sysChkbxPng = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPNG", Strings.AppLanguage);
+                sysChkbxPngText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPNG", Strings.AppLanguage);
                 // To set sysCheckBmp CheckBox Text
-                sysChkbxBmp = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXBPM", Strings.AppLanguage);
+                sysChkbxBmpText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXBPM", Strings.AppLanguage);
                 // To set sysChecktif CheckBox Text
-                sysChkbxTif = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXTIF", Strings.AppLanguage);
+                sysChkbxTifText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXTIF", Strings.AppLanguage);
                 // To set sysCheckTiff CheckBox Text
-                sysChkbxTiff = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXTIFF", Strings.AppLanguage);
+                sysChkbxTiffText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXTIFF", Strings.AppLanguage);
                 // To set sysCheckDib CheckBox Text
-                sysChkbxDib = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXDIB", Strings.AppLanguage);
+                sysChkbxDibText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXDIB", Strings.AppLanguage);
                 // To set sysPptCheck CheckBox Text
-                sysChkbxPpt = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPPT", Strings.AppLanguage);
+                sysChkbxPptText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPPT", Strings.AppLanguage);
                 // To set sysCheckPptx CheckBox Text
-                sysChkbxPptx = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPPTX", Strings.AppLanguage);
+                sysChkbxPptxText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXPPTX", Strings.AppLanguage);
                 // To set sysHtmlCheck CheckBox Text
-                sysChkbxHtml = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXHTML", Strings.AppLanguage);
+                sysChkbxHtmlText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXHTML", Strings.AppLanguage);
                 // To set sysCheckHtm CheckBox Text
-                sysChkbxHtm = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXHTM", Strings.AppLanguage);
+                sysChkbxHtmText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXHTM", Strings.AppLanguage);
                 // To set sysCheckMdb CheckBox Text
-                sysChkbxMdb = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXMDB", Strings.AppLanguage);
+                sysChkbxMdbText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXMDB", Strings.AppLanguage);
                 // To set sysCheckAccdb CheckBox Text
-                sysChkbxAccdb = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXACCDB", Strings.AppLanguage);
+                sysChkbxAccdbText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXACCDB", Strings.AppLanguage);
                 // To set sysMsgCheck CheckBox Text
-                sysChkbxMsg = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXMSG", Strings.AppLanguage);
+                sysChkbxMsgText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXMSG", Strings.AppLanguage);
                 // To set sysEmlCheck CheckBox Text
-                sysChkbxEml = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXEML", Strings.AppLanguage);
+                sysChkbxEmlText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXEML", Strings.AppLanguage);
                 // To set sysCheckCsv CheckBox Text
-                sysChkbxCsv = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXCSV", Strings.AppLanguage);
+                sysChkbxCsvText = CommonObject.ResourceStrManager.GetString("ATTACHMENTPREFERENCE_SYSCHKBXCSV", Strings.AppLanguage);
             }
             catch
             { }
