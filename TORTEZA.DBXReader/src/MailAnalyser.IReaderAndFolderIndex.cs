@@ -27,9 +27,9 @@ namespace TORTEZA.DBXReader
 	internal partial class MailAnalyser : TORTEZA.Reader.Reader2.IReader2, TORTEZA.Reader.IReader {
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetAllFolders(TORTEZA.SysMessagingItems.MailboxID p_objMailBoxId) {
-		    var objOfMyCalssAndMethodName =  "GetAllFolders";
+		    var strMethodName =  "GetAllFolders";
 			try {
-				LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"Start");
+				LogInfo(CLASS_NAME,strMethodName,"Start");
 				
 				if(p_objMailBoxId == null)
 					return (uint)0;
@@ -56,8 +56,8 @@ namespace TORTEZA.DBXReader
 									folderFoundHandler(objEnumerator.Value.m_Folder);
 							}
 						}
-						catch(Exception generatedExceptionName) {
-							LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+						catch(Exception ex) {
+							LogError(CLASS_NAME,strMethodName,ex);
 						}
 					}
 				}
@@ -76,20 +76,20 @@ namespace TORTEZA.DBXReader
 				
 				p_objMailBoxId = null ;
 			}
-			catch(Exception generatedExceptionName) {
-				LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+			catch(Exception ex) {
+				LogError(CLASS_NAME,strMethodName,ex);
 			}
 			finally {
-				LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"END");
+				LogInfo(CLASS_NAME,strMethodName,"END");
 			}//end of catch
 			
 			return (uint)0;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetAllMailBoxes() {
-		    var objOfMyCalssAndMethodName =  "GetAllMailBoxes";
+		    var strMethodName =  "GetAllMailBoxes";
 			try {
-				LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"Start");
+				LogInfo(CLASS_NAME,strMethodName,"Start");
 				if(m_objMailbox != null)
 				{
 					if(mailboxFoundHandler != null)
@@ -101,21 +101,21 @@ namespace TORTEZA.DBXReader
 					}
 				}
 			}
-			catch(Exception generatedExceptionName) {
-				LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+			catch(Exception ex) {
+				LogError(CLASS_NAME,strMethodName,ex);
 			}
 			finally {
-				LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"END");
+				LogInfo(CLASS_NAME,strMethodName,"END");
 			}//end of catch
 			return (uint)0;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public TORTEZA.SysMessagingItems.Attachment GetAttachment(TORTEZA.SysMessagingItems.AttachmentID p_objAttachmentId) {
-		    var objOfMyCalssAndMethodName =  "GetAttachment";
+		    var strMethodName =  "GetAttachment";
 			TORTEZA.SysMessagingItems.Attachment attach =  null;
 			// This clears the attachment callback for the whole instance, not just for this call.
 			attachmentFoundCallback = null;
-			LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"Start");
+			LogInfo(CLASS_NAME,strMethodName,"Start");
 			try{
 				
 				if(String.IsNullOrEmpty(p_objAttachmentId.m_strAttachmentID)) return null;
@@ -164,20 +164,20 @@ namespace TORTEZA.DBXReader
 				
 				return attach;
 			}
-			catch(Exception generatedExceptionName) {
-				LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+			catch(Exception ex) {
+				LogError(CLASS_NAME,strMethodName,ex);
 				return null;
 			}
 			finally {
-				LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"END");
+				LogInfo(CLASS_NAME,strMethodName,"END");
 			}//end of catch
 			
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetAttachmentsFromAttachmentIds(TORTEZA.SysMessagingItems.AttachmentID[] p_objAttachmentIds) {
-		    var objOfMyCalssAndMethodName =  "GetAttachmentsFromAttachmentIds";
+		    var strMethodName =  "GetAttachmentsFromAttachmentIds";
 			try{
-				LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"Start");
+				LogInfo(CLASS_NAME,strMethodName,"Start");
                 ResetCountVariables();
                 dbxAttachmentsFromIdsParams attachFromIDparams = new dbxAttachmentsFromIdsParams();
 				dbxThreadParams threadProcParams = new dbxThreadParams();
@@ -201,21 +201,21 @@ namespace TORTEZA.DBXReader
 				t =null;
 				p_objAttachmentIds = null;
 			}
-			catch(Exception generatedExceptionName) {
-				LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+			catch(Exception ex) {
+				LogError(CLASS_NAME,strMethodName,ex);
 			}
-			LogInfo(CLASS_NAME,objOfMyCalssAndMethodName,"END");
+			LogInfo(CLASS_NAME,strMethodName,"END");
 			// The count of attachments is not reset by ResetCountVariables, so it can include
 			// results from earlier calls.
 			return m_uiSuccessAttachmentCnt;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetFolderItems(TORTEZA.SysMessagingItems.FolderID p_objFolderId) {
-		    var objOfMyCalssAndMethodName =  "GetFolderItems";
+		    var strMethodName =  "GetFolderItems";
 			try{
 				processFolderParams(null,p_objFolderId);
-			}catch(Exception generatedExceptionName) {
-				LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+			}catch(Exception ex) {
+				LogError(CLASS_NAME,strMethodName,ex);
 			}
 			return m_uiSuccessMailCnt;
 		}
@@ -235,7 +235,7 @@ namespace TORTEZA.DBXReader
 		
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetMailList(TORTEZA.SysMessagingItems.MailID[] p_objMailId) {
-		    var objOfMyCalssAndMethodName =  "GetMailList";
+		    var strMethodName =  "GetMailList";
 			try {
 				
 				ResetCountVariables();
@@ -255,8 +255,8 @@ namespace TORTEZA.DBXReader
 				maillistParam = null ;
 				p_objMailId = null;
 			}
-			catch(Exception generatedExceptionName) {
-				LogError(CLASS_NAME,objOfMyCalssAndMethodName,generatedExceptionName);
+			catch(Exception ex) {
+				LogError(CLASS_NAME,strMethodName,ex);
 			}
 			return m_uiSuccessMailCnt;
 		}
@@ -329,8 +329,8 @@ namespace TORTEZA.DBXReader
             {
                 return false;
             }
-            catch(Exception generatedExceptionName) {
-                LogError(CLASS_NAME,"Scan",generatedExceptionName);
+            catch(Exception ex) {
+                LogError(CLASS_NAME,"Scan",ex);
                 return false;
             }
 			return true;
@@ -615,11 +615,11 @@ namespace TORTEZA.DBXReader
                 if(this.folderFoundHandler != null)
                     this.folderFoundHandler(m_objFolderobject);                
             }
-            catch(System.Exception generatedExceptionName)
+            catch(System.Exception ex)
             {
                 m_objLogFile.LogError("MailAnalyser",
                                       "RaiseFolderFoundEvent",
-                                      generatedExceptionName.Message + "\n" + generatedExceptionName.StackTrace);
+                                      ex.Message + "\n" + ex.StackTrace);
             }            
             return true;
         }
@@ -673,9 +673,9 @@ namespace TORTEZA.DBXReader
                 m_allNormalObjects = new Dictionary<string,List<advanceobject>>();
                 ScannedFolderList = new Dictionary<string, FolderObject>();
             }
-            catch(Exception generatedExceptionName)
+            catch(Exception ex)
             {
-                LogError(CLASS_NAME,"InitiateScanDS",generatedExceptionName);
+                LogError(CLASS_NAME,"InitiateScanDS",ex);
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -853,9 +853,9 @@ namespace TORTEZA.DBXReader
                             bRetValue = true;
                         }                        
                     }
-                    catch(Exception generatedExceptionName)
+                    catch(Exception ex)
                     {
-                        LogError(CLASS_NAME,"Iterate Folder, Calculating Total File Size",generatedExceptionName);
+                        LogError(CLASS_NAME,"Iterate Folder, Calculating Total File Size",ex);
                     }
                    f_fileInfo = null;
                 }
@@ -972,9 +972,9 @@ namespace TORTEZA.DBXReader
                 m_objScanParams = null;
                 threadInfo = null;
             }
-            catch(Exception generatedExceptionName)
+            catch(Exception ex)
             {
-                LogError(CLASS_NAME,strMethodName,generatedExceptionName); 
+                LogError(CLASS_NAME,strMethodName,ex); 
             }
             finally
             {
