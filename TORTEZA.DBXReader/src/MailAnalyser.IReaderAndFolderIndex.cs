@@ -32,11 +32,11 @@ namespace TORTEZA.DBXReader
 				LogInfo(CLASS_NAME,strMethodName,"Start");
 				
 				if(p_objMailBoxId == null)
-					return (uint)0;
+					return 0;
 				if((String.IsNullOrEmpty(p_objMailBoxId.m_strMailboxID)))
-					return (uint)0;
+					return 0;
 				if((String.IsNullOrEmpty(p_objMailBoxId.m_strReaderID)))
-					return (uint)0;
+					return 0;
 				
 				// The per-folder map is filtered by mailbox id; only when that map is null is
 				// every folder in LstFolders reported without any filtering.
@@ -83,7 +83,7 @@ namespace TORTEZA.DBXReader
 				LogInfo(CLASS_NAME,strMethodName,"END");
 			}//end of catch
 			
-			return (uint)0;
+			return 0;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public uint GetAllMailBoxes() {
@@ -107,7 +107,7 @@ namespace TORTEZA.DBXReader
 			finally {
 				LogInfo(CLASS_NAME,strMethodName,"END");
 			}//end of catch
-			return (uint)0;
+			return 0;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public TORTEZA.SysMessagingItems.Attachment GetAttachment(TORTEZA.SysMessagingItems.AttachmentID p_objAttachmentId) {

@@ -403,7 +403,7 @@ namespace TORTEZA.DBXReader
                     {
                         // The result is truncated toward zero. For example, 1 of 3 out of 60 gives
                         // 20, plus 40, which is 60.
-                        int percentage = (int)((double)p_currentOffset / maxElements * (double)p_percentageOutOf) + p_initialPercentage;
+                        int percentage = (int)((double)p_currentOffset / maxElements * p_percentageOutOf) + p_initialPercentage;
                         return percentage;
                     }
                 }
