@@ -876,8 +876,7 @@ namespace TORTEZA.DBXReader
             System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
             // Encoding.ASCII turns each non-ASCII character into '?', so inputs that differ only
             // in such characters hash alike. A null input throws.
-            byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
-            byte[] hash = md5.ComputeHash(inputBytes);
+            byte[] hash = md5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(input));
 
             // Convert the byte array to hexadecimal string
             StringBuilder sb = new StringBuilder();

@@ -306,8 +306,7 @@ namespace TORTEZA.DBXReader
                 m_objFolderobject.m_parentFolderID = p_objFolder.ParentId;
                 if (m_objScanType == ScanType.Normal)
                 {
-                    FolderObject f_Object = new FolderObject(m_objFolderobject);
-                    ScannedFolderList.Add(m_objFolderobject.m_objFolderID.m_strFolderID, f_Object);
+                    ScannedFolderList.Add(m_objFolderobject.m_objFolderID.m_strFolderID, new FolderObject(m_objFolderobject));
                 }
 
                 // When a path is seen again, the first folder object stays in the map.
@@ -355,8 +354,7 @@ namespace TORTEZA.DBXReader
                 m_objFolderobject.m_parentFolderID = p_objFolder.ParentId;
                 if (m_objScanType == ScanType.Normal)
                 {
-                    FolderObject f_Object = new FolderObject(m_objFolderobject);
-                    ScannedFolderList.Add(m_objFolderobject.m_objFolderID.m_strFolderID, f_Object);
+                    ScannedFolderList.Add(m_objFolderobject.m_objFolderID.m_strFolderID, new FolderObject(m_objFolderobject));
                 }
 
                 if (FoldrPathToIDMap != null && !FoldrPathToIDMap.ContainsKey(m_objFolderobject.m_folderPath))

@@ -602,8 +602,7 @@ namespace TORTEZA.DBXReader
                 // Folders are recorded for later lookups only on the first scan.
                 if( m_objScanType == ScanType.SCAN_INITIAL )
                 {
-                    FolderObject objFolderObj = new FolderObject( m_objFolderobject ) ;
-                    ScannedFolderList.Add( m_objFolderobject.m_objFolderID.m_strFolderID , objFolderObj ) ;
+                    ScannedFolderList.Add( m_objFolderobject.m_objFolderID.m_strFolderID , new FolderObject( m_objFolderobject ) ) ;
                 }
                 if (FoldrPathToIDMap != null)
                 {
@@ -920,7 +919,7 @@ namespace TORTEZA.DBXReader
                     {
                         // m_objMailbox is dereferenced without a null check on this branch, so it
                         // needs a mailbox to have been raised first.
-                        var resutl = IterateFolder(m_strSrcFilePath, m_objMailbox.m_objMailboxID.m_strMailboxID);
+                        IterateFolder(m_strSrcFilePath, m_objMailbox.m_objMailboxID.m_strMailboxID);
                     }
                     else
                     {

@@ -403,8 +403,7 @@ namespace TORTEZA.DBXReader
                     {
                         // The result is truncated toward zero. For example, 1 of 3 out of 60 gives
                         // 20, plus 40, which is 60.
-                        int percentage = (int)((double)p_currentOffset / maxElements * p_percentageOutOf) + p_initialPercentage;
-                        return percentage;
+                        return (int)((double)p_currentOffset / maxElements * p_percentageOutOf) + p_initialPercentage;
                     }
                 }
             }
@@ -688,8 +687,7 @@ namespace TORTEZA.DBXReader
                 f_objMail.m_strEMLFilePath = null;
                 // A GUID file name keeps repeated exports into the same destination folder from
                 // overwriting each other.
-                string emlFileName = Guid.NewGuid().ToString() + ".eml";
-                string emlfullFilepath = Path.Combine(m_strDestFolderPath, emlFileName);
+                string emlfullFilepath = Path.Combine(m_strDestFolderPath, Guid.NewGuid().ToString() + ".eml");
 
                 TORTEZA.MessagingHelper.MailManipulator objMailManipulator = new TORTEZA.MessagingHelper.MailManipulator();
                 objMailManipulator.convertEmailItemToEml(ref f_objMail, emlfullFilepath, m_strDestFolderPath);
