@@ -467,8 +467,7 @@ namespace TORTEZA.DBXReader
                     // from the mailbox below.
                     List<Mail> objFolderMails = m_DictOfMailObj[p_objMailId.m_objFolderID.m_strFolderID];
                     // Cached mails are matched by mail id.
-                    var obj = objFolderMails.Where(mailid => mailid.m_objMailID.m_strMailID == p_objMailId.m_strMailID).ToList();
-                    return obj[0];
+                    return objFolderMails.Where(mail => mail.m_objMailID.m_strMailID == p_objMailId.m_strMailID).ToList()[0];
 
                 }
 
@@ -495,15 +494,14 @@ namespace TORTEZA.DBXReader
                     if (objMail == null)
                     {
                         List<Mail> objFolderMails = m_DictOfMailObj[p_objMailId.m_objFolderID.m_strFolderID];
-                        var obj1 = objFolderMails.Where(mailid => mailid.m_objMailID.m_strMailID == p_objMailId.m_strMailID).ToList();
-                        if (obj1.Count == 0)
+                        var lstById = objFolderMails.Where(mail => mail.m_objMailID.m_strMailID == p_objMailId.m_strMailID).ToList();
+                        if (lstById.Count == 0)
                         {
-                            var obj2 = objFolderMails.Where(mailid => mailid.m_objMailID.m_strMailPath == p_objMailId.m_strMailPath).ToList();
-                            return obj2[0];
+                            return objFolderMails.Where(mail => mail.m_objMailID.m_strMailPath == p_objMailId.m_strMailPath).ToList()[0];
                         }
                         else
                         {
-                            return obj1[0];
+                            return lstById[0];
                         }
                     }
                     else
