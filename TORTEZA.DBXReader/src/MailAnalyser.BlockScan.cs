@@ -369,16 +369,16 @@ namespace TORTEZA.DBXReader
         private Dictionary<string, MailInfo> identifyRecoverableMails(object p_threadParams)
         {
             string METHOD_NAME = "identifyRecoverableMails";
-            Dictionary<string, MailInfo> red_mapRecoverableMails = new Dictionary<string, MailInfo>();
+            Dictionary<string, MailInfo> mapRecoverableMails = new Dictionary<string, MailInfo>();
             dbxScanThreadParams m_scanparams = null;
             int iCount;// total no of objects to analyse
             int iSuspiciousCount = 0, iHeaderCount = 0;
             List<int> lstHeaderIndex = new List<int>(); //av_AllHeaderObjects //contains index
-            string m_strSrcFilePath = null;
+            string strScanFilePath = null;
             List<advanceobject> m_MessageObjectsAfterAnalysis = null; //av_messageObjects
             string strFolderHashCode = null;
             ArrayList arrYetToProcces = null;
-            advanceobject currentObject = null, prevObject = null;
+            advanceobject currentObject = null, nextObject = null;
 
             try
             {
@@ -388,7 +388,7 @@ namespace TORTEZA.DBXReader
                 // call does not set the done event.
                 if (!(p_threadParams is dbxScanThreadParams)) return null;
                 m_scanparams = (dbxScanThreadParams)p_threadParams;
-                m_strSrcFilePath = m_scanparams.m_strSrcFilePath;
+                strScanFilePath = m_scanparams.m_strSrcFilePath;
                 f_folderId = m_scanparams.folderId;
                 strFolderHashCode = f_folderId.GetUniqueFolderID();
 
@@ -418,7 +418,7 @@ namespace TORTEZA.DBXReader
                         }
 
                         currentObject = null;
-                        prevObject = null;
+                        nextObject = null;
 
                         iReadCount = 0;
                         iMailReadCount = 0;
@@ -430,19 +430,19 @@ namespace TORTEZA.DBXReader
                         // child 1, then becomes OBJ_MSG_BEGIN in lstHeaderIndex. B becomes
                         // OBJ_MSG_END and, being referenced, is skipped. One header remains.
                         currentObject = m_MessageObjectsAfterAnalysis[iMessageCount];
-                        // prevObject is the object that follows in the list, not the one before. A
+                        // nextObject is the object that follows in the list, not the one before. A
                         // direct match with it is tried first.
-                        if (iMessageCount + 1 < iCount) prevObject = m_MessageObjectsAfterAnalysis[iMessageCount + 1];
+                        if (iMessageCount + 1 < iCount) nextObject = m_MessageObjectsAfterAnalysis[iMessageCount + 1];
 
                         bProceedAhead = false;
                         bIsValidOffset = false;
                         // This link is made only once: the neighbour must not be referenced yet
                         // and this object must not have a child yet.
-                        if (prevObject != null && currentObject.nextoffset == prevObject.offset && currentObject.child == -1 && !prevObject.bref)
+                        if (nextObject != null && currentObject.nextoffset == nextObject.offset && currentObject.child == -1 && !nextObject.bref)
                         {
                             currentObject.child = iMessageCount + 1;
                             currentObject.type = MsgType.OBJ_MSG;
-                            prevObject.bref = true;
+                            nextObject.bref = true;
                             bIsValidOffset = false;
                         }
                         else if (currentObject.nextoffset > 0)
@@ -611,7 +611,7 @@ namespace TORTEZA.DBXReader
                         }
 
                         currentObject = null;
-                        prevObject = null;
+                        nextObject = null;
                     }
                     catch (Exception exp)
                     {
@@ -746,12 +746,12 @@ namespace TORTEZA.DBXReader
 
                                 // The mail carries the header's index in the folder's object list,
                                 // so that list must keep its order after this point.
-                                MailInfo info = new MailInfo(mId, lstHeaderIndex[j], m_strDestFolderPath, m_strSrcFilePath);
+                                MailInfo info = new MailInfo(mId, lstHeaderIndex[j], m_strDestFolderPath, strScanFilePath);
 
 
-                                if (!red_mapRecoverableMails.ContainsKey(info.m_mailId.m_strMailID))
+                                if (!mapRecoverableMails.ContainsKey(info.m_mailId.m_strMailID))
                                 {
-                                    red_mapRecoverableMails.Add(info.m_mailId.m_strMailID, info);
+                                    mapRecoverableMails.Add(info.m_mailId.m_strMailID, info);
                                 }
 
                                 mId = null;
@@ -818,8 +818,8 @@ namespace TORTEZA.DBXReader
                 strFolderHashCode = null;
                 arrYetToProcces = null;
                 currentObject = null;
-                prevObject = null;
-                m_strSrcFilePath = null;
+                nextObject = null;
+                strScanFilePath = null;
                 p_threadParams = null;
             }
             catch (Exception exp)
@@ -846,8 +846,8 @@ namespace TORTEZA.DBXReader
                 strFolderHashCode = null;
                 arrYetToProcces = null;
                 currentObject = null;
-                prevObject = null;
-                m_strSrcFilePath = null;
+                nextObject = null;
+                strScanFilePath = null;
                 p_threadParams = null;
 
                 GC.Collect();
@@ -861,7 +861,7 @@ namespace TORTEZA.DBXReader
             }
 
             // After an exception, the mails collected so far are returned.
-            return red_mapRecoverableMails;
+            return mapRecoverableMails;
         }
 
         /// <summary>
