@@ -94,7 +94,7 @@ namespace TORTEZA.DBXReader
             {
                 LogInfo(CLASS_NAME, METHOD_NAME, "Advance Search Initialized");
 
-                int iFileId = 0;
+                int iReadPosition = 0;
                 int m_iChunkReadCount = 0;
                 int m_ReadCount = 0;
                 m_scanparams = (dbxScanThreadParams)p_objThreadParams;
@@ -109,13 +109,13 @@ namespace TORTEZA.DBXReader
 
                 // Reset on each call; counts the markers kept by this scan.
                 m_iSearchObjectsTotal = 0;
-                long lObjType, lOffset, lPrevOffset, lNextOffset;
+                long lObjType, lOffset, lLength, lNextOffset;
                 long lCutOffLength = 0;
                 int iNodeType = 0;
 
-                int iPrevFileLength = 0;
+                int iChunkStart = 0;
                 m_FileSize = new FileInfo(m_scanparams.m_strSrcFilePath).Length;
-                iPrevFileLength = 0;
+                iChunkStart = 0;
 
                 if (m_allNormalObjects == null) //for preventing null reference exceptions
                     m_allNormalObjects = new Dictionary<string, List<MailAnalyser.advanceobject>>();
@@ -130,10 +130,10 @@ namespace TORTEZA.DBXReader
                 {
                     bool bProceedAhead = true;
                     // After a full 100000-byte read, the next read starts 16 bytes back so that a
-                    // record split across the chunk boundary is seen whole. iPrevFileLength moves
+                    // record split across the chunk boundary is seen whole. iChunkStart moves
                     // by the same m_ReadCount - 16, so both keep pointing at the chunk start.
                     if (m_ReadCount == m_ReadLength) //chunk of 100000 bytes is read, so need to keep 16 bytes to be processed in the next iteration
-                        iFileId -= 16;
+                        iReadPosition -= 16;
                     try
                     {
                         fs = File.OpenRead(m_scanparams.m_strSrcFilePath);
@@ -144,7 +144,7 @@ namespace TORTEZA.DBXReader
                             break;
                         }
 
-                        if ((iFileId) > m_FileSize)
+                        if ((iReadPosition) > m_FileSize)
                         {
                             m_ReadLength = 0;
                         }
@@ -153,9 +153,9 @@ namespace TORTEZA.DBXReader
                         {
                             try
                             {
-                                fs.Position = (long)iFileId;
+                                fs.Position = iReadPosition;
                                 m_ReadCount = fs.Read(bArrData, 0, m_ReadLength); //leaves 16 bytes off for searching in the previous step of while loop
-                                iFileId = iFileId + m_ReadCount;
+                                iReadPosition = iReadPosition + m_ReadCount;
                             }
                             catch (System.ArgumentException)
                             {
@@ -168,7 +168,7 @@ namespace TORTEZA.DBXReader
                     }
                     catch (Exception exp)
                     {
-                        LogError(CLASS_NAME, METHOD_NAME + "Error reading chunk of 1 lakh at offset= " + iPrevFileLength.ToString(), exp);
+                        LogError(CLASS_NAME, METHOD_NAME + "Error reading chunk of 1 lakh at offset= " + iChunkStart.ToString(), exp);
                         m_ReadCount = -1;
                     }
                     finally
@@ -182,7 +182,7 @@ namespace TORTEZA.DBXReader
                     if (m_ReadCount < 0) throw new Exception("Error reading file");
                     // A read of 0 bytes means the end of the file was reached.
                     if (m_ReadCount <= 0) break;
-                    LogInfo(CLASS_NAME, METHOD_NAME, "Scanning from offset: " + iPrevFileLength.ToString() + " to ReadCount: " + m_ReadCount.ToString());
+                    LogInfo(CLASS_NAME, METHOD_NAME, "Scanning from offset: " + iChunkStart.ToString() + " to ReadCount: " + m_ReadCount.ToString());
                     m_iChunkReadCount = 0;
 
                     // Stops 13 bytes short of the data read, so the reads at +4 and +8 below
@@ -203,7 +203,7 @@ namespace TORTEZA.DBXReader
                             lObjType = BitConverter.ToInt32(bArrData, m_iChunkReadCount);
                             if (lObjType == 512)
                             {
-                                lPrevOffset = 0;
+                                lLength = 0;
                                 lOffset = 1;
                                 lNextOffset = 1;
                                 // Below index 4 the field before the marker is not read and
@@ -212,7 +212,7 @@ namespace TORTEZA.DBXReader
                                 if (m_iChunkReadCount - 4 >= 0)
                                     lOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount - 4);
                                 if (m_iChunkReadCount + 4 < m_ReadCount)
-                                    lPrevOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount + 4);
+                                    lLength = BitConverter.ToUInt32(bArrData, m_iChunkReadCount + 4);
                                 if (m_iChunkReadCount + 8 < m_ReadCount)
                                     lNextOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount + 8);
 
@@ -221,21 +221,21 @@ namespace TORTEZA.DBXReader
                                 // that value is 1..512 and the next offset is 0. In both cases the
                                 // offset before the marker must exceed 60115. All three are read
                                 // unsigned, so none is negative.
-                                if (((lPrevOffset == 512 && lNextOffset > 60115 && lNextOffset < m_FileSize) //previous - current - next
-                                    || (lPrevOffset > 0 && lPrevOffset <= 512 && lNextOffset == 0)) //current - next(0)
+                                if (((lLength == 512 && lNextOffset > 60115 && lNextOffset < m_FileSize) //previous - current - next
+                                    || (lLength > 0 && lLength <= 512 && lNextOffset == 0)) //current - next(0)
                                     && lOffset > 60115)
                                 {
                                     advanceobject ao = new advanceobject();
                                     // pos is the file position of the offset field four bytes
                                     // before the marker. length holds the value read four bytes
                                     // after it.
-                                    ao.pos = iPrevFileLength + m_iChunkReadCount - 4;
+                                    ao.pos = iChunkStart + m_iChunkReadCount - 4;
                                     ao.offset = lOffset;
                                     ao.nextoffset = lNextOffset;
                                     ao.type = MsgType.OBJ_UNKNOWN;
                                     ao.child = -1;
                                     ao.bref = false;
-                                    ao.length = Convert.ToInt32(lPrevOffset);
+                                    ao.length = Convert.ToInt32(lLength);
                                     m_allNormalObjects[m_scanparams.folderId.GetUniqueFolderID()].Add(ao);
                                     arrPointerList.Add(lNextOffset);
                                     arrPointedByList.Add(lOffset);
@@ -246,14 +246,14 @@ namespace TORTEZA.DBXReader
                         }
                         catch (Exception exp)
                         {
-                            LogError(CLASS_NAME, METHOD_NAME + "Exception scanning bytes at offset= " + (iPrevFileLength + m_iChunkReadCount).ToString(), exp);
+                            LogError(CLASS_NAME, METHOD_NAME + "Exception scanning bytes at offset= " + (iChunkStart + m_iChunkReadCount).ToString(), exp);
                         }
                         m_iChunkReadCount++;
                     }
                     arrPointerList.Clear();
                     arrPointedByList.Clear();
 
-                    int iPercentage = CalculatePercentage(iPrevFileLength, m_scanparams.m_currentFileSize, 25F, 0);
+                    int iPercentage = CalculatePercentage(iChunkStart, m_scanparams.m_currentFileSize, 25F, 0);
 
                     if (iPercentage < 0)
                         iPercentage = 0;
@@ -272,7 +272,7 @@ namespace TORTEZA.DBXReader
                     }
                     // Suppose the first chunk reads 100000 bytes from 0. Both values become 99984,
                     // and a marker at index 20 of the next chunk gets pos 99984 + 20 - 4 = 100000.
-                    iPrevFileLength += m_ReadCount - 16;
+                    iChunkStart += m_ReadCount - 16;
                 }
 
                 if (isHelperLogEnabled)
