@@ -903,7 +903,7 @@ namespace TORTEZA.DBXReader
             {
                 // For example, destination "out\" and folder ID "7" give "out\7.dat"; TrimEnd
                 // keeps a single separator.
-                string strDestFolderPath = m_strDestFolderPath.TrimEnd('\\') + "\\" + p_objFolderId.m_strFolderID + ".dat";
+                string strSerializePath = m_strDestFolderPath.TrimEnd('\\') + "\\" + p_objFolderId.m_strFolderID + ".dat";
 
                 if (serliazed_data_dictonary == null)
                     serliazed_data_dictonary = new Dictionary<string, bool>();
@@ -917,7 +917,7 @@ namespace TORTEZA.DBXReader
                     {                        
                         // The path is recorded only when serialization reports success, so a
                         // failed save is tried again on the next call.
-                        if(Serialize_usingprotobuf(strDestFolderPath, strOrginalFolderPath))
+                        if(Serialize_usingprotobuf(strSerializePath, strOrginalFolderPath))
                             serliazed_data_dictonary.Add(strOrginalFolderPath, false);
                     }
                     else if(serliazed_data_dictonary.ContainsKey(strOrginalFolderPath))
@@ -928,18 +928,18 @@ namespace TORTEZA.DBXReader
                         // replacing any existing .dat file.
                         if (!bfoundfile)
                         {
-                            if (File.Exists(strDestFolderPath)) File.Delete(strDestFolderPath);
-                            if (Serialize_usingprotobuf(strDestFolderPath, strOrginalFolderPath))
+                            if (File.Exists(strSerializePath)) File.Delete(strSerializePath);
+                            if (Serialize_usingprotobuf(strSerializePath, strOrginalFolderPath))
                                 serliazed_data_dictonary[strOrginalFolderPath] = false;
                         }
                     }                      
                 }
             }
 
-            catch (Exception expParseEndOfHeader)
+            catch (Exception ex)
             {
                 // Only the exception message is logged, and nothing is rethrown.
-                m_objLogFile.LogInformation(CLASS_NAME + "->" + METHOD_NAME + expParseEndOfHeader.Message);
+                m_objLogFile.LogInformation(CLASS_NAME + "->" + METHOD_NAME + ex.Message);
             }
         }
     }
