@@ -456,8 +456,8 @@ namespace TORTEZA.DBXReader
            
             dbxScanThreadParams f_param = null;
             dbxScanThreadParams f_newParam = null;
-            dbxScanThreadParams f_stream = null;
-            bool bIsResera = false;
+            dbxScanThreadParams f_writeParams = null;
+            bool bIsSerialized = false;
             string source = string.Empty;
             string serialize_mailinfo_path = string.Empty;
             try
@@ -480,11 +480,9 @@ namespace TORTEZA.DBXReader
                 {
                     // The lookup throws if the folder id was never added to ScannedFolderList,
                     // which happens only for ScanType.Normal.
-                    string path = ScannedFolderList[f_newParam.folderId.m_strFolderID].objFolder.m_folderPath;
+                    serliazed_data_dictonary.TryGetValue(ScannedFolderList[f_newParam.folderId.m_strFolderID].objFolder.m_folderPath, out bIsSerialized);
 
-                    serliazed_data_dictonary.TryGetValue(path, out bIsResera);
-
-                    if (bIsResera)
+                    if (bIsSerialized)
                     {
                         serialize_mailinfo_path = m_strDestFolderPath;
                         serialize_mailinfo_path += "\\" + f_newParam.folderId.m_strFolderID + ".dat";
@@ -502,7 +500,7 @@ namespace TORTEZA.DBXReader
                 // The file is scanned again unless both the mail-info and object dictionaries are
                 // non-empty and a cache entry exists. So an empty cache always leads to a full
                 // rescan.
-                if (((m_allMailsInfo == null || m_allMailsInfo.Count != 0) && (m_allNormalObjects == null || m_allNormalObjects.Count != 0)) == false || bIsResera == false)
+                if (((m_allMailsInfo == null || m_allMailsInfo.Count != 0) && (m_allNormalObjects == null || m_allNormalObjects.Count != 0)) == false || bIsSerialized == false)
                 {
                     if (m_allNormalObjects != null)
                     m_allNormalObjects.Clear();
@@ -527,13 +525,13 @@ namespace TORTEZA.DBXReader
                     }
                 }
 
-                f_stream = new dbxScanThreadParams();
-                f_stream.m_doneEvent = new ManualResetEvent(false);
-                f_stream.folderId = f_newParam.folderId;
-                f_stream.current_selected_file = f_param.m_strSrcFilePath;
+                f_writeParams = new dbxScanThreadParams();
+                f_writeParams.m_doneEvent = new ManualResetEvent(false);
+                f_writeParams.folderId = f_newParam.folderId;
+                f_writeParams.current_selected_file = f_param.m_strSrcFilePath;
                 if (!m_bStopProcess)
                 {
-                    ThreadProcWriteAllMailsInQ(f_stream, p_oGetParams);
+                    ThreadProcWriteAllMailsInQ(f_writeParams, p_oGetParams);
                 }
 
                 if (f_param != null)
@@ -543,16 +541,16 @@ namespace TORTEZA.DBXReader
                     f_newParam.clear();
                 f_newParam = null;
                 
-                if (f_stream != null)
+                if (f_writeParams != null)
                 {
-                    if (!String.IsNullOrEmpty(f_stream.current_selected_file))
+                    if (!String.IsNullOrEmpty(f_writeParams.current_selected_file))
                     {
-                        f_stream.current_selected_file = null;
+                        f_writeParams.current_selected_file = null;
                     }
                 }
-                if (f_stream != null)
-                    f_stream.clear();
-                f_stream = null;
+                if (f_writeParams != null)
+                    f_writeParams.clear();
+                f_writeParams = null;
             }
             catch (Exception ex)
             {
@@ -565,7 +563,7 @@ namespace TORTEZA.DBXReader
                 GC.Collect();
                 f_param = null;
                 f_newParam = null;
-                f_stream = null;
+                f_writeParams = null;
             }
         }
 
