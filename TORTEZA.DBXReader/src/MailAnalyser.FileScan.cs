@@ -782,7 +782,7 @@ namespace TORTEZA.DBXReader
         private void ValidateFile(String p_strSrcFilePath)
         {
             string CURRENT_METHOD = "ValidateFile";
-            uint[] DBX_FH_MPV = new uint[2];
+            uint[] uiHeader = new uint[2];
             int j = 0;
 
             try
@@ -797,17 +797,17 @@ namespace TORTEZA.DBXReader
                     // bytes actually read, and the format checks run only when all 8 bytes
                     // arrived. A file shorter than 8 bytes passes with no error.
                     j = objFileStream.Read(byteVal, 0, 4);
-                    DBX_FH_MPV[0] = BitConverter.ToUInt32(byteVal, 0);
+                    uiHeader[0] = BitConverter.ToUInt32(byteVal, 0);
                     j = j + objFileStream.Read(byteVal, 0, 4);
-                    DBX_FH_MPV[1] = BitConverter.ToUInt32(byteVal, 0);
+                    uiHeader[1] = BitConverter.ToUInt32(byteVal, 0);
 
                     if (j == 8)
                     {
                         // The first value must match the file signature, and the second value
                         // picks the message file type from its sibling files.
-                        if (DBX_FH_MPV[0] == 0xFE12ADCF)
+                        if (uiHeader[0] == 0xFE12ADCF)
                         {
-                            if (DBX_FH_MPV[1] == 0x6F74FDC5)
+                            if (uiHeader[1] == 0x6F74FDC5)
                             {
                             }
                             else
@@ -839,7 +839,7 @@ namespace TORTEZA.DBXReader
             {
                 LogInfo(CLASS_NAME, CURRENT_METHOD, "END");
             }
-            DBX_FH_MPV = null;
+            uiHeader = null;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

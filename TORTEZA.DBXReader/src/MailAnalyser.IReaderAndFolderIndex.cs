@@ -692,12 +692,12 @@ namespace TORTEZA.DBXReader
                 // entries. The position is then reset to 12 so the whole entry table is skipped.
                 // For example, a count of 3 puts the name data at 24.
                 br.BaseStream.Position = 10;
-                int countA = br.ReadByte();
+                int iEntryCount = br.ReadByte();
                 br.BaseStream.Position += 1;
                 p_recordInfo.f_IndexOfFolder = br.ReadInt32();
                 p_recordInfo.f_IndexOfParentFolder = br.ReadInt32();
                 br.BaseStream.Position = 12;
-                br.BaseStream.Position += (countA * 4);
+                br.BaseStream.Position += (iEntryCount * 4);
                 int bufferlen = p_RecordSize - (int)br.BaseStream.Position;
                 try
                 {
@@ -726,10 +726,10 @@ namespace TORTEZA.DBXReader
                     string remainingValue = Encoding.UTF8.GetString(bufarr);
                     int subbytestart = remainingValue.IndexOf('\0');
                     int subbyteend = remainingValue.IndexOf('\0', (remainingValue.IndexOf('\0') + 1));
-                    int emlFileNameLen = subbyteend - subbytestart;
+                    int iNameLen = subbyteend - subbytestart;
                     // The length is the gap between the two nulls minus one. For example, nulls at
                     // 3 and 10 give the 6 characters at positions 4 to 9.
-                    p_recordInfo.f_FolderName = remainingValue.Substring(subbytestart + 1, (emlFileNameLen - 1));
+                    p_recordInfo.f_FolderName = remainingValue.Substring(subbytestart + 1, (iNameLen - 1));
                 }
 
             }
@@ -748,26 +748,26 @@ namespace TORTEZA.DBXReader
         private bool checkValidFolderDBXFile(string p_strFolderDBXFilePath)
         {            
             Byte[] Byte_arr = new byte[8];
-            UInt32[] inaRetval = new UInt32[2];
+            UInt32[] uiHeader = new UInt32[2];
             bool bRetValue = false;
-            int totalbytesinHandle = 0;
+            int iBytesRead = 0;
             try
             {                
-                using (var afront = File.OpenRead(p_strFolderDBXFilePath))                
+                using (var objFileStream = File.OpenRead(p_strFolderDBXFilePath))                
                 {                    
-                    afront.Position = 0;
-                    totalbytesinHandle = afront.Read(Byte_arr, 0, 4);
-                    inaRetval[0] = BitConverter.ToUInt32(Byte_arr, 0);
-                    totalbytesinHandle += afront.Read(Byte_arr, 0, 4);
-                    inaRetval[1] = BitConverter.ToUInt32(Byte_arr, 0);
-                    if (totalbytesinHandle == 8)
+                    objFileStream.Position = 0;
+                    iBytesRead = objFileStream.Read(Byte_arr, 0, 4);
+                    uiHeader[0] = BitConverter.ToUInt32(Byte_arr, 0);
+                    iBytesRead += objFileStream.Read(Byte_arr, 0, 4);
+                    uiHeader[1] = BitConverter.ToUInt32(Byte_arr, 0);
+                    if (iBytesRead == 8)
                     {
                         // Both 32-bit little-endian values from the first 8 bytes must match for
                         // the file to be treated as the folder index. A file shorter than 8 bytes
                         // is always rejected.
-                        if (inaRetval[0] == 4262637007)//CF AD 12 FE
+                        if (uiHeader[0] == 4262637007)//CF AD 12 FE
                         {
-                            if (inaRetval[1] == 1869938118)
+                            if (uiHeader[1] == 1869938118)
                                 bRetValue = true;
                             else
                                 bRetValue = false;
@@ -784,7 +784,7 @@ namespace TORTEZA.DBXReader
             }
             finally
             {
-                inaRetval = null;
+                uiHeader = null;
                 Byte_arr = null;
             }
             return bRetValue;            
