@@ -28,9 +28,9 @@ namespace TORTEZA.DBXReader
             List<advanceobject> objAllobjects = null;
             bool bReturn = false;
             byte[] bufferdata = null;
-            byte[] b = null;
+            byte[] headerBuffer = null;
             FileStream SourceFileStream = null, DestinationFileStream = null;
-            string folderPath = string.Empty;
+            string strUniqueFolderId = string.Empty;
 
             try
             {
@@ -42,22 +42,22 @@ namespace TORTEZA.DBXReader
                 if (p_mailInfo.m_mailId.m_objFolderID.m_objMailboxId == null)
                 {
                     p_mailInfo.m_mailId.m_objFolderID.m_objMailboxId = this.m_objMailbox.m_objMailboxID;
-                    folderPath = p_mailInfo.m_mailId.m_objFolderID.GetUniqueFolderID();
+                    strUniqueFolderId = p_mailInfo.m_mailId.m_objFolderID.GetUniqueFolderID();
                 }
                 else
-                    folderPath = p_mailInfo.m_mailId.m_objFolderID.GetUniqueFolderID();
+                    strUniqueFolderId = p_mailInfo.m_mailId.m_objFolderID.GetUniqueFolderID();
 
                 // Block lists are cached per unique folder id. A folder with no cached list makes
                 // the mail unrecoverable here, and the method returns false.
-                if (m_allNormalObjects.ContainsKey(folderPath))
+                if (m_allNormalObjects.ContainsKey(strUniqueFolderId))
                 {
 
-                    objAllobjects = m_allNormalObjects[folderPath];
+                    objAllobjects = m_allNormalObjects[strUniqueFolderId];
                 }
 
                 if (objAllobjects == null)
                 {
-                    LogInfo(CLASS_NAME, strMethodName, "m_allNormalObjects" + folderPath + "Doesn't contains this id");
+                    LogInfo(CLASS_NAME, strMethodName, "m_allNormalObjects" + strUniqueFolderId + "Doesn't contains this id");
                     return false;
                 }
 
@@ -93,7 +93,7 @@ namespace TORTEZA.DBXReader
 
                             // The header buffer holds at most five full blocks. With three blocks
                             // of 512, 512 and 100 bytes, offset ends at 1124 and count ends at 2.
-                            b = new byte[2560];
+                            headerBuffer = new byte[2560];
                             int count = 5, offset = 0;
 
                             SourceFileStream = File.OpenRead(p_mailInfo.m_strSrcFilePath);
@@ -137,9 +137,9 @@ namespace TORTEZA.DBXReader
                                             // 2560-byte header buffer (5 × 512) used for header
                                             // validation. Later blocks are written to the file but
                                             // never enter that buffer.
-                                            if (0 < count && offset + objAllobjects[iCurrentObjectIndex].length <= b.Length)
+                                            if (0 < count && offset + objAllobjects[iCurrentObjectIndex].length <= headerBuffer.Length)
                                             {
-                                                Array.Copy(bufferdata, 0, b, offset, objAllobjects[iCurrentObjectIndex].length);
+                                                Array.Copy(bufferdata, 0, headerBuffer, offset, objAllobjects[iCurrentObjectIndex].length);
                                                 offset += objAllobjects[iCurrentObjectIndex].length;
                                                 count--;
                                             }
@@ -173,7 +173,7 @@ namespace TORTEZA.DBXReader
 
                             // The validation result only affects the log message. bReturn is set
                             // to true whatever the check returns.
-                            if (!ValidateMessageHeader(b, objAllobjects[p_mailInfo.m_offset].length))
+                            if (!ValidateMessageHeader(headerBuffer, objAllobjects[p_mailInfo.m_offset].length))
                                 LogInfo(CLASS_NAME, strMethodName, "Mail " + p_mailInfo.m_mailId.GetUniqueID() + " rejected as no valid mail header found in it.");
                             LogInfo(CLASS_NAME, strMethodName, "Mail:" + p_mailInfo.m_mailId.GetUniqueID() + " saved successfully to file:" + p_mailInfo.m_strSrcFilePath);
                             bReturn = true;
@@ -202,7 +202,7 @@ namespace TORTEZA.DBXReader
                     }
                 }
                 
-                folderPath = null;
+                strUniqueFolderId = null;
                 newEmlFilePath = null;
             }
             catch (Exception ex)
@@ -222,7 +222,7 @@ namespace TORTEZA.DBXReader
             }
             objAllobjects = null;
             bufferdata = null;
-            b = null;
+            headerBuffer = null;
 
             return bReturn;
         }
@@ -857,9 +857,9 @@ namespace TORTEZA.DBXReader
             {
                 LogInfo(CLASS_NAME, strMethodName, "Start");
 
-                byte[] b = new byte[p_lengthOfFirstBlock];
+                byte[] firstBlock = new byte[p_lengthOfFirstBlock];
 
-                Array.Copy(p_bufferdata, 0, b, 0, p_lengthOfFirstBlock);
+                Array.Copy(p_bufferdata, 0, firstBlock, 0, p_lengthOfFirstBlock);
 
                 // The whole five-block buffer is searched in lower case, so header names match
                 // regardless of case.
@@ -901,8 +901,8 @@ namespace TORTEZA.DBXReader
 
                 // A mail is accepted when it has a received-path header set together with from, to
                 // and subject. Reply-to is searched only in the first block.
-                if ((HeaderValue.Contains("received:") && (HeaderValue.Contains("delivered-to:")||HeaderValue.Contains("envelope-to:")) && (HeaderValue.Contains("return-path:") || ((System.Text.Encoding.Default.GetString(b)).ToLower()).Contains("reply-to:")) && (HeaderValue.Contains("from:") && HeaderValue.Contains("to:")) && HeaderValue.Contains("subject:")) ||
-                    (HeaderValue.Contains("received:") && (HeaderValue.Contains("delivered-to:") || HeaderValue.Contains("envelope-to:")) && (HeaderValue.Contains("return-path:") || ((System.Text.Encoding.Default.GetString(b)).ToLower()).Contains("reply-to:")) && (HeaderValue.Contains("from:") && HeaderValue.Contains("to:")) && HeaderValue.Contains("subject:")))
+                if ((HeaderValue.Contains("received:") && (HeaderValue.Contains("delivered-to:")||HeaderValue.Contains("envelope-to:")) && (HeaderValue.Contains("return-path:") || ((System.Text.Encoding.Default.GetString(firstBlock)).ToLower()).Contains("reply-to:")) && (HeaderValue.Contains("from:") && HeaderValue.Contains("to:")) && HeaderValue.Contains("subject:")) ||
+                    (HeaderValue.Contains("received:") && (HeaderValue.Contains("delivered-to:") || HeaderValue.Contains("envelope-to:")) && (HeaderValue.Contains("return-path:") || ((System.Text.Encoding.Default.GetString(firstBlock)).ToLower()).Contains("reply-to:")) && (HeaderValue.Contains("from:") && HeaderValue.Contains("to:")) && HeaderValue.Contains("subject:")))
                 {
 
                 }
