@@ -253,7 +253,7 @@ namespace TORTEZA.DBXReader
                 AttachmentID objAttachmentID = null;
                 Mail objMail = null;
                 Attachment attachment = null;
-                MailManipulator mailObj = null;
+                MailManipulator objMailManipulator = null;
                 try
                 {
                     int iCnt = 0;
@@ -286,8 +286,8 @@ namespace TORTEZA.DBXReader
                             objMail = getMailFromMailInfo(mailInfo, null, null);
                             if (objMail != null)
                             {
-                                mailObj = new MailManipulator();
-                                attachment = mailObj.GetAttachment(mailInfo.m_strEmlPath,
+                                objMailManipulator = new MailManipulator();
+                                attachment = objMailManipulator.GetAttachment(mailInfo.m_strEmlPath,
                                 objAttachmentID, m_objFolder[p_objAttachmentId.m_objItemID.m_objFolderID.GetUniqueFolderID()].m_Folder.m_folderPath, m_strDestFolderPath);
                                 if (attachment != null && this.attachmentFoundCallback != null)
                                 {
@@ -296,9 +296,9 @@ namespace TORTEZA.DBXReader
                                     attachment.Dispose();
                                     attachment = null;
                                 }
-                                if (mailObj != null)
-                                    mailObj.m_objMail = null;
-                                mailObj = null;
+                                if (objMailManipulator != null)
+                                    objMailManipulator.m_objMail = null;
+                                objMailManipulator = null;
                                 objMail.Dispose();
                             }
 
