@@ -988,7 +988,7 @@ namespace TORTEZA.DBXReader
         {
             Boolean bRetValue = false;            
             bool bValidFolder = false;
-            bool bINFFileFound = false;
+            bool bMappedFileFound = false;
             FolderInfo fldrInfo = null;
             FolderInfo parentInfo = null;
             if (LstFiles == null)
@@ -1019,9 +1019,9 @@ namespace TORTEZA.DBXReader
                         // stores missing from the index get new ids.
                         if (m_objFoldrPathToIDMap.ContainsKey(fileinDir))
                         {
-                            if (!bINFFileFound)
+                            if (!bMappedFileFound)
                             {
-                                bINFFileFound = true;
+                                bMappedFileFound = true;
                             }
                         }
                         else
