@@ -83,7 +83,7 @@ namespace TORTEZA.DBXReader
         private void advanceSearch(object p_objThreadParams)
         {
             string METHOD_NAME = "advanceSearch";
-            dbxScanThreadParams m_scanparams = null;
+            dbxScanThreadParams objScanParams = null;
             byte[] bArrData = null;
             ArrayList arrPointerList = null;
             ArrayList arrPointedByList = null;
@@ -97,7 +97,7 @@ namespace TORTEZA.DBXReader
                 int iReadPosition = 0;
                 int m_iChunkReadCount = 0;
                 int m_ReadCount = 0;
-                m_scanparams = (dbxScanThreadParams)p_objThreadParams;
+                objScanParams = (dbxScanThreadParams)p_objThreadParams;
                 bArrData = new byte[100000];
 
                 int m_ReadLength = 100000;
@@ -114,16 +114,16 @@ namespace TORTEZA.DBXReader
                 int iNodeType = 0;
 
                 int iChunkStart = 0;
-                m_FileSize = new FileInfo(m_scanparams.m_strSrcFilePath).Length;
+                m_FileSize = new FileInfo(objScanParams.m_strSrcFilePath).Length;
                 iChunkStart = 0;
 
                 if (m_allNormalObjects == null) //for preventing null reference exceptions
                     m_allNormalObjects = new Dictionary<string, List<MailAnalyser.advanceobject>>();
                 // Objects are collected per folder under GetUniqueFolderID. An existing list is
                 // kept, so scanning the same folder twice appends to it.
-                if (!m_allNormalObjects.ContainsKey(m_scanparams.folderId.GetUniqueFolderID()))
+                if (!m_allNormalObjects.ContainsKey(objScanParams.folderId.GetUniqueFolderID()))
                 {
-                    m_allNormalObjects.Add(m_scanparams.folderId.GetUniqueFolderID(), new List<MailAnalyser.advanceobject>());
+                    m_allNormalObjects.Add(objScanParams.folderId.GetUniqueFolderID(), new List<MailAnalyser.advanceobject>());
                 }
 
                 while (true)
@@ -136,7 +136,7 @@ namespace TORTEZA.DBXReader
                         iReadPosition -= 16;
                     try
                     {
-                        fs = File.OpenRead(m_scanparams.m_strSrcFilePath);
+                        fs = File.OpenRead(objScanParams.m_strSrcFilePath);
                         // Stopping is checked after the file is opened; the finally below still
                         // disposes it.
                         if (m_bStopProcess)
@@ -236,7 +236,7 @@ namespace TORTEZA.DBXReader
                                     ao.child = -1;
                                     ao.bref = false;
                                     ao.length = Convert.ToInt32(lLength);
-                                    m_allNormalObjects[m_scanparams.folderId.GetUniqueFolderID()].Add(ao);
+                                    m_allNormalObjects[objScanParams.folderId.GetUniqueFolderID()].Add(ao);
                                     arrPointerList.Add(lNextOffset);
                                     arrPointedByList.Add(lOffset);
                                     m_iSearchObjectsTotal++;
@@ -253,7 +253,7 @@ namespace TORTEZA.DBXReader
                     arrPointerList.Clear();
                     arrPointedByList.Clear();
 
-                    int iPercentage = CalculatePercentage(iChunkStart, m_scanparams.m_currentFileSize, 25F, 0);
+                    int iPercentage = CalculatePercentage(iChunkStart, objScanParams.m_currentFileSize, 25F, 0);
 
                     if (iPercentage < 0)
                         iPercentage = 0;
@@ -277,11 +277,11 @@ namespace TORTEZA.DBXReader
 
                 if (isHelperLogEnabled)
                 {
-                    string dbgMarkers = Path.Combine(@"c:\\prinovex-debug-point-DBXConverter", "AllMarker" + m_scanparams.folderId + ".csv");
+                    string dbgMarkers = Path.Combine(@"c:\\prinovex-debug-point-DBXConverter", "AllMarker" + objScanParams.folderId + ".csv");
                     StringBuilder sb = new StringBuilder();
                     sb.AppendLine("pos,offset,nextoffset,length,child,ref,type");
                     advanceobject ado = new advanceobject();
-                    foreach (MailAnalyser.advanceobject ao in m_allNormalObjects[m_scanparams.folderId.GetUniqueFolderID()])
+                    foreach (MailAnalyser.advanceobject ao in m_allNormalObjects[objScanParams.folderId.GetUniqueFolderID()])
                     {
                         try
                         {
@@ -347,8 +347,8 @@ namespace TORTEZA.DBXReader
                 LogInfo(CLASS_NAME, METHOD_NAME, "END: before GC.collect");
                 // Set in finally so a thread waiting on m_doneEvent is released even when the scan
                 // fails or is stopped.
-                if (m_scanparams != null && m_scanparams.m_doneEvent != null) m_scanparams.m_doneEvent.Set();
-                m_scanparams = null;
+                if (objScanParams != null && objScanParams.m_doneEvent != null) objScanParams.m_doneEvent.Set();
+                objScanParams = null;
                 bArrData = null;
                 arrPointerList = null;
                 arrPointedByList = null;
@@ -370,7 +370,7 @@ namespace TORTEZA.DBXReader
         {
             string METHOD_NAME = "identifyRecoverableMails";
             Dictionary<string, MailInfo> mapRecoverableMails = new Dictionary<string, MailInfo>();
-            dbxScanThreadParams m_scanparams = null;
+            dbxScanThreadParams objScanParams = null;
             int iCount;// total no of objects to analyse
             int iSuspiciousCount = 0, iHeaderCount = 0;
             List<int> lstHeaderIndex = new List<int>(); //av_AllHeaderObjects //contains index
@@ -384,12 +384,12 @@ namespace TORTEZA.DBXReader
             {
                 LogInfo(CLASS_NAME, METHOD_NAME, "Start");
 
-                // Any other parameter type returns null. m_scanparams is still null then, so this
+                // Any other parameter type returns null. objScanParams is still null then, so this
                 // call does not set the done event.
                 if (!(p_threadParams is dbxScanThreadParams)) return null;
-                m_scanparams = (dbxScanThreadParams)p_threadParams;
-                strScanFilePath = m_scanparams.m_strSrcFilePath;
-                f_folderId = m_scanparams.folderId;
+                objScanParams = (dbxScanThreadParams)p_threadParams;
+                strScanFilePath = objScanParams.m_strSrcFilePath;
+                f_folderId = objScanParams.folderId;
                 strFolderHashCode = f_folderId.GetUniqueFolderID();
 
                 // Throws when advanceSearch has not filled this folder; the outer catch logs it
@@ -829,9 +829,9 @@ namespace TORTEZA.DBXReader
             finally
             {
                 LogInfo(CLASS_NAME, METHOD_NAME, "END: before GC.collect");
-                if (m_scanparams != null && m_scanparams.m_doneEvent != null)
+                if (objScanParams != null && objScanParams.m_doneEvent != null)
                 {
-                    m_scanparams.m_doneEvent.Set();
+                    objScanParams.m_doneEvent.Set();
                     m_MessageObjectsAfterAnalysis = null;
                 }
 
@@ -854,10 +854,10 @@ namespace TORTEZA.DBXReader
                 LogInfo(CLASS_NAME, METHOD_NAME, "END");
             }
 
-            if (m_scanparams != null && m_scanparams.m_doneEvent != null)
+            if (objScanParams != null && objScanParams.m_doneEvent != null)
             {
-                m_scanparams.m_doneEvent.Set();
-                m_scanparams = null;
+                objScanParams.m_doneEvent.Set();
+                objScanParams = null;
             }
 
             // After an exception, the mails collected so far are returned.
