@@ -95,12 +95,12 @@ namespace TORTEZA.DBXReader
                 LogInfo(CLASS_NAME, METHOD_NAME, "Advance Search Initialized");
 
                 int iReadPosition = 0;
-                int m_iChunkReadCount = 0;
-                int m_ReadCount = 0;
+                int iChunkIndex = 0;
+                int iReadCount = 0;
                 objScanParams = (dbxScanThreadParams)p_objThreadParams;
                 bArrData = new byte[100000];
 
-                int m_ReadLength = 100000;
+                int iReadLength = 100000;
 
                 arrPointerList = new ArrayList();
                 arrPointedByList = new ArrayList();
@@ -131,8 +131,8 @@ namespace TORTEZA.DBXReader
                     bool bProceedAhead = true;
                     // After a full 100000-byte read, the next read starts 16 bytes back so that a
                     // record split across the chunk boundary is seen whole. iChunkStart moves
-                    // by the same m_ReadCount - 16, so both keep pointing at the chunk start.
-                    if (m_ReadCount == m_ReadLength) //chunk of 100000 bytes is read, so need to keep 16 bytes to be processed in the next iteration
+                    // by the same iReadCount - 16, so both keep pointing at the chunk start.
+                    if (iReadCount == iReadLength) //chunk of 100000 bytes is read, so need to keep 16 bytes to be processed in the next iteration
                         iReadPosition -= 16;
                     try
                     {
@@ -146,16 +146,16 @@ namespace TORTEZA.DBXReader
 
                         if ((iReadPosition) > m_FileSize)
                         {
-                            m_ReadLength = 0;
+                            iReadLength = 0;
                         }
 
-                        if (0 < m_ReadLength)
+                        if (0 < iReadLength)
                         {
                             try
                             {
                                 fs.Position = iReadPosition;
-                                m_ReadCount = fs.Read(bArrData, 0, m_ReadLength); //leaves 16 bytes off for searching in the previous step of while loop
-                                iReadPosition = iReadPosition + m_ReadCount;
+                                iReadCount = fs.Read(bArrData, 0, iReadLength); //leaves 16 bytes off for searching in the previous step of while loop
+                                iReadPosition = iReadPosition + iReadCount;
                             }
                             catch (System.ArgumentException)
                             {
@@ -169,7 +169,7 @@ namespace TORTEZA.DBXReader
                     catch (Exception exp)
                     {
                         LogError(CLASS_NAME, METHOD_NAME + "Error reading chunk of 1 lakh at offset= " + iChunkStart.ToString(), exp);
-                        m_ReadCount = -1;
+                        iReadCount = -1;
                     }
                     finally
                     {
@@ -178,17 +178,17 @@ namespace TORTEZA.DBXReader
 
                     // -1 only comes from failing to open the file; it aborts the scan through the
                     // outer catch, which logs it and still sets the done event. Read errors inside
-                    // the inner try are swallowed and leave m_ReadCount at its previous value.
-                    if (m_ReadCount < 0) throw new Exception("Error reading file");
+                    // the inner try are swallowed and leave iReadCount at its previous value.
+                    if (iReadCount < 0) throw new Exception("Error reading file");
                     // A read of 0 bytes means the end of the file was reached.
-                    if (m_ReadCount <= 0) break;
-                    LogInfo(CLASS_NAME, METHOD_NAME, "Scanning from offset: " + iChunkStart.ToString() + " to ReadCount: " + m_ReadCount.ToString());
-                    m_iChunkReadCount = 0;
+                    if (iReadCount <= 0) break;
+                    LogInfo(CLASS_NAME, METHOD_NAME, "Scanning from offset: " + iChunkStart.ToString() + " to ReadCount: " + iReadCount.ToString());
+                    iChunkIndex = 0;
 
                     // Stops 13 bytes short of the data read, so the reads at +4 and +8 below
                     // always stay inside this chunk and their guards always pass here. A chunk
                     // shorter than 14 bytes is not scanned at all.
-                    while (m_iChunkReadCount < m_ReadCount - 13)
+                    while (iChunkIndex < iReadCount - 13)
                     {
                         try
                         {
@@ -200,7 +200,7 @@ namespace TORTEZA.DBXReader
                             }
 
                             lObjType = -1;
-                            lObjType = BitConverter.ToInt32(bArrData, m_iChunkReadCount);
+                            lObjType = BitConverter.ToInt32(bArrData, iChunkIndex);
                             if (lObjType == 512)
                             {
                                 lLength = 0;
@@ -209,12 +209,12 @@ namespace TORTEZA.DBXReader
                                 // Below index 4 the field before the marker is not read and
                                 // lOffset stays 1. That fails the > 60115 test, so no record is
                                 // taken there.
-                                if (m_iChunkReadCount - 4 >= 0)
-                                    lOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount - 4);
-                                if (m_iChunkReadCount + 4 < m_ReadCount)
-                                    lLength = BitConverter.ToUInt32(bArrData, m_iChunkReadCount + 4);
-                                if (m_iChunkReadCount + 8 < m_ReadCount)
-                                    lNextOffset = BitConverter.ToUInt32(bArrData, m_iChunkReadCount + 8);
+                                if (iChunkIndex - 4 >= 0)
+                                    lOffset = BitConverter.ToUInt32(bArrData, iChunkIndex - 4);
+                                if (iChunkIndex + 4 < iReadCount)
+                                    lLength = BitConverter.ToUInt32(bArrData, iChunkIndex + 4);
+                                if (iChunkIndex + 8 < iReadCount)
+                                    lNextOffset = BitConverter.ToUInt32(bArrData, iChunkIndex + 8);
 
                                 // A marker is kept in two cases. Either the value after it is 512
                                 // and the next offset lies above 60115 and inside the file, or
@@ -229,7 +229,7 @@ namespace TORTEZA.DBXReader
                                     // pos is the file position of the offset field four bytes
                                     // before the marker. length holds the value read four bytes
                                     // after it.
-                                    ao.pos = iChunkStart + m_iChunkReadCount - 4;
+                                    ao.pos = iChunkStart + iChunkIndex - 4;
                                     ao.offset = lOffset;
                                     ao.nextoffset = lNextOffset;
                                     ao.type = MsgType.OBJ_UNKNOWN;
@@ -246,9 +246,9 @@ namespace TORTEZA.DBXReader
                         }
                         catch (Exception exp)
                         {
-                            LogError(CLASS_NAME, METHOD_NAME + "Exception scanning bytes at offset= " + (iChunkStart + m_iChunkReadCount).ToString(), exp);
+                            LogError(CLASS_NAME, METHOD_NAME + "Exception scanning bytes at offset= " + (iChunkStart + iChunkIndex).ToString(), exp);
                         }
-                        m_iChunkReadCount++;
+                        iChunkIndex++;
                     }
                     arrPointerList.Clear();
                     arrPointedByList.Clear();
@@ -272,7 +272,7 @@ namespace TORTEZA.DBXReader
                     }
                     // Suppose the first chunk reads 100000 bytes from 0. Both values become 99984,
                     // and a marker at index 20 of the next chunk gets pos 99984 + 20 - 4 = 100000.
-                    iChunkStart += m_ReadCount - 16;
+                    iChunkStart += iReadCount - 16;
                 }
 
                 if (isHelperLogEnabled)
