@@ -79,7 +79,7 @@ namespace JSONWriter
             string strMethodName = "getContatcsFormattedJson";
             StringBuilder sbFieldsOfContact = null;
             string strValueName = string.Empty;
-            object weBject = null;
+            object objPropertyValue = null;
             TORTEZA.SysMessagingItems.ContactItem objContactInfoNotes = null;
             PropertyInfo[] objInfoNotesClassProperties = null;
             bool blBodyProperty = true;
@@ -99,28 +99,28 @@ namespace JSONWriter
                     {
                         // A name in the list that has no matching property makes GetProperty
                         // return null, and the resulting exception leaves a null value here.
-                        weBject = objContactInfoNotes.GetType().GetProperty(strValueName).GetValue(objContactInfoNotes);
+                        objPropertyValue = objContactInfoNotes.GetType().GetProperty(strValueName).GetValue(objContactInfoNotes);
                     }
                     catch (Exception exp)
                     {
-                        weBject = null;
+                        objPropertyValue = null;
                     }
                     // Only the first non-null body among HTMLBody, RTFBody and Body is used, in
                     // the order they appear in m_ObjContactList. blBodyProperty blocks the others
                     // once one is found.
-                    if ((strValueName == "HTMLBody") && (weBject != null) && blBodyProperty)
+                    if ((strValueName == "HTMLBody") && (objPropertyValue != null) && blBodyProperty)
                     {
-                        strBodyContent = m_objHelper.getHtmlBodyToTxtFormat(weBject.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension);
+                        strBodyContent = m_objHelper.getHtmlBodyToTxtFormat(objPropertyValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension);
                         blBodyProperty = false;
                     }
-                    if ((strValueName == "RTFBody") && weBject != null && blBodyProperty)
+                    if ((strValueName == "RTFBody") && objPropertyValue != null && blBodyProperty)
                     {
-                        strBodyContent = m_objHelper.getHtmlBodyToTxtFormat(weBject.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension);
+                        strBodyContent = m_objHelper.getHtmlBodyToTxtFormat(objPropertyValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension);
                         blBodyProperty = false;
                     }
-                    if ((strValueName == "Body" && weBject != null) && blBodyProperty)
+                    if ((strValueName == "Body" && objPropertyValue != null) && blBodyProperty)
                     {
-                        strBodyContent = weBject.ToString();
+                        strBodyContent = objPropertyValue.ToString();
                         blBodyProperty = false;
                     }
 
@@ -132,14 +132,14 @@ namespace JSONWriter
 
                     // Body and attachment properties are skipped here, because they are emitted
                     // separately.
-                    if ((weBject != null) && (strValueName != "HTMLBody") && (strValueName != "RTFBody") && (strValueName != "Body") && (strValueName != "Attachments"))
+                    if ((objPropertyValue != null) && (strValueName != "HTMLBody") && (strValueName != "RTFBody") && (strValueName != "Body") && (strValueName != "Attachments"))
                     {
                         // SenderEmailAddress is written under the key "From:". Every other key is
                         // the property name followed by a colon, for example "FirstName:".
                         if (strValueName == "SenderEmailAddress")
-                            addJsonField(jsonFields, "From:", weBject.ToString());
+                            addJsonField(jsonFields, "From:", objPropertyValue.ToString());
                         else
-                            addJsonField(jsonFields, strValueName + ConcatenateColon(), weBject.ToString());
+                            addJsonField(jsonFields, strValueName + ConcatenateColon(), objPropertyValue.ToString());
                     }
                 }
 
