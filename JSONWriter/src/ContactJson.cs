@@ -80,15 +80,15 @@ namespace JSONWriter
             StringBuilder sbFieldsOfContact = null;
             string strValueName = string.Empty;
             object objPropertyValue = null;
-            TORTEZA.SysMessagingItems.ContactItem objContactInfoNotes = null;
-            PropertyInfo[] objInfoNotesClassProperties = null;
+            TORTEZA.SysMessagingItems.ContactItem objContactItem = null;
+            PropertyInfo[] arrProperties = null;
             bool blBodyProperty = true;
             string strBodyContent = null;
 
             try
             {
-                objContactInfoNotes = p_objParams.objGenericMsgItem as TORTEZA.SysMessagingItems.ContactItem;
-                objInfoNotesClassProperties = objContactInfoNotes.GetType().GetProperties();
+                objContactItem = p_objParams.objGenericMsgItem as TORTEZA.SysMessagingItems.ContactItem;
+                arrProperties = objContactItem.GetType().GetProperties();
                 sbFieldsOfContact = new StringBuilder();
 
                 List<string> jsonFields = new List<string>();
@@ -99,7 +99,7 @@ namespace JSONWriter
                     {
                         // A name in the list that has no matching property makes GetProperty
                         // return null, and the resulting exception leaves a null value here.
-                        objPropertyValue = objContactInfoNotes.GetType().GetProperty(strValueName).GetValue(objContactInfoNotes);
+                        objPropertyValue = objContactItem.GetType().GetProperty(strValueName).GetValue(objContactItem);
                     }
                     catch (Exception exp)
                     {
@@ -166,7 +166,7 @@ namespace JSONWriter
             finally
             {
 
-                objInfoNotesClassProperties = null;
+                arrProperties = null;
             }
             return sbFieldsOfContact.ToString();
         }
