@@ -36,10 +36,10 @@ namespace JSONWriter
             SavedFilePath = null;
             FileNameChanged = false;
             var fileName = String.Empty;
-            var empFilePath = String.Empty;
+            var jsonFilePath = String.Empty;
             var SaveFileName = string.Empty;
             var fileNameChanged = false;
-            string strTxtContent = string.Empty;
+            string strJsonContent = string.Empty;
             try
             {
                 SaveFileName = m_objHelper.RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
@@ -48,24 +48,24 @@ namespace JSONWriter
                 // Each mail normally gets its own file named after the cleaned destination name,
                 // e.g. "C:\Out\" + "Inbox_01" gives "C:\Out\Inbox_01.json"; the trailing backslash
                 // is trimmed so it is never doubled.
-                empFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + SaveFileName + ".json";
+                jsonFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + SaveFileName + ".json";
                 // The JSON text is built before the path is shortened, so shortening or renaming
                 // the file never changes its content.
-                strTxtContent = generateEmailJsonWithMailObject(p_objParams, f_diskFullInfo);
+                strJsonContent = generateEmailJsonWithMailObject(p_objParams, f_diskFullInfo);
                 // The path may be renamed or shortened here, and attachments below are saved
                 // beside the final path, not the requested one.
-                fileNameChanged = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref empFilePath, p_objParams.ExportIntoSingleJSON);
+                fileNameChanged = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref jsonFilePath, p_objParams.ExportIntoSingleJSON);
                 if (p_objParams.ExportIntoSingleJSON)
                 {
                     // In single-file mode every mail goes to one shared array named after the
                     // folder itself, e.g. "C:\Out\Inbox" gives "C:\Out\Inbox\Inbox.json".
-                    empFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
+                    jsonFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\" + System.IO.Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
                 // The method's result comes only from the JSON write; the result of saving
                 // attachments is not included.
-                returnValue = writeFileToDisk(empFilePath, f_diskFullInfo, strTxtContent, p_objParams);
-                SavedFilePath = empFilePath;
-                saveAttachmentToDisk(empFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
+                returnValue = writeFileToDisk(jsonFilePath, f_diskFullInfo, strJsonContent, p_objParams);
+                SavedFilePath = jsonFilePath;
+                saveAttachmentToDisk(jsonFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
             }
             catch (Exception ex)
             {
