@@ -88,7 +88,7 @@ namespace JSONWriter
                 var filepathonly = System.IO.Path.GetDirectoryName(p_savePath);
                 // Attachments go into a folder named after the JSON file without its extension,
                 // e.g. "C:\Out\Inbox_01.json" gives "C:\Out\Inbox_01".
-                var SavingActualityPlace = filepathonly + System.IO.Path.DirectorySeparatorChar + fileNameWithoutExt;
+                var attachmentFolderPath = filepathonly + System.IO.Path.DirectorySeparatorChar + fileNameWithoutExt;
 
                 // Runs at most once: every path through the body ends in break. When the disk-full
                 // flag is false, nothing is written and false is returned.
@@ -105,14 +105,14 @@ namespace JSONWriter
                                 // and spaces, are skipped rather than written as a bare folder path.
                                 if (attachFileName == null)
                                     continue;
-                                var fullPath = m_objHelper.CreateNewFileIfFileExistAlready(SavingActualityPlace + System.IO.Path.DirectorySeparatorChar + attachFileName);
+                                var fullPath = m_objHelper.CreateNewFileIfFileExistAlready(attachmentFolderPath + System.IO.Path.DirectorySeparatorChar + attachFileName);
                                 // Only embedded items whose runtime type is exactly the Mail class
                                 // are converted to a mail file; other embedded items fall through
                                 // to the raw byte branch.
                                 if (attach.IsEmbeded && attach.EmbeddedMessage != null && attach.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
-                                    if (!System.IO.Directory.Exists(SavingActualityPlace))
-                                        System.IO.Directory.CreateDirectory(SavingActualityPlace);
+                                    if (!System.IO.Directory.Exists(attachmentFolderPath))
+                                        System.IO.Directory.CreateDirectory(attachmentFolderPath);
                                     var mailObj = new MailManipulator();
                                     // An empty extension is handled here as .eml, so the .msg
                                     // branch is reached only for an explicit ".msg" extension.
@@ -123,8 +123,8 @@ namespace JSONWriter
                                     }
                                     else if (string.IsNullOrEmpty(attach.Extension) || attach.Extension.ToLower() == ".msg")
                                     {
-                                        if (!System.IO.Directory.Exists(SavingActualityPlace))
-                                            System.IO.Directory.CreateDirectory(SavingActualityPlace);
+                                        if (!System.IO.Directory.Exists(attachmentFolderPath))
+                                            System.IO.Directory.CreateDirectory(attachmentFolderPath);
                                         Mail tortezaMail = (Mail)attach.EmbeddedMessage;
                                         mailObj.convertEmailItemToMsg(ref tortezaMail, fullPath, fullPath);
                                     }
@@ -134,8 +134,8 @@ namespace JSONWriter
                                 {
                                     if (attach.AsArray != null)
                                     {
-                                        if (!System.IO.Directory.Exists(SavingActualityPlace))
-                                            System.IO.Directory.CreateDirectory(SavingActualityPlace);
+                                        if (!System.IO.Directory.Exists(attachmentFolderPath))
+                                            System.IO.Directory.CreateDirectory(attachmentFolderPath);
                                         // A name already taken in the folder was made free as
                                         // name(n) above, so duplicate names are all kept.
                                         using (fs = new FileStream(fullPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
