@@ -449,7 +449,7 @@ namespace JSONWriter
         {
             bool returnValue = false;
             string tmpDestinationFilePath = DestinationFilePath;
-            string filefilename = null;
+            string fileName = null;
             string ext = null;
             try
             {
@@ -463,12 +463,12 @@ namespace JSONWriter
                         DestinationFilePath = m_objHelper.CreateNewFileIfFileExistAlready(tmpDestinationFilePath);
                         tmpDestinationFilePath = DestinationFilePath;
                     }
-                    filefilename = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
+                    fileName = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
                     try
                     {
                         // For a name without a dot, LastIndexOf gives -1 and Substring throws. The
                         // exception is swallowed, so the name stays whole and ext stays null.
-                        filefilename = filefilename.Substring(0, filefilename.LastIndexOf('.'));
+                        fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
                         ext = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
                     }
                     catch (Exception) { }
@@ -512,9 +512,9 @@ namespace JSONWriter
                         // From here the limit is checked on the path without its extension; the
                         // extension is added afterwards, so the final path can be longer by the
                         // extension's length.
-                        tmpDestinationFilePath = ShortFolderPath.TrimEnd('\\') + "\\" + filefilename;
+                        tmpDestinationFilePath = ShortFolderPath.TrimEnd('\\') + "\\" + fileName;
 
-                        int len = filefilename.Length;
+                        int len = fileName.Length;
 
                         if (tmpDestinationFilePath.Length > 242)
                         {
@@ -525,7 +525,7 @@ namespace JSONWriter
                             {
                                 if (len == 1)
                                     break;
-                                tmpDestinationFilePath = ShortFolderPath.TrimEnd('\\') + "\\" + filefilename.Substring(0, len - 1);
+                                tmpDestinationFilePath = ShortFolderPath.TrimEnd('\\') + "\\" + fileName.Substring(0, len - 1);
                                 len -= 1;
                             }
                         }
