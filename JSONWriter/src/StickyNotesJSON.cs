@@ -44,11 +44,11 @@ namespace JSONWriter
         /// <returns>returns a boolean status for the save process.</returns>
         internal bool SaveNote(CreateParams p_objParams, out string SavedFilePath, out bool FileNameChanged, bool f_diskFullInfo)
         {
-            bool flag = false;
+            bool blIsSaved = false;
             SavedFilePath = string.Empty;
             FileNameChanged = false;
             string strNoteContent = string.Empty;
-            bool bIsExtensionIn70Char = false;
+            bool bIsPathTooLong = false;
             string strDestClubedFileName = string.Empty;
             try
             {
@@ -64,7 +64,7 @@ namespace JSONWriter
                 // This must run after SavedFilePath is built. It may rename the path to avoid an
                 // existing file or to keep it within 242 characters. Its return value is kept but
                 // not used later.
-                bIsExtensionIn70Char = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
+                bIsPathTooLong = GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
                 if (p_objParams.ExportIntoSingleJSON)
                 {
                     // In single-JSON mode the shortened per-note path is thrown away. Every note
@@ -73,7 +73,7 @@ namespace JSONWriter
                     // after the folder.
                     SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + @"\" + Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
-                flag = writeFileToDisk(SavedFilePath, f_diskFullInfo, strNoteContent, p_objParams);
+                blIsSaved = writeFileToDisk(SavedFilePath, f_diskFullInfo, strNoteContent, p_objParams);
                 // Attachments are saved even when the note write fails. The status returned here
                 // is ignored, so SaveNote reports only the note write.
                 saveAttachmentToDisk(SavedFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
@@ -83,7 +83,7 @@ namespace JSONWriter
                 Message.m_objLogger.Error(CLASS_NAME + "->SaveNote :: ", ex);
                 Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
             }
-            return flag;
+            return blIsSaved;
         }
 
         /// <summary>
