@@ -273,7 +273,7 @@ namespace JSONWriter
         /// <returns>returns a boolean status, true if file written successfully.</returns>
         private bool writeFileToDisk(string SavedFilePath, bool p_diskFullInfo, string p_strNoteContent, CreateParams p_objParams)
         {
-            bool flag = false;
+            bool blIsWritten = false;
             // The loop body always ends in a break, so it runs at most once. When p_diskFullInfo
             // is false, nothing is written and false is returned.
             while (p_diskFullInfo)
@@ -289,9 +289,9 @@ namespace JSONWriter
                         // Otherwise the note is appended inside the existing one.
                         if (!File.Exists(SavedFilePath) || new FileInfo(SavedFilePath).Length == 0)
                         {
-                            using (FileStream writer = new FileStream(SavedFilePath, FileMode.Create, FileAccess.Write, FileShare.Read))
+                            using (FileStream fileStream = new FileStream(SavedFilePath, FileMode.Create, FileAccess.Write, FileShare.Read))
                             {
-                                using (StreamWriter strmWriter = new StreamWriter(writer))
+                                using (StreamWriter strmWriter = new StreamWriter(fileStream))
                                 {
                                     strmWriter.WriteLine("[");
                                     strmWriter.WriteLine(p_strNoteContent);
@@ -301,25 +301,25 @@ namespace JSONWriter
                         }
                         else
                         {
-                            using (FileStream writer = new FileStream(SavedFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                            using (FileStream fileStream = new FileStream(SavedFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
                             {
-                                long length = writer.Length;
+                                long length = fileStream.Length;
                                 long position = length - 1;
-                                int value = -1;
+                                int lastByte = -1;
 
                                 // This walks backwards from the last byte, skipping whitespace, to
                                 // find the last significant byte. It reads single bytes, so the
                                 // test only holds for single-byte encodings of ']' and whitespace.
                                 while (position >= 0)
                                 {
-                                    writer.Seek(position, SeekOrigin.Begin);
-                                    value = writer.ReadByte();
-                                    if (value == -1)
+                                    fileStream.Seek(position, SeekOrigin.Begin);
+                                    lastByte = fileStream.ReadByte();
+                                    if (lastByte == -1)
                                     {
                                         break;
                                     }
 
-                                    if (!char.IsWhiteSpace((char)value))
+                                    if (!char.IsWhiteSpace((char)lastByte))
                                     {
                                         break;
                                     }
@@ -331,11 +331,11 @@ namespace JSONWriter
                                 // it, and the new text then adds ",", the note and a fresh "]".
                                 // For a 20-byte file ending in "]\r\n", position stops at 17, so
                                 // the file is cut to 17 bytes.
-                                if (value == ']')
+                                if (lastByte == ']')
                                 {
-                                    writer.SetLength(position);
-                                    writer.Seek(position, SeekOrigin.Begin);
-                                    using (StreamWriter strmWriter = new StreamWriter(writer))
+                                    fileStream.SetLength(position);
+                                    fileStream.Seek(position, SeekOrigin.Begin);
+                                    using (StreamWriter strmWriter = new StreamWriter(fileStream))
                                     {
                                         strmWriter.WriteLine(",");
                                         strmWriter.WriteLine(p_strNoteContent);
@@ -348,8 +348,8 @@ namespace JSONWriter
                                     // file, means the content is not a closed array. The whole
                                     // file is then discarded and started again as a one-item
                                     // array.
-                                    writer.SetLength(0);
-                                    using (StreamWriter strmWriter = new StreamWriter(writer))
+                                    fileStream.SetLength(0);
+                                    using (StreamWriter strmWriter = new StreamWriter(fileStream))
                                     {
                                         strmWriter.WriteLine("[");
                                         strmWriter.WriteLine(p_strNoteContent);
@@ -358,14 +358,14 @@ namespace JSONWriter
                                 }
                             }
                         }
-                        flag = true;
+                        blIsWritten = true;
                         break;
                     }
 
                     var fileFolderPath = Path.GetDirectoryName(SavedFilePath);
                     if (!Directory.Exists(fileFolderPath)) Directory.CreateDirectory(fileFolderPath);
                     File.WriteAllText(SavedFilePath, p_strNoteContent);
-                    flag = true;
+                    blIsWritten = true;
                 }
                 catch(Exception ex)
                 {
@@ -377,18 +377,18 @@ namespace JSONWriter
                     if (WriterFiles.IsDiskFull(ex))
                     {
                         raiseEvent();
-                        flag = false;
+                        blIsWritten = false;
                         break;
                     }
                     else
                     {
-                        flag = false;
+                        blIsWritten = false;
                     }
                     
                 }
                 break;
             }
-            return flag;
+            return blIsWritten;
         }
 
         /// <summary>
