@@ -111,9 +111,9 @@ namespace JSONWriter
                 sbText = new StringBuilder();
                 List<string> jsonFields = new List<string>();
                 // Note properties must be written in same sequence as given in outlook object model except body!!
-                foreach (string strPropName1 in m_objHelper.m_ObjNotesList)
+                foreach (string strNoteProperty in m_objHelper.m_ObjNotesList)
                 {
-                    strPropName = strPropName1;
+                    strPropName = strNoteProperty;
                     try
                     {
                         // Unknown or failing property names are ignored; objValue is then null,
@@ -618,14 +618,14 @@ namespace JSONWriter
                             DestinationFilePath = strDestinationFile + destinationFileExtension;
 
 
-                        string strDestinationFileName1 = strDestinationFile + destinationFileExtension;
+                        string strCandidatePath = strDestinationFile + destinationFileExtension;
                         // A name clash after shortening is settled by the helper's new-file logic.
                         // A clash is checked only for the shortened name, and existing files in
                         // the original folder are handled further up.
-                        if (File.Exists(strDestinationFileName1))
+                        if (File.Exists(strCandidatePath))
                         {
-                            strDestinationFileName1 = m_objHelper.CreateNewFileIfFileExistAlready(strDestinationFileName1);
-                            strDestinationFile = strDestinationFileName1;
+                            strCandidatePath = m_objHelper.CreateNewFileIfFileExistAlready(strCandidatePath);
+                            strDestinationFile = strCandidatePath;
                         }
                         else
                             strDestinationFile = strDestinationFile + destinationFileExtension;
