@@ -110,7 +110,7 @@ namespace JSONWriter
             string methodBase = "getTasksFormattedJson";
 
             StringBuilder jsonBuilder = null;
-            string mailItems = string.Empty;
+            string strPropertyName = string.Empty;
             object objectValue = null;
             TaskItem taskItem = null;
             PropertyInfo[] objectPropertyList = null;
@@ -127,13 +127,13 @@ namespace JSONWriter
                 foreach (string strItem in m_objHelper.m_ObjTaskList)
                 {
 
-                    mailItems = strItem;
+                    strPropertyName = strItem;
                     try
                     {
                         // A property name the task type does not have makes GetProperty return
                         // null, and the exception here turns that into a null value so the field
                         // is skipped.
-                        objectValue = taskItem.GetType().GetProperty(mailItems).GetValue(taskItem);
+                        objectValue = taskItem.GetType().GetProperty(strPropertyName).GetValue(taskItem);
                     }
                     catch (Exception)
                     {
@@ -142,33 +142,33 @@ namespace JSONWriter
 
                     // Only the first body form found in the user's list order is used; later
                     // HTMLBody, RTFBody or Body entries are ignored once exportBody is false.
-                    if (mailItems == "HTMLBody" && objectValue != null && exportBody)
+                    if (strPropertyName == "HTMLBody" && objectValue != null && exportBody)
                     {
                         taskBody = m_objHelper.getHtmlBodyToTxtFormat(objectValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension);
                         exportBody = false;
                     }
-                    if (mailItems == "RTFBody" && objectValue != null && exportBody)
+                    if (strPropertyName == "RTFBody" && objectValue != null && exportBody)
                     {
                         taskBody = m_objHelper.getHtmlBodyToTxtFormat(objectValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension);
                         exportBody = false;
                     }
-                    if (mailItems == "Body" && objectValue != null && exportBody)
+                    if (strPropertyName == "Body" && objectValue != null && exportBody)
                     {
                         taskBody = objectValue.ToString();
                         exportBody = false;
                     }
                     // Attachments are listed from the generic item, not from the reflected
                     // property value, and only when there is at least one.
-                    if (mailItems == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
+                    if (strPropertyName == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
                         addJsonField(jsonFields, "Attachments:", m_objHelper.getAttchmentName(p_objParams.objGenericMsgItem));
-                    if (objectValue != null && mailItems != "HTMLBody" && mailItems != "RTFBody" && mailItems != "Body" && mailItems != "Attachments")
+                    if (objectValue != null && strPropertyName != "HTMLBody" && strPropertyName != "RTFBody" && strPropertyName != "Body" && strPropertyName != "Attachments")
                     {
-                        if (mailItems == "SenderEmailAddress") //format the message
+                        if (strPropertyName == "SenderEmailAddress") //format the message
                             addJsonField(jsonFields, "From:", objectValue.ToString());
-                        else if (mailItems == "Priority")
-                            addJsonField(jsonFields, mailItems + ConcatenateColon(), m_objHelper.getPriority(objectValue.ToString()));
+                        else if (strPropertyName == "Priority")
+                            addJsonField(jsonFields, strPropertyName + ConcatenateColon(), m_objHelper.getPriority(objectValue.ToString()));
                         else
-                            addJsonField(jsonFields, mailItems + ConcatenateColon(), objectValue.ToString());
+                            addJsonField(jsonFields, strPropertyName + ConcatenateColon(), objectValue.ToString());
                     }
                 }
                 // The body is added after all other fields, so it is always the last property in
