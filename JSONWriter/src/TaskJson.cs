@@ -404,17 +404,17 @@ namespace JSONWriter
             {
                 // Attachments go into a folder beside the JSON file that is named after the file
                 // without its extension, e.g. "C:\Out\Task1.json" puts them in "C:\Out\Task1".
-                string replacePath = Path.GetFileNameWithoutExtension(p_savePath);
-                string result = Path.GetDirectoryName(p_savePath);
-                string newPath = result + Path.DirectorySeparatorChar + replacePath;
+                string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(p_savePath);
+                string directoryName = Path.GetDirectoryName(p_savePath);
+                string attachmentFolderPath = directoryName + Path.DirectorySeparatorChar + fileNameWithoutExtension;
                 while (p_blDiskFullInfo)
                 {
                     try
                     {
                         if (p_GenericMessageItem.Attachments != null && p_GenericMessageItem.Attachments.Count > 0)
                         {
-                            if (!Directory.Exists(newPath))
-                                Directory.CreateDirectory(newPath);
+                            if (!Directory.Exists(attachmentFolderPath))
+                                Directory.CreateDirectory(attachmentFolderPath);
 
                             foreach (Attachment iterator in p_GenericMessageItem.Attachments)
                             {
@@ -423,7 +423,7 @@ namespace JSONWriter
                                 string strFileName = Path.GetFileName(iterator.FileName);
                                 if (string.IsNullOrEmpty(strFileName))
                                     continue;
-                                string destination = m_objHelper.CreateNewFileIfFileExistAlready(newPath + Path.DirectorySeparatorChar + strFileName);
+                                string destination = m_objHelper.CreateNewFileIfFileExistAlready(attachmentFolderPath + Path.DirectorySeparatorChar + strFileName);
                                 if (iterator.IsEmbeded && iterator.EmbeddedMessage != null && iterator.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     TORTEZA.MessagingHelper.MailManipulator manipulator = new TORTEZA.MessagingHelper.MailManipulator();
