@@ -416,27 +416,27 @@ namespace JSONWriter
                             if (!Directory.Exists(attachmentFolderPath))
                                 Directory.CreateDirectory(attachmentFolderPath);
 
-                            foreach (Attachment iterator in p_GenericMessageItem.Attachments)
+                            foreach (Attachment attachment in p_GenericMessageItem.Attachments)
                             {
                                 // An attachment without a name is skipped, and a name already taken
                                 // in the folder is saved as name(n).
-                                string strFileName = Path.GetFileName(iterator.FileName);
+                                string strFileName = Path.GetFileName(attachment.FileName);
                                 if (string.IsNullOrEmpty(strFileName))
                                     continue;
                                 string destination = m_objHelper.CreateNewFileIfFileExistAlready(attachmentFolderPath + Path.DirectorySeparatorChar + strFileName);
-                                if (iterator.IsEmbeded && iterator.EmbeddedMessage != null && iterator.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
+                                if (attachment.IsEmbeded && attachment.EmbeddedMessage != null && attachment.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
                                 {
                                     TORTEZA.MessagingHelper.MailManipulator manipulator = new TORTEZA.MessagingHelper.MailManipulator();
                                     // An embedded mail with no extension is always written as EML,
                                     // so the MSG branch is taken only for a ".msg" extension.
-                                    if (string.IsNullOrEmpty(iterator.Extension) || iterator.Extension.ToLower() == ".eml")
+                                    if (string.IsNullOrEmpty(attachment.Extension) || attachment.Extension.ToLower() == ".eml")
                                     {
-                                        Mail embeddedMessage = (Mail)iterator.EmbeddedMessage;
+                                        Mail embeddedMessage = (Mail)attachment.EmbeddedMessage;
                                         manipulator.convertEmailItemToEml(ref embeddedMessage, destination, destination);
                                     }
-                                    else if (string.IsNullOrEmpty(iterator.Extension) || iterator.Extension.ToLower() == ".msg")
+                                    else if (string.IsNullOrEmpty(attachment.Extension) || attachment.Extension.ToLower() == ".msg")
                                     {
-                                        Mail embeddedMessage = (Mail)iterator.EmbeddedMessage;
+                                        Mail embeddedMessage = (Mail)attachment.EmbeddedMessage;
                                         manipulator.convertEmailItemToMsg(ref embeddedMessage, destination, destination);
                                     }
                                 }
@@ -444,8 +444,8 @@ namespace JSONWriter
                                 {
                                     using (fsDestination = new FileStream(destination, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
                                     {
-                                        if (iterator.AsArray != null)
-                                            fsDestination.Write(iterator.AsArray, 0, iterator.AsArray.Length);
+                                        if (attachment.AsArray != null)
+                                            fsDestination.Write(attachment.AsArray, 0, attachment.AsArray.Length);
                                     }
                                 }
                             }
