@@ -40,15 +40,15 @@ namespace JSONWriter
 			bool result = false;
 			SavedFilePath = string.Empty;
 			FileNameChanged = false;
-			string text = string.Empty;
-			string text2 = string.Empty;
+			string strJournalContent = string.Empty;
+			string strFileName = string.Empty;
 			try
 			{
-				text2 = m_objHelper.RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
+				strFileName = m_objHelper.RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
 				// The file name is cleaned of invalid characters before it is joined to the
 				// folder, so the path check below sees the final name.
-				SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + text2 + ".json";
-				text = getJournalFormattedJson(p_objParams);
+				SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + strFileName + ".json";
+				strJournalContent = getJournalFormattedJson(p_objParams);
 				// Runs before the single-array branch, so in that mode the shortened or renamed
 				// path is discarded and every entry goes to one file named after its folder.
 				GetShortFilePathIfExceedsLongPath(p_objParams.ShortFolderPath, ref SavedFilePath);
@@ -57,7 +57,7 @@ namespace JSONWriter
 					// For a folder "C:\Out\Box" every entry lands in "C:\Out\Box\Box.json".
 					SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd(new char[1] { '\\' })) + ".json";
 				}
-				result = writeFileToDisk(SavedFilePath, f_diskFullInfo, text, p_objParams);
+				result = writeFileToDisk(SavedFilePath, f_diskFullInfo, strJournalContent, p_objParams);
 				// Runs even when the JSON write failed. Attachments go into a folder named after
 				// the JSON file without its extension.
 				saveAttachmentToDisk(SavedFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
