@@ -76,97 +76,97 @@ namespace JSONWriter
 		/// </summary>
 		private string getJournalFormattedJson(CreateParams p_objParams)
 		{
-			string result = "getJournalFormattedJson";
+			string strMethodName = "getJournalFormattedJson";
 			StringBuilder stringBuilder = null;
-			string value = string.Empty;
-			object obj = null;
+			string strPropertyName = string.Empty;
+			object objValue = null;
 			JournalItem journalItem = null;
-			PropertyInfo[] array = null;
+			PropertyInfo[] arrProperties = null;
 			// Stays true until a body is taken. Whichever of HTMLBody, RTFBody or Body appears
 			// first in the list with a value wins, and later ones are ignored.
-			bool flag = true;
-			string text = null;
+			bool blnBodyNotTaken = true;
+			string strBody = null;
 			try
 			{
 				journalItem = p_objParams.objGenericMsgItem as JournalItem;
-				array = ((object)journalItem).GetType().GetProperties();
+				arrProperties = ((object)journalItem).GetType().GetProperties();
 				stringBuilder = new StringBuilder();
 				List<string> list = new List<string>();
-				foreach (string mObjJournalList in m_objHelper.m_ObjJournalList)
+				foreach (string strListEntry in m_objHelper.m_ObjJournalList)
 				{
-					value = mObjJournalList;
+					strPropertyName = strListEntry;
 					try
 					{
-						// A name with no matching property throws here and leaves obj null, so no
+						// A name with no matching property throws here and leaves objValue null, so no
 						// field is written for it.
-						obj = ((object)journalItem).GetType().GetProperty(value).GetValue((object)journalItem);
+						objValue = ((object)journalItem).GetType().GetProperty(strPropertyName).GetValue((object)journalItem);
 					}
 					catch (Exception)
 					{
-						obj = null;
+						objValue = null;
 					}
-					if (value == "HTMLBody" && obj != null && flag)
+					if (strPropertyName == "HTMLBody" && objValue != null && blnBodyNotTaken)
 					{
-						text = m_objHelper.getHtmlBodyToTxtFormat(obj.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension);
-						flag = false;
+						strBody = m_objHelper.getHtmlBodyToTxtFormat(objValue.ToString(), p_objParams.TempStorageFolderPath, Message.HtmlFileExtension);
+						blnBodyNotTaken = false;
 					}
-					if (value == "RTFBody" && obj != null && flag)
+					if (strPropertyName == "RTFBody" && objValue != null && blnBodyNotTaken)
 					{
-						text = m_objHelper.getHtmlBodyToTxtFormat(obj.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension);
-						flag = false;
+						strBody = m_objHelper.getHtmlBodyToTxtFormat(objValue.ToString(), p_objParams.TempStorageFolderPath, Message.RtfFileExtension);
+						blnBodyNotTaken = false;
 					}
-					if (value == "Body" && obj != null && flag)
+					if (strPropertyName == "Body" && objValue != null && blnBodyNotTaken)
 					{
-						text = obj.ToString();
-						flag = false;
+						strBody = objValue.ToString();
+						blnBodyNotTaken = false;
 					}
 					// Attachment names come from the generic item, not the reflected property, so
 					// this field is added even if the property lookup failed.
-					if (value == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
+					if (strPropertyName == "Attachments" && p_objParams.objGenericMsgItem.Attachments != null && p_objParams.objGenericMsgItem.Attachments.Count > 0)
 					{
 						addJsonField(list, "Attachments:", m_objHelper.getAttchmentName(p_objParams.objGenericMsgItem));
 					}
 					// The body and Attachments names are handled above and must not also be
 					// emitted as plain fields.
-					if (obj != null && value != "HTMLBody" && value != "RTFBody" && value != "Body" && value != "Attachments")
+					if (objValue != null && strPropertyName != "HTMLBody" && strPropertyName != "RTFBody" && strPropertyName != "Body" && strPropertyName != "Attachments")
 					{
-						if (value == "SenderEmailAddress")
+						if (strPropertyName == "SenderEmailAddress")
 						{
-							addJsonField(list, "From:", obj.ToString());
+							addJsonField(list, "From:", objValue.ToString());
 						}
 						else
 						{
 							// Key names keep a trailing colon, for example "Subject:", and that
 							// colon is part of the JSON key.
-							addJsonField(list, value + ConcatenateColon(), obj.ToString());
+							addJsonField(list, strPropertyName + ConcatenateColon(), objValue.ToString());
 						}
 					}
 				}
-				if (text != null)
+				if (strBody != null)
 				{
 					// The body is added last, whatever its position in the list.
-					addJsonField(list, "Body" + ConcatenateColon(), m_objHelper.NormalizeBody(text));
+					addJsonField(list, "Body" + ConcatenateColon(), m_objHelper.NormalizeBody(strBody));
 				}
 				stringBuilder.AppendLine("{");
 				for (int i = 0; i < list.Count; i++)
 				{
 					// Commas go between fields only. With no fields the result is "{", a line
 					// break, then "}".
-					string text2 = ((i < list.Count - 1) ? "," : string.Empty);
-					stringBuilder.Append("  ").Append(list[i]).Append(text2)
+					string strComma = ((i < list.Count - 1) ? "," : string.Empty);
+					stringBuilder.Append("  ").Append(list[i]).Append(strComma)
 						.AppendLine();
 				}
 				stringBuilder.Append("}");
 			}
 			catch (Exception ex)
 			{
-				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex);
+				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + strMethodName + " :: "), ex);
 				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
 				throw;
 			}
 			finally
 			{
-				array = null;
+				arrProperties = null;
 			}
 			return stringBuilder.ToString();
 		}
