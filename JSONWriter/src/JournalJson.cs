@@ -267,32 +267,32 @@ namespace JSONWriter
 							using (FileStream fileStream = new FileStream(SavedFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
 							{
 								long num = fileStream.Length;
-								long num2 = num - 1;
-								int num3 = -1;
+								long lngPosition = num - 1;
+								int intLastByte = -1;
 								// Scans backwards past trailing whitespace to find the last real
 								// byte. Bytes are cast straight to char, which is valid for the
 								// ASCII "]" and whitespace this looks for.
-								while (!(num2 < 0))
+								while (!(lngPosition < 0))
 								{
-									fileStream.Seek(num2, SeekOrigin.Begin);
-									num3 = fileStream.ReadByte();
-									if (num3 == -1)
+									fileStream.Seek(lngPosition, SeekOrigin.Begin);
+									intLastByte = fileStream.ReadByte();
+									if (intLastByte == -1)
 									{
 										break;
 									}
-									if (!char.IsWhiteSpace((char)num3))
+									if (!char.IsWhiteSpace((char)intLastByte))
 									{
 										break;
 									}
-									num2--;
+									lngPosition--;
 								}
 								// 93 is ']'. Truncating at its offset drops the bracket and any
 								// whitespace after it, so ",", the entry and a new "]" extend the
 								// same array.
-								if (num3 == 93)
+								if (intLastByte == 93)
 								{
-									fileStream.SetLength(num2);
-									fileStream.Seek(num2, SeekOrigin.Begin);
+									fileStream.SetLength(lngPosition);
+									fileStream.Seek(lngPosition, SeekOrigin.Begin);
 									using (StreamWriter streamWriter2 = new StreamWriter(fileStream))
 									{
 										streamWriter2.WriteLine(",");
