@@ -352,23 +352,23 @@ namespace JSONWriter
 		/// </summary>
 		public bool saveAttachmentToDisk(string p_savePath, GenericMessageItem p_GenericMessageItem, bool p_blDiskFullInfo)
 		{
-			string result = "saveAttachmentToDisk";
+			string strMethodName = "saveAttachmentToDisk";
 			FileStream fileStream = null;
-			bool flag = false;
+			bool blIsAttachmentSaved = false;
 			try
 			{
 				string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(p_savePath);
 				string directoryName = Path.GetDirectoryName(p_savePath);
-				string text = directoryName + Path.DirectorySeparatorChar + fileNameWithoutExtension;
+				string strAttachmentFolder = directoryName + Path.DirectorySeparatorChar + fileNameWithoutExtension;
 				while (p_blDiskFullInfo)
 				{
 					try
 					{
 						if (p_GenericMessageItem.Attachments != null && p_GenericMessageItem.Attachments.Count > 0)
 						{
-							if (!Directory.Exists(text))
+							if (!Directory.Exists(strAttachmentFolder))
 							{
-								Directory.CreateDirectory(text);
+								Directory.CreateDirectory(strAttachmentFolder);
 							}
 							foreach (Attachment current in p_GenericMessageItem.Attachments)
 							{
@@ -380,7 +380,7 @@ namespace JSONWriter
 								{
 									continue;
 								}
-								string text2 = m_objHelper.CreateNewFileIfFileExistAlready(text + Path.DirectorySeparatorChar + fileName);
+								string strAttachmentPath = m_objHelper.CreateNewFileIfFileExistAlready(strAttachmentFolder + Path.DirectorySeparatorChar + fileName);
 								// Embedded Mail items are converted to a message file instead of
 								// being written as raw bytes. With no extension, or ".eml", they
 								// become EML. Because of that test, the MSG branch is reached only
@@ -391,18 +391,18 @@ namespace JSONWriter
 									MailManipulator mailManipulator = new MailManipulator();
 									if (string.IsNullOrEmpty(current.Extension) || current.Extension.ToLower() == ".eml")
 									{
-										Mail p_objMail = (Mail)current.EmbeddedMessage;
-										mailManipulator.convertEmailItemToEml(ref p_objMail, text2, text2);
+										Mail objMail = (Mail)current.EmbeddedMessage;
+										mailManipulator.convertEmailItemToEml(ref objMail, strAttachmentPath, strAttachmentPath);
 									}
 									else if (string.IsNullOrEmpty(current.Extension) || current.Extension.ToLower() == ".msg")
 									{
-										Mail p_objMail2 = (Mail)current.EmbeddedMessage;
-										mailManipulator.convertEmailItemToMsg(ref p_objMail2, text2, text2);
+										Mail objMail = (Mail)current.EmbeddedMessage;
+										mailManipulator.convertEmailItemToMsg(ref objMail, strAttachmentPath, strAttachmentPath);
 									}
 									mailManipulator = null;
 									continue;
 								}
-								using (fileStream = new FileStream(text2, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
+								using (fileStream = new FileStream(strAttachmentPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Write))
 								{
 									// An attachment with no byte array still leaves an empty file.
 									if (current.AsArray != null)
@@ -412,31 +412,31 @@ namespace JSONWriter
 								}
 							}
 						}
-						flag = true;
+						blIsAttachmentSaved = true;
 						break;
 					}
 					catch (Exception ex)
 					{
-						Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex);
+						Message.m_objLogger.Error((object)(CLASS_NAME + "->" + strMethodName + " :: "), ex);
 						Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
 						if (WriterFiles.IsDiskFull(ex))
 						{
 							raiseEvent();
-							flag = false;
+							blIsAttachmentSaved = false;
 							break;
 						}
-						flag = false;
+						blIsAttachmentSaved = false;
 						break;
 					}
 				}
 			}
 			catch (Exception ex2)
 			{
-				flag = false;
-				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + result + " :: "), ex2);
+				blIsAttachmentSaved = false;
+				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + strMethodName + " :: "), ex2);
 				Message.m_objLogger.Error((object)("StackTrace :: " + ex2.StackTrace));
 			}
-			return flag;
+			return blIsAttachmentSaved;
 		}
 
 		private void raiseEvent()
