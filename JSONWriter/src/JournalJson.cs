@@ -459,35 +459,35 @@ namespace JSONWriter
 		/// </summary>
 		public bool GetShortFilePathIfExceedsLongPath(string ShortFolderPath, ref string DestinationFilePath)
 		{
-			bool flag = false;
-			string text = DestinationFilePath;
-			string text2 = null;
-			string text3 = null;
+			bool blnExceeds = false;
+			string strNewPath = DestinationFilePath;
+			string strFileName = null;
+			string strExtension = null;
 			try
 			{
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(strNewPath))
 				{
-					if (File.Exists(text))
+					if (File.Exists(strNewPath))
 					{
-						DestinationFilePath = m_objHelper.CreateNewFileIfFileExistAlready(text);
-						text = DestinationFilePath;
+						DestinationFilePath = m_objHelper.CreateNewFileIfFileExistAlready(strNewPath);
+						strNewPath = DestinationFilePath;
 					}
-					text2 = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
+					strFileName = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('\\') + 1);
 					try
 					{
 						// A name without '.' makes LastIndexOf return -1 and Substring throw. That
-						// is swallowed, leaving text2 as the full name and text3 null.
-						text2 = text2.Substring(0, text2.LastIndexOf('.'));
-						text3 = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
+						// is swallowed, leaving strFileName as the full name and strExtension null.
+						strFileName = strFileName.Substring(0, strFileName.LastIndexOf('.'));
+						strExtension = DestinationFilePath.Substring(DestinationFilePath.LastIndexOf('.'));
 					}
 					catch (Exception)
 					{
 					}
 					if (DestinationFilePath.Length > 242)
 					{
-						flag = true;
+						blnExceeds = true;
 					}
-					if (flag)
+					if (blnExceeds)
 					{
 						if (string.IsNullOrEmpty(ShortFolderPath))
 						{
@@ -500,7 +500,7 @@ namespace JSONWriter
 							Directory.CreateDirectory(ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName);
 							ShortFolderPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName;
 							ExportFileInfo exportFileInfo = new ExportFileInfo();
-							exportFileInfo.OriginalFileName = text;
+							exportFileInfo.OriginalFileName = strNewPath;
 							exportFileInfo.ChangedFileName = ShortFolderPath;
 							if ((object)eExportFileNameChanged != null)
 							{
@@ -511,20 +511,20 @@ namespace JSONWriter
 						{
 							ShortFolderPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName;
 							ExportFileInfo exportFileInfo2 = new ExportFileInfo();
-							exportFileInfo2.OriginalFileName = text;
+							exportFileInfo2.OriginalFileName = strNewPath;
 							exportFileInfo2.ChangedFileName = ShortFolderPath;
 							if ((object)eExportFileNameChanged != null)
 							{
 								eExportFileNameChanged.Invoke(exportFileInfo2);
 							}
 						}
-						// text has no extension yet. The limit is checked without it, so the final
+						// strNewPath has no extension yet. The limit is checked without it, so the final
 						// path can exceed 242 by the extension's length.
-						text = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + text2;
-						int length = text2.Length;
-						if (text.Length > 242)
+						strNewPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + strFileName;
+						int length = strFileName.Length;
+						if (strNewPath.Length > 242)
 						{
-							while (text.Length > 242)
+							while (strNewPath.Length > 242)
 							{
 								if (length == 1)
 								{
@@ -532,38 +532,38 @@ namespace JSONWriter
 								}
 								// Trims one character at a time, down to a one-character name,
 								// even if the path is still too long.
-								text = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + text2.Substring(0, length - 1);
+								strNewPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + strFileName.Substring(0, length - 1);
 								length--;
 							}
 						}
 						else
 						{
-							DestinationFilePath = text + text3;
+							DestinationFilePath = strNewPath + strExtension;
 						}
-						string path = text + text3;
+						string path = strNewPath + strExtension;
 						if (File.Exists(path))
 						{
 							path = m_objHelper.CreateNewFileIfFileExistAlready(path);
-							text = path;
+							strNewPath = path;
 						}
 						else
 						{
-							text += text3;
+							strNewPath += strExtension;
 						}
 					}
 					else
 					{
-						text = DestinationFilePath;
+						strNewPath = DestinationFilePath;
 					}
 				}
-				DestinationFilePath = text;
+				DestinationFilePath = strNewPath;
 			}
 			catch (Exception ex)
 			{
 				Message.m_objLogger.Error((object)(CLASS_NAME + "->GetShortFilePathIfExceedsLongPath :: "), ex);
 				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
 			}
-			return flag;
+			return blnExceeds;
 		}
 	}
 }
