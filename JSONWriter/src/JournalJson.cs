@@ -64,8 +64,8 @@ namespace JSONWriter
 			}
 			catch (Exception ex)
 			{
-				Message.m_objLogger.Error((object)(CLASS_NAME + "->SaveJournal :: "), ex);
-				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+				Message.m_objLogger.Error(CLASS_NAME + "->SaveJournal :: ", ex);
+				Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
 			}
 			return result;
 		}
@@ -89,7 +89,7 @@ namespace JSONWriter
 			try
 			{
 				journalItem = p_objParams.objGenericMsgItem as JournalItem;
-				arrProperties = ((object)journalItem).GetType().GetProperties();
+				arrProperties = journalItem.GetType().GetProperties();
 				stringBuilder = new StringBuilder();
 				List<string> list = new List<string>();
 				foreach (string strListEntry in m_objHelper.m_ObjJournalList)
@@ -99,7 +99,7 @@ namespace JSONWriter
 					{
 						// A name with no matching property throws here and leaves objValue null, so no
 						// field is written for it.
-						objValue = ((object)journalItem).GetType().GetProperty(strPropertyName).GetValue((object)journalItem);
+						objValue = journalItem.GetType().GetProperty(strPropertyName).GetValue(journalItem);
 					}
 					catch (Exception)
 					{
@@ -160,8 +160,8 @@ namespace JSONWriter
 			}
 			catch (Exception ex)
 			{
-				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + strMethodName + " :: "), ex);
-				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+				Message.m_objLogger.Error(CLASS_NAME + "->" + strMethodName + " :: ", ex);
+				Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
 				throw;
 			}
 			finally
@@ -232,7 +232,7 @@ namespace JSONWriter
 					break;
 				}
 			}
-			return ((object)stringBuilder).ToString();
+			return stringBuilder.ToString();
 		}
 
 		/// <summary>
@@ -329,8 +329,8 @@ namespace JSONWriter
 				}
 				catch (Exception ex)
 				{
-					Message.m_objLogger.Error((object)(CLASS_NAME + "->writeFileToDisk :: "), ex);
-					Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+					Message.m_objLogger.Error(CLASS_NAME + "->writeFileToDisk :: ", ex);
+					Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
 					// Full-disk detection matches the error code; other failures do not raise
 					// the event.
 					if (WriterFiles.IsDiskFull(ex))
@@ -386,7 +386,7 @@ namespace JSONWriter
 								// become EML. Because of that test, the MSG branch is reached only
 								// for ".msg". Embedded mails with other extensions are skipped and
 								// nothing is written.
-								if (current.IsEmbeded && current.EmbeddedMessage != null && ((object)current.EmbeddedMessage).GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
+								if (current.IsEmbeded && current.EmbeddedMessage != null && current.EmbeddedMessage.GetType().ToString() == "TORTEZA.SysMessagingItems.Mail")
 								{
 									MailManipulator mailManipulator = new MailManipulator();
 									if (string.IsNullOrEmpty(current.Extension) || current.Extension.ToLower() == ".eml")
@@ -417,8 +417,8 @@ namespace JSONWriter
 					}
 					catch (Exception ex)
 					{
-						Message.m_objLogger.Error((object)(CLASS_NAME + "->" + strMethodName + " :: "), ex);
-						Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+						Message.m_objLogger.Error(CLASS_NAME + "->" + strMethodName + " :: ", ex);
+						Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
 						if (WriterFiles.IsDiskFull(ex))
 						{
 							raiseEvent();
@@ -433,15 +433,15 @@ namespace JSONWriter
 			catch (Exception ex2)
 			{
 				blIsAttachmentSaved = false;
-				Message.m_objLogger.Error((object)(CLASS_NAME + "->" + strMethodName + " :: "), ex2);
-				Message.m_objLogger.Error((object)("StackTrace :: " + ex2.StackTrace));
+				Message.m_objLogger.Error(CLASS_NAME + "->" + strMethodName + " :: ", ex2);
+				Message.m_objLogger.Error("StackTrace :: " + ex2.StackTrace);
 			}
 			return blIsAttachmentSaved;
 		}
 
 		private void raiseEvent()
 		{
-			if ((object)eExportDriveFull != null)
+			if (eExportDriveFull != null)
 			{
 				eExportDriveFull.Invoke();
 			}
@@ -502,7 +502,7 @@ namespace JSONWriter
 							ExportFileInfo exportFileInfo = new ExportFileInfo();
 							exportFileInfo.OriginalFileName = strNewPath;
 							exportFileInfo.ChangedFileName = ShortFolderPath;
-							if ((object)eExportFileNameChanged != null)
+							if (eExportFileNameChanged != null)
 							{
 								eExportFileNameChanged.Invoke(exportFileInfo);
 							}
@@ -513,7 +513,7 @@ namespace JSONWriter
 							ExportFileInfo exportFileInfo2 = new ExportFileInfo();
 							exportFileInfo2.OriginalFileName = strNewPath;
 							exportFileInfo2.ChangedFileName = ShortFolderPath;
-							if ((object)eExportFileNameChanged != null)
+							if (eExportFileNameChanged != null)
 							{
 								eExportFileNameChanged.Invoke(exportFileInfo2);
 							}
@@ -560,8 +560,8 @@ namespace JSONWriter
 			}
 			catch (Exception ex)
 			{
-				Message.m_objLogger.Error((object)(CLASS_NAME + "->GetShortFilePathIfExceedsLongPath :: "), ex);
-				Message.m_objLogger.Error((object)("StackTrace :: " + ex.StackTrace));
+				Message.m_objLogger.Error(CLASS_NAME + "->GetShortFilePathIfExceedsLongPath :: ", ex);
+				Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
 			}
 			return blnExceeds;
 		}
