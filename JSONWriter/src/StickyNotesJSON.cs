@@ -106,7 +106,7 @@ namespace JSONWriter
                 itmNote = p_objParams.objGenericMsgItem as NoteItem;
 
                 //Fetching all properties from note item object!!
-                propInfos = ((object)itmNote).GetType().GetProperties();
+                propInfos = itmNote.GetType().GetProperties();
 
                 sbText = new StringBuilder();
                 List<string> jsonFields = new List<string>();
@@ -118,7 +118,7 @@ namespace JSONWriter
                     {
                         // Unknown or failing property names are ignored; objValue is then null,
                         // so nothing is written under this name.
-                        objValue = ((object)itmNote).GetType().GetProperty(strPropName).GetValue(itmNote);
+                        objValue = itmNote.GetType().GetProperty(strPropName).GetValue(itmNote);
                     }
                     catch (Exception)
                     {
