@@ -194,8 +194,7 @@ namespace JSONWriter
 				return string.Empty;
 			}
 			StringBuilder stringBuilder = new StringBuilder(p_value.Length + 16);
-			string text = p_value;
-			foreach (char c in text)
+			foreach (char c in p_value)
 			{
 				switch (c)
 				{
@@ -266,8 +265,7 @@ namespace JSONWriter
 						{
 							using (FileStream fileStream = new FileStream(SavedFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
 							{
-								long num = fileStream.Length;
-								long lngPosition = num - 1;
+								long lngPosition = fileStream.Length - 1;
 								int intLastByte = -1;
 								// Scans backwards past trailing whitespace to find the last real
 								// byte. Bytes are cast straight to char, which is valid for the
