@@ -291,11 +291,11 @@ namespace JSONWriter
 								{
 									fileStream.SetLength(lngPosition);
 									fileStream.Seek(lngPosition, SeekOrigin.Begin);
-									using (StreamWriter streamWriter2 = new StreamWriter(fileStream))
+									using (StreamWriter streamWriter = new StreamWriter(fileStream))
 									{
-										streamWriter2.WriteLine(",");
-										streamWriter2.WriteLine(p_strJournalContent);
-										streamWriter2.WriteLine("]");
+										streamWriter.WriteLine(",");
+										streamWriter.WriteLine(p_strJournalContent);
+										streamWriter.WriteLine("]");
 									}
 								}
 								else
@@ -304,11 +304,11 @@ namespace JSONWriter
 									// array, so it is overwritten with a fresh one holding only
 									// this entry.
 									fileStream.SetLength(0L);
-									using (StreamWriter streamWriter3 = new StreamWriter(fileStream))
+									using (StreamWriter streamWriter = new StreamWriter(fileStream))
 									{
-										streamWriter3.WriteLine("[");
-										streamWriter3.WriteLine(p_strJournalContent);
-										streamWriter3.WriteLine("]");
+										streamWriter.WriteLine("[");
+										streamWriter.WriteLine(p_strJournalContent);
+										streamWriter.WriteLine("]");
 									}
 								}
 							}
@@ -508,12 +508,12 @@ namespace JSONWriter
 						else
 						{
 							ShortFolderPath = ShortFolderPath.TrimEnd(new char[1] { '\\' }) + "\\" + Message.IssueFileFolderName;
-							ExportFileInfo exportFileInfo2 = new ExportFileInfo();
-							exportFileInfo2.OriginalFileName = strNewPath;
-							exportFileInfo2.ChangedFileName = ShortFolderPath;
+							ExportFileInfo exportFileInfo = new ExportFileInfo();
+							exportFileInfo.OriginalFileName = strNewPath;
+							exportFileInfo.ChangedFileName = ShortFolderPath;
 							if (eExportFileNameChanged != null)
 							{
-								eExportFileNameChanged.Invoke(exportFileInfo2);
+								eExportFileNameChanged.Invoke(exportFileInfo);
 							}
 						}
 						// strNewPath has no extension yet. The limit is checked without it, so the final
