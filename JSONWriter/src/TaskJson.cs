@@ -58,7 +58,7 @@ namespace JSONWriter
         /// <returns>true on sucess</returns>
         internal bool SaveTask(TORTEZA.Writer.CreateParams p_objParams, out string SavedFilePath, out bool FileNameChanged, bool f_diskFullInfo)
         {
-            bool blnSaveAs = false;
+            bool blnIsSaved = false;
             SavedFilePath = string.Empty;
             FileNameChanged = false;
             string taskContent = string.Empty; ;
@@ -85,7 +85,7 @@ namespace JSONWriter
                     SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') + "\\"+ System.IO.Path.GetFileName(p_objParams.DestinationFolderPath.TrimEnd('\\')) + ".json";
                 }
 
-                blnSaveAs = writeFileToDisk(SavedFilePath, f_diskFullInfo, taskContent, p_objParams);
+                blnIsSaved = writeFileToDisk(SavedFilePath, f_diskFullInfo, taskContent, p_objParams);
                 // The attachment folder name comes from SavedFilePath, so it must be called after
                 // the final path is settled; it runs even when the JSON write failed.
                 saveAttachmentToDisk(SavedFilePath, p_objParams.objGenericMsgItem, f_diskFullInfo);
@@ -96,7 +96,7 @@ namespace JSONWriter
                 Message.m_objLogger.Error(CLASS_NAME + "->SaveTask :: ", ex);
                 Message.m_objLogger.Error("StackTrace :: " + ex.StackTrace);
             }
-            return blnSaveAs;
+            return blnIsSaved;
         }
 
 
@@ -276,7 +276,7 @@ namespace JSONWriter
         /// <returns>True if the file write is successful; otherwise, false.</returns>
         private bool writeFileToDisk(string SavedFilePath, bool p_diskFullInfo, string p_strTaskContent, TORTEZA.Writer.CreateParams p_objParams)
         {
-            bool blnSaveAs = false;
+            bool blnIsWritten = false;
             // The loop body runs at most once, since every path ends in a break; when
             // p_diskFullInfo is false nothing is written and false is returned.
             while (p_diskFullInfo)
@@ -355,7 +355,7 @@ namespace JSONWriter
                             }
                         }
 
-                        blnSaveAs = true;
+                        blnIsWritten = true;
                         break;
                     }
                     // Reached only when ExportIntoSingleJSON is off, because the single-file
@@ -364,7 +364,7 @@ namespace JSONWriter
                     string dirPath = Path.GetDirectoryName(SavedFilePath);
                     if (!Directory.Exists(dirPath)) Directory.CreateDirectory(dirPath);
                     File.WriteAllText(SavedFilePath, p_strTaskContent);
-                    blnSaveAs = true;
+                    blnIsWritten = true;
                 }
                 catch (Exception exDiskFull)
                 {
@@ -375,17 +375,17 @@ namespace JSONWriter
                     if (WriterFiles.IsDiskFull(exDiskFull))
                     {
                         raiseEvent();
-                        blnSaveAs = false;
+                        blnIsWritten = false;
                         break;
                     }
                     else
                     {
-                        blnSaveAs = false;
+                        blnIsWritten = false;
                     }
                 }
                 break;
             }
-            return blnSaveAs;
+            return blnIsWritten;
         }
 
         /// <summary>
