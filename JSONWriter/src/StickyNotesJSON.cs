@@ -49,15 +49,15 @@ namespace JSONWriter
             FileNameChanged = false;
             string strNoteContent = string.Empty;
             bool bIsPathTooLong = false;
-            string strDestClubedFileName = string.Empty;
+            string strFileName = string.Empty;
             try
             {
-                strDestClubedFileName = m_objHelper.RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
+                strFileName = m_objHelper.RemoveInvalidCharsFromFileName(p_objParams.DestinationFileNameWithoutExtension);
                 // Invalid characters are removed before the folder is joined, so the folder path
                 // itself keeps its characters. Trailing backslashes are trimmed so the separator
                 // is not doubled.
                 SavedFilePath = p_objParams.DestinationFolderPath.TrimEnd('\\') +
-                                @"\" + strDestClubedFileName + ".json";
+                                @"\" + strFileName + ".json";
 
                 strNoteContent = getNotesFormattedJson(p_objParams);
 
