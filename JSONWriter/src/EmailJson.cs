@@ -455,8 +455,7 @@ namespace JSONWriter
             {
                 if (!string.IsNullOrEmpty(tmpDestinationFilePath))
                 {
-                    var fileExists = System.IO.File.Exists(tmpDestinationFilePath);
-                    if(fileExists)
+                    if(System.IO.File.Exists(tmpDestinationFilePath))
                     {
                         // An existing file is given a new name first, so the length check below
                         // measures the renamed path.
@@ -487,8 +486,7 @@ namespace JSONWriter
                             // With a short folder, long paths are moved into its issue-file
                             // subfolder, which is created on first use. Listeners get the original
                             // path and the new folder in both cases.
-                            var shortFolderExists = System.IO.Directory.Exists(ShortFolderPath.TrimEnd('\\') + "\\" + Message.IssueFileFolderName);
-                            if (!shortFolderExists)
+                            if (!System.IO.Directory.Exists(ShortFolderPath.TrimEnd('\\') + "\\" + Message.IssueFileFolderName))
                             {
                                 System.IO.Directory.CreateDirectory(ShortFolderPath.TrimEnd('\\') + "\\" + Message.IssueFileFolderName);
                                 ShortFolderPath = ShortFolderPath.TrimEnd('\\') + "\\" + Message.IssueFileFolderName;
@@ -533,12 +531,11 @@ namespace JSONWriter
                             DestinationFilePath = tmpDestinationFilePath + ext;
 
                         var filepath = tmpDestinationFilePath + ext;
-                        var newFileIfExist = System.IO.File.Exists(filepath);
 
                         // A name clash after shortening gets a new name in per-mail mode only. In
                         // single-file mode the existing shared file is reused so the mail is
                         // appended to it.
-                        if (newFileIfExist && !ExportIntoSingleJSON)
+                        if (System.IO.File.Exists(filepath) && !ExportIntoSingleJSON)
                         {
                             filepath = m_objHelper.CreateNewFileIfFileExistAlready(filepath);
                             tmpDestinationFilePath = filepath;
