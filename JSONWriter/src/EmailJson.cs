@@ -113,22 +113,22 @@ namespace JSONWriter
                                 {
                                     if (!System.IO.Directory.Exists(attachmentFolderPath))
                                         System.IO.Directory.CreateDirectory(attachmentFolderPath);
-                                    var mailObj = new MailManipulator();
+                                    var objMailManipulator = new MailManipulator();
                                     // An empty extension is handled here as .eml, so the .msg
                                     // branch is reached only for an explicit ".msg" extension.
                                     if (string.IsNullOrEmpty(attach.Extension) || attach.Extension.ToLower() == ".eml")
                                     {
                                         Mail tortezaMail = (Mail)attach.EmbeddedMessage;
-                                        mailObj.convertEmailItemToEml(ref tortezaMail, fullPath, fullPath);
+                                        objMailManipulator.convertEmailItemToEml(ref tortezaMail, fullPath, fullPath);
                                     }
                                     else if (string.IsNullOrEmpty(attach.Extension) || attach.Extension.ToLower() == ".msg")
                                     {
                                         if (!System.IO.Directory.Exists(attachmentFolderPath))
                                             System.IO.Directory.CreateDirectory(attachmentFolderPath);
                                         Mail tortezaMail = (Mail)attach.EmbeddedMessage;
-                                        mailObj.convertEmailItemToMsg(ref tortezaMail, fullPath, fullPath);
+                                        objMailManipulator.convertEmailItemToMsg(ref tortezaMail, fullPath, fullPath);
                                     }
-                                    mailObj = null;
+                                    objMailManipulator = null;
                                 }
                                 else
                                 {
